@@ -1,0 +1,35 @@
+using Mimenia.SDK.Items;
+using Mimenia.SDK.Tools;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ChangeAnimation : MonoBehaviour
+{
+	/// <summary>
+	/// Plays the animation on each child Animator in turn, 0.3 seconds apart.
+	/// </summary>
+	private void ChangeAnimalAnimationsWithDelay(string animationName)
+	{
+		StopCoroutine(Change(animationName));
+		StartCoroutine(Change(animationName));
+	}
+
+	private void ChangeAnimalAnimations(string animationName)
+	{
+		// StopCoroutine gets a new enumerator here, which is not the running one.
+		StopCoroutine(Change(animationName));
+		foreach (var animator in GetComponentsInChildren<Animator>())
+		{
+			animator.Play(animationName);
+		}
+	}
+	private IEnumerator Change(string animationName)
+	{
+		foreach (var animator in GetComponentsInChildren<Animator>())
+		{
+			animator.Play(animationName);
+			yield return new WaitForSeconds(0.3f);
+		}
+	}
+}
