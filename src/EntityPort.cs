@@ -502,7 +502,7 @@ public class EntityPort : EntityRepairable, ISender
     public Mimenia.SDK.Plugins.PushNotifications.Message[] PushMessage()
     {
         // A reminder is scheduled only while a voyage is in progress.
-        int time = SecondsTillArrival;
+        long time = NextArriveTime;
         if (SecondsTillArrival > 0)
         {
             return new Mimenia.SDK.Plugins.PushNotifications.Message[] { new Mimenia.SDK.Plugins.PushNotifications.Message("port", time, "NOTIF_PORT") };

@@ -96,7 +96,7 @@ public class UIBank : WindowBase {
             // entries as there are bundles.
             Sprite itemSprite = sprites[i];
             int index = i;
-            bi.Init(i, bundles[index], typeSprite[page], itemSprite, badges[(int)bundles[i].showBanner], (bundles[i].showBanner == PopupType.None ? null : bundles[i].showBanner + "!"), bundles[i].price, bundles[i].amount);
+            bi.Init(i, bundles[index], typeSprite[page], itemSprite, badges[(int)bundles[i].showBanner], (bundles[i].showBanner == bankPromoIcons.None ? null : bundles[i].showBanner + "!"), bundles[i].price, bundles[i].amount);
             
 			// Spreads the item reveals over the window's animation time; with 4 bundles each waits
 			// a quarter of it.

@@ -66,7 +66,7 @@ namespace Mimenia.SDK.IAP
 		{
 			instance = this;
 
-			Player.OnLoaded += OnPlayerLoad;
+			Player.OnAfterLoaded += OnPlayerLoad;
 			Player.OnLevelUp += LevelUp;
 
 			PlayerItems.OnGlobalPurchased += OnGlobalPurchased;
@@ -78,7 +78,7 @@ namespace Mimenia.SDK.IAP
 		void OnDestroy()
 		{
 			Player.OnLevelUp -= LevelUp;
-			Player.OnLoaded -= OnPlayerLoad;
+			Player.OnAfterLoaded -= OnPlayerLoad;
 
 			PlayerItems.OnGlobalPurchased -= OnGlobalPurchased;
 		}
