@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.IAP;
+using Mimenia.SDK.SocialPlatforms;
+using Mimenia.SDK.Quests;
+using Mimenia.SDK.Road;
+using UnityEngine;
+
+/// <summary>
+/// The host's part: builds in code the objects the game's scene would hold, the views the entities use,
+/// and runs frames.
+/// </summary>
+public static class Scene
+{
+	// Element types of the GUI lists and scroll panels, as their prefabs would hold them.
+	static readonly Dictionary<string, Type> listElements = new Dictionary<string, Type>
+	{
+		{ "rewardsItem", typeof(ItemPrefab) }, { "questItem", typeof(QuestLine) }, { "questGuiList", typeof(UiActiveQuestButton) },
+		{ "gemsItems", typeof(BankItem) }, { "coinsItems", typeof(BankItem) }, { "rewardItems", typeof(ClickableItemPrefab) },
+		{ "UpdateList", typeof(UIUpgradeInterfaceButton) }, { "achievementsPool", typeof(AchievementLine) }, { "items", typeof(SowItemPrefab) },
+		{ "priceList", typeof(ItemPrefab) }, { "components", typeof(ItemPrefab) }, { "itemsList", typeof(ItemPrefab) }, { "friendsList", typeof(FriendsIcon) },
+	};
+
+	public static GameObject Player;
+
+	/// <summary>
+	/// Clears the engine, the server and the game's statics, then builds the scene (active objects awake, as a
+	/// loaded scene would).
+	/// </summary>
+	public static void Build(string dataPath = null)
+	{
+		Host.Clear();
+		Firebase.FirebaseApp.ResetForTests();
+		Facebook.Unity.FacebookStandIn.Reset();
+		Application.persistentDataPath = dataPath ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "city-" + Guid.NewGuid().ToString("N"));
+		Mimenia.SDK.Player.Current = Mimenia.SDK.Player.Active = null;
+		DataManager.Load(true);
+		RegisterViews();
+
+		Make<Time>("Time");
+		Make<GameCamera>("Camera");
+		Make<Map>("Map");
+		Make<AreaManager>("Areas");
+		Make<TheRoad>("Road");
+		Make<Path>("Path");
+		Make<FireBaseSettings>("FireBase");
+		Make<AchievementManager>("Achievements");
+		Make<CharacterPrefabs>("Characters", go => Child(go, "Default"));
+		Make<SoaringText>("SoaringText");
+		Make<UIMainInterface>("MainInterface");
+		Make<DeskShipController>("Desk");
+		Make<TouristSpawner>("Tourists", go => Set(go.GetComponent<TouristSpawner>(), "mobs", new[] { DataManager.entities["tourist"] }));
+		Make<Mimenia.SDK.Config.BundleManager>("Bundles", go => go.GetComponent<Mimenia.SDK.Config.BundleManager>().bundleList.Add(new Mimenia.SDK.Config.BundleManager.BundleDataSpecs { bundle = CurrentBundle.identifier, MarketAppID = CurrentBundle.identifier }));
+		Make<IAPFBWrapper>("Store");
+		Make<SpecialOffers>("Offers", go => JsonUtility.FromJsonOverwrite(DataManager.Raw["offers"].ToString(), go.GetComponent<SpecialOffers>()));
+		Make<UIActiveQuest>("ActiveQuests");
+		Make<GUIManager>("GUI", go =>
+		{
+			foreach (Type t in typeof(Train).Assembly.GetTypes().Where(t => typeof(WindowBase).IsAssignableFrom(t) && !t.IsAbstract).OrderBy(t => t.Name))
+			{
+				GameObject w = Child(go, t.Name);
+				w.SetActive(false);
+				Fill(w.AddComponent(t), 3);
+			}
+		});
+		Player = Make<Mimenia.SDK.Player>("Player", go =>
+		{
+			Fill(go.AddComponent<SocialManager>(), 2);
+			Fill(go.AddComponent<FriendReward>(), 2);
+			Fill(go.AddComponent<FBAuth>(), 2);
+		});
+	}
+
+	/// <summary>One frame of the given length (the engine's loop).</summary>
+	public static void Frame(float dt = 0.1f)
+	{
+		Host.Frame(dt);
+	}
+
+	public static void Frames(int count, float dt = 0.1f)
+	{
+		for (int i = 0; i < count; i++) Host.Frame(dt);
+	}
+
+	/// <summary>The view prefabs of the entity kinds (kept inactive, as prefabs are).</summary>
+	static void RegisterViews()
+	{
+		foreach (EntityData d in DataManager.entities.entries)
+		{
+			var go = new GameObject(d.name + "View");
+			go.SetActive(false);
+			switch (d.ClassName)
+			{
+				case "EntityTrain": Fill(go.AddComponent<Train>(), 3); break;
+				case "EntityPort": Fill(go.AddComponent<Steamship>(), 2); break;
+				case "EntityPortPlane": Fill(go.AddComponent<Airplane>(), 2); break;
+				case "EntityTourist": Fill(go.AddComponent<Unit>(), 2); Fill(go.AddComponent<UnitAppearance>(), 2); break;
+			}
+			d.ViewPrefab = go;
+		}
+	}
+
+	static GameObject Make<T>(string name, Action<GameObject> build = null) where T : Component
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		Fill(go.AddComponent<T>(), 3);
+		if (build != null) build(go);
+		go.SetActive(true);
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	/// <summary>
+	/// Gives each serialized engine-object field that is still empty what the prefab would hold: a child object
+	/// with that component, a child object, a blank sprite or texture, a path with two points.
+	/// </summary>
+	public static void Fill(Component c, int depth)
+	{
+		for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
+				object value = f.GetValue(c);
+				Type ft = f.FieldType;
+				if (ft == typeof(Sprite[]) && (value == null || ((Sprite[])value).Length == 0))
+					f.SetValue(c, Enumerable.Range(0, 8).Select(i => DataManager.GetSprite(f.Name + i)).ToArray());
+				if (value as UnityEngine.Object != null || !typeof(UnityEngine.Object).IsAssignableFrom(ft) || ft.IsAbstract) continue;
+				if (ft == typeof(Sprite)) f.SetValue(c, DataManager.GetSprite(f.Name));
+				else if (ft == typeof(Texture2D) || ft == typeof(Texture)) f.SetValue(c, new Texture2D(4, 4));
+				else if (ft == typeof(GameObject)) f.SetValue(c, Child(c.gameObject, f.Name));
+				else if (typeof(Component).IsAssignableFrom(ft) && depth > 0)
+				{
+					GameObject go = ft == typeof(Transform) ? Child(c.gameObject, f.Name) : null;
+					if (go != null) { f.SetValue(c, go.transform); continue; }
+					go = Child(c.gameObject, f.Name);
+					bool prefab = f.Name.EndsWith("Prefab") || f.Name.EndsWith("prefab");
+					if (prefab) go.SetActive(false);
+					Component made = go.AddComponent(ft);
+					Fill(made, depth - 1);
+					if (made is BezierPath) ((BezierPath)made).nodes.AddRange(new[] { c.transform.position + new Vector3(-20, 0, 0), c.transform.position });
+					if (made is UnityEngine.UI.Button) Child(go, "Label").AddComponent<UnityEngine.UI.Text>();
+					Type element;
+					if ((made is GUIList || made is PooledScrollPanel) && listElements.TryGetValue(f.Name, out element))
+					{
+						GameObject template = Child(go, "Template");
+						template.SetActive(false);
+						Fill(template.AddComponent(element), depth - 1);
+					}
+					f.SetValue(c, made);
+				}
+			}
+	}
+}

@@ -1,0 +1,44 @@
+using System;
+using Mimenia.SDK;
+using UnityEngine;
+
+/// <summary>
+/// A tappable object on the map: a tap collects it (in a friend's city only when ClickableForOtherPlayer): it raises
+/// OnCollectThis, frees its place in its area and group, puffs and goes.
+/// </summary>
+public class ClickerObject : ClickerObjectBase, IClickable
+{
+	public event Action OnCollectThis;
+
+	public bool ClickableForOtherPlayer;
+
+	ClickerManager.PrefabGroup group;
+	ClickerArea area;
+
+	public ClickerManager.ClickerObjectInfo Info { get; private set; }
+
+	public Bounds Zone { get; private set; }
+
+	public void Init(ClickerManager.PrefabGroup _group, ClickerManager.ClickerObjectInfo _info, ClickerArea _area, Bounds _zone)
+	{
+		group = _group;
+		Info = _info;
+		area = _area;
+		Zone = _zone;
+		gameObject.SetActive(true);
+	}
+
+	public void OnTap()
+	{
+		if (!enabled || (!ClickableForOtherPlayer && !Player.Active.IsCurrent()))
+			return;
+		if (OnCollectThis != null)
+			OnCollectThis();
+		if (area != null)
+			area.Deactivate(this);
+		if (group != null)
+			group.Usages--;
+		PlayPuff(transform.position, "Puff");
+		Destroy(gameObject);
+	}
+}

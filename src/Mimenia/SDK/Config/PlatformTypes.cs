@@ -1,0 +1,8 @@
+namespace Mimenia.SDK.Config
+{
+	public enum PlatformTypes
+	{
+		ANDROID,
+		AMAZON
+	}
+}

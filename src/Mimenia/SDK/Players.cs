@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using Mimenia.SDK.Entities;
+using UnityEngine;
+
+namespace Mimenia.SDK
+{
+	/// <summary>
+	/// Visiting friends' cities. Cities stands in for the game server: the city JSON of each user id
+	/// (the own city is put there on Save); ids not there come from the data key "cities", else the
+	/// starting city.
+	/// </summary>
+	public static class Players
+	{
+		public static readonly Dictionary<string, string> Cities = new Dictionary<string, string>();
+		internal static Player loading;
+
+		/// <summary>The city being loaded, else the active one.</summary>
+		public static Player ActiveOrLoading
+		{
+			get { return loading != null ? loading : Player.Active; }
+		}
+
+		/// <summary>
+		/// Loads the friend's city beside the own one (whose views are hidden) and makes it Active.
+		/// </summary>
+		public static Player LoadFriend(string _userId)
+		{
+			GoHome();
+			Player own = Player.Current;
+			string json;
+			JsonObject city = Cities.TryGetValue(_userId, out json) ? JsonObject.FromJson(json) : null;
+			if (city == null)
+			{
+				JsonObject shipped = DataManager.Raw.Get<JsonObject>("cities", null);
+				city = (shipped == null ? null : shipped.Get<JsonObject>(_userId, null)) ?? DataManager.Raw.Get("city", new JsonObject());
+			}
+			foreach (var s in own.GetComponentsInChildren<PlayerStored>(true)) s.OnDeactivated();
+			own.SetViewsActive(false);
+			Player friend = new GameObject("Player " + _userId).AddComponent<Player>();
+			friend.userId = _userId;
+			friend.LoadFrom(city, false);
+			Player.Active = friend;
+			Player.RaiseAfterLoaded(friend, false);
+			Player.RaiseActiveChanged(friend);
+			return friend;
+		}
+
+		/// <summary>
+		/// Leaves a friend's city: it is removed and the own city is shown and Active again.
+		/// </summary>
+		public static void GoHome()
+		{
+			Player friend = Player.Active, own = Player.Current;
+			if (friend == null || friend == own) return;
+			foreach (var e in friend.Entities.GetEntities().ToList()) e.Destroy(true);
+			Object.Destroy(friend.gameObject);
+			Player.Active = own;
+			own.SetViewsActive(true);
+			Player.RaiseAfterLoaded(own, false);
+			Player.RaiseActiveChanged(own);
+		}
+	}
+}

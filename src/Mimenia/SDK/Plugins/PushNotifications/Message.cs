@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+
+namespace Mimenia.SDK.Plugins.PushNotifications
+{
+	/// <summary>
+	/// Something that wants push messages scheduled (e.g. a ship's arrival).
+	/// </summary>
+	public interface ISender
+	{
+		Message[] PushMessage();
+	}
+
+	/// <summary>
+	/// A push message due at an absolute Clocks time, its text a language key.
+	/// </summary>
+	public class Message
+	{
+		public readonly string Id;
+		public readonly long Time;
+		public readonly string TextKey;
+
+		public Message(string _id, long _time, string _textKey)
+		{
+			Id = _id;
+			Time = _time;
+			TextKey = _textKey;
+		}
+
+		/// <summary>The messages of every ISender entity of the own city.</summary>
+		public static List<Message> CollectAll()
+		{
+			var r = new List<Message>();
+			if (Player.Current == null || Player.Current.Entities == null) return r;
+			foreach (var e in Player.Current.Entities.GetEntities())
+			{
+				var sender = e as ISender;
+				Message[] m = sender != null ? sender.PushMessage() : null;
+				if (m != null) r.AddRange(m);
+			}
+			return r;
+		}
+	}
+}

@@ -1,0 +1,58 @@
+using System;
+using UnityEngine;
+
+namespace Mimenia.SDK
+{
+	/// <summary>
+	/// A walking figure: Move walks it to a point frame by frame at Speed; on arrival IsMoving turns false and OnStop is
+	/// raised. Stop halts it where it stands without raising OnStop.
+	/// </summary>
+	public class Unit : MonoBehaviour
+	{
+		public float Speed = 1.5f;
+		public UnitAppearance appearance;
+		public string WalkState = "Walk";
+
+		public event Action<Unit> OnStop;
+
+		public bool IsMoving { get; private set; }
+
+		public Vector3 Destination { get; private set; }
+
+		void Awake()
+		{
+			if (appearance == null)
+				appearance = GetComponentInChildren<UnitAppearance>();
+		}
+
+		public void Move(Vector3 _target)
+		{
+			Destination = _target;
+			IsMoving = true;
+			if (appearance != null)
+				appearance.TriggerState(WalkState);
+		}
+
+		public void Stop()
+		{
+			IsMoving = false;
+		}
+
+		void Update()
+		{
+			if (!IsMoving)
+				return;
+			Vector3 d = Destination - transform.position;
+			float step = Speed * UnityEngine.Time.deltaTime;
+			if (d.magnitude > step)
+			{
+				transform.position += d.normalized * step;
+				return;
+			}
+			transform.position = Destination;
+			IsMoving = false;
+			if (OnStop != null)
+				OnStop(this);
+		}
+	}
+}
