@@ -96,7 +96,12 @@ public static class Scene
 			go.SetActive(false);
 			switch (d.ClassName)
 			{
-				case "EntityTrain": Fill(go.AddComponent<Train>(), 3); break;
+				case "EntityTrain":
+					var train = go.AddComponent<Train>();
+					Fill(train, 3);
+					train.reversePath.nodes.Reverse(); // leaves from the station
+					go.GetComponentInChildren<Carriage>(true).gameObject.AddComponent<BoxCollider>(); // the wagon's tap area
+					break;
 				case "EntityPort": Fill(go.AddComponent<Steamship>(), 2); break;
 				case "EntityPortPlane": Fill(go.AddComponent<Airplane>(), 2); break;
 				case "EntityTourist": Fill(go.AddComponent<Unit>(), 2); Fill(go.AddComponent<UnitAppearance>(), 2); break;

@@ -1,0 +1,148 @@
+using System.Linq;
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
+using Mimenia.SDK.Plugins;
+using Mimenia.SDK.Tools;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class RailwayTests
+{
+	static Player P { get { return Player.Current; } }
+	static EntityTrain T(int i) { return P.Entities.GetEntities<EntityTrain>()[i]; }
+	static T Child<T>(Component c, string name) where T : Component { return c.GetComponentsInChildren<T>(true).First(x => x.name == name); }
+	static void Click(Component w, string button) { Child<Button>(w, button).OnPointerClick(null); }
+	static void Tap(object o) { ((IClickable)o).OnTap(); }
+	static void Take(int id, int count) { P.Items.RemoveItems(new[] { new Item(id, count) }, null, StatisticTag.BUY); }
+
+	static void Start()
+	{
+		Scene.Build();
+		Player.Load();
+		Scene.Frames(5);
+	}
+
+	/// <summary>Completes every request of the bought trains, takes the rewards and lets them leave.</summary>
+	static void SendAll()
+	{
+		foreach (EntityTrain t in P.Entities.GetEntities<EntityTrain>().Where(t => t.IsBought))
+		{
+			foreach (var r in t.Requests) r.IsComplete = true;
+			t.TakeRewards();
+		}
+		Scene.Frames(250);
+	}
+
+	[Fact]
+	public void J04_FillTheTrain()
+	{
+		Start();
+		EntityTrain t = T(0);
+		var wagons = t.Train.Carriages;
+		Assert.Equal(new[] { "wheat x2", "corn x5" }, wagons.Select(w => w.GetComponentInChildren<BoatBubble>().Item.ToString()));
+
+		Tap(wagons[0]);
+		Assert.Equal(4, P.Items.ItemCount(10));
+		Assert.True(t.Requests[0].IsComplete);
+
+		Tap(wagons[1]); // 4 corn of 5: refused
+		Assert.Equal(4, P.Items.ItemCount(11));
+		Assert.False(t.Requests[1].IsComplete);
+		Tap(t.Train); // not all complete: no rewards
+		Assert.Equal(500, P.Items.Coins.Count);
+
+		P.Items.AddItem(11, 1, null, StatisticTag.QUEST, ProcessMethod.NoCheck, DisplayType.Normal);
+		Tap(wagons[1]); // friends were asked for it: the owner confirms
+		Click(GUIManager.Instance.GetWindow<UIConfirmAction>(), "okButton");
+		Assert.Equal(0, P.Items.ItemCount(11));
+		Assert.True(t.IsAllCompleted());
+
+		Tap(t.Train);
+		Assert.Equal(570, P.Items.Coins.Count);
+		long arrival = t.NextArriveTime;
+		Assert.InRange(arrival - Clocks.time, 299, 300);
+		Scene.Frames(250);
+		Assert.False(t.Train.available);
+		Assert.False(t.IsAllCompleted());
+
+		string dir = Application.persistentDataPath;
+		var asked = t.Requests.Select(r => r.Item.ToString()).ToArray();
+		P.Save();
+		Scene.Build(dir);
+		Player.Load();
+		Scene.Frames(5);
+		t = T(0);
+		Assert.Equal(arrival, t.NextArriveTime);
+		Assert.Equal(asked, t.Requests.Select(r => r.Item.ToString()));
+
+		Clocks.Offset += 300;
+		Scene.Frames(250);
+		Assert.True(t.Train.available);
+		Assert.Equal(asked, t.Train.Carriages.Select(w => w.GetComponentInChildren<BoatBubble>().Item.ToString()));
+		Assert.DoesNotContain(Debug.Logs, l => l.StartsWith("Error"));
+	}
+
+	[Fact]
+	public void J05_BuyATrain()
+	{
+		Start();
+		EntityTrain t = T(1);
+		t.GetData<ComponentMapObjectData>().OnObjectSelect();
+		var w = GUIManager.Instance.GetWindow<UIBuyTrain>();
+		Assert.True(w.IsOpened);
+		Assert.Equal("200", Child<Text>(w.GetComponentsInChildren<ItemPrefab>().Single(), "countText").text);
+		Click(w, "okButton");
+		Assert.Equal(300, P.Items.Coins.Count);
+		Assert.True(t.Train.unlocked);
+		Scene.Frames(250);
+		Assert.True(t.Train.available);
+		Assert.Equal(2, t.Train.Carriages.Count(c => c.GetComponentInChildren<BoatBubble>() != null));
+	}
+
+	[Fact]
+	public void J06_SpeedUpTrains()
+	{
+		Start();
+		T(1).Unlock();
+		Scene.Frames(250);
+		SendAll();
+		int price = GamePricing.SpeedUpPrice(T(0).NextArriveTime) + GamePricing.SpeedUpPrice(T(1).NextArriveTime);
+		var w = GUIManager.Instance.GetWindow<UISpeedUpTrain>();
+		w.Open(P.Entities.GetEntity<EntityRailway>());
+		Assert.Equal(price.ToString(), Child<Text>(w, "speedUpPriceText").text);
+		Assert.Matches("^(10:00|09:5)", Child<Text>(w, "timeText").text);
+		var rewards = T(0).Requests.Concat(T(1).Requests).SelectMany(r => r.Rewards).GroupBy(i => i.id).Select(g => g.Sum(i => i.Count).ToString());
+		Assert.Equal(rewards, w.GetComponentsInChildren<ClickableItemPrefab>().Select(i => Child<Text>(i, "countText").text));
+
+		Click(w, "couseNowButton");
+		Assert.Equal(20 - GamePricing.SpeedUpPrice(Clocks.time + 600), P.Items.Gems.Count);
+		Assert.False(w.IsOpened);
+		Scene.Frames(450); // gems bring them back at speedUpSpeed
+		Assert.True(T(0).Train.available && T(1).Train.available);
+	}
+
+	[Fact]
+	public void RailwayPaymentsRefusedWithoutCoinsOrGems()
+	{
+		Start();
+		Take(1, 450);
+		T(1).GetData<ComponentMapObjectData>().OnObjectSelect();
+		Click(GUIManager.Instance.GetWindow<UIBuyTrain>(), "okButton");
+		Assert.False(T(1).Train.unlocked);
+		Assert.Equal(50, P.Items.Coins.Count);
+		Assert.True(GUIManager.Instance.GetWindow<UIBank>().IsOpened);
+		GUIManager.Instance.GetWindow<UIBank>().Close();
+
+		SendAll();
+		Take(2, 20);
+		long arrival = T(0).NextArriveTime;
+		var w = GUIManager.Instance.GetWindow<UISpeedUpTrain>();
+		w.Open(P.Entities.GetEntity<EntityRailway>());
+		Click(w, "couseNowButton");
+		Assert.Equal(arrival, T(0).NextArriveTime);
+		Assert.True(GUIManager.Instance.GetWindow<UIBank>().IsOpened);
+	}
+}
