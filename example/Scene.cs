@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Mimenia.SDK;
+using Mimenia.SDK.Config;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.IAP;
@@ -55,10 +56,15 @@ public static class Scene
 		Make<UIMainInterface>("MainInterface");
 		Make<DeskShipController>("Desk");
 		Make<TouristSpawner>("Tourists", go => Set(go.GetComponent<TouristSpawner>(), "mobs", new[] { DataManager.entities["tourist"] }));
-		Make<Mimenia.SDK.Config.BundleManager>("Bundles", go => go.GetComponent<Mimenia.SDK.Config.BundleManager>().bundleList.Add(new Mimenia.SDK.Config.BundleManager.BundleDataSpecs { bundle = CurrentBundle.identifier, MarketAppID = CurrentBundle.identifier }));
+		// The bundle's settings for Google Play and for Amazon.
+		Make<BundleManager>("Bundles", go => go.GetComponent<BundleManager>().bundleList.AddRange(new[] {
+			new BundleManager.BundleDataSpecs { bundle = CurrentBundle.identifier, MarketAppID = CurrentBundle.identifier, ForumLink = "https://facebook.com/citygame",
+				PostImage = "https://game.example/post.png", FBAppLink = "https://apps.facebook.com/citygame", Email = "support@game.example" },
+			new BundleManager.BundleDataSpecs { bundle = CurrentBundle.identifier, platform = PlatformTypes.AMAZON, MarketAppID = CurrentBundle.identifier, Email = "amazon@game.example" } }));
 		Make<IAPFBWrapper>("Store");
 		Make<SpecialOffers>("Offers", go => JsonUtility.FromJsonOverwrite(DataManager.Raw["offers"].ToString(), go.GetComponent<SpecialOffers>()));
 		Make<UIActiveQuest>("ActiveQuests");
+		Make<BannerButton>("Banner");
 		Make<GUIManager>("GUI", go =>
 		{
 			foreach (Type t in typeof(Train).Assembly.GetTypes().Where(t => typeof(WindowBase).IsAssignableFrom(t) && !t.IsAbstract).OrderBy(t => t.Name))

@@ -201,7 +201,7 @@ namespace Mimenia.SDK.IAP
 
 					}
 
-					if (Offer != null && timeout > 0 && Offer.Cooldown - Clocks.time < timeout)
+					if (Offer != null && timeout > 0 && Offer.Cooldown + Clocks.time < timeout)
 					{
 						Offer = null;
 						continue;
