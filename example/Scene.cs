@@ -155,7 +155,7 @@ public static class Scene
 					Component made = go.AddComponent(ft);
 					Fill(made, depth - 1);
 					if (made is BezierPath) ((BezierPath)made).nodes.AddRange(new[] { c.transform.position + new Vector3(-20, 0, 0), c.transform.position });
-					if (made is UnityEngine.UI.Button) Child(go, "Label").AddComponent<UnityEngine.UI.Text>();
+					if (made is UnityEngine.UI.Button) { Child(go, "Label").AddComponent<UnityEngine.UI.Text>(); go.AddComponent<UnityEngine.UI.Image>(); }
 					Type element;
 					if ((made is GUIList || made is PooledScrollPanel) && listElements.TryGetValue(f.Name, out element))
 					{
