@@ -67,6 +67,21 @@ public static class Scene
 				w.SetActive(false);
 				Fill(w.AddComponent(t), 3);
 			}
+			// The training animations (in the enum's order): sowing shows a score and a countdown, harvesting
+			// ends with an animation event; the Facebook quests window holds three stages.
+			var training = go.GetComponentInChildren<UITraningAnimation>(true);
+			var anims = Enum.GetValues(typeof(TraningAnimationEnum)).Cast<TraningAnimationEnum>().Select(st =>
+				new UITraningAnimation.TraningAnimation { State = st, Animator = Child(training.gameObject, st.ToString()).AddComponent<Animator>() }).ToArray();
+			Set(training, "animatorList", anims);
+			Fill(anims[0].Animator.gameObject.AddComponent<TextAnimation>(), 1);
+			Fill(anims[0].Animator.gameObject.AddComponent<TimerInAnimation>(), 1);
+			anims[1].Animator.gameObject.AddComponent<AnimationEventPasser>();
+			for (int i = 1; i <= 3; i++)
+			{
+				var stage = Child(go.GetComponentInChildren<UISuperFriendly>(true).gameObject, "Stage" + i).AddComponent<UISuperFriendlyButton>();
+				stage.FBType = i;
+				Fill(stage, 1);
+			}
 		});
 		Player = Make<Mimenia.SDK.Player>("Player", go =>
 		{
@@ -141,6 +156,9 @@ public static class Scene
 				Type ft = f.FieldType;
 				if (ft == typeof(Sprite[]) && (value == null || ((Sprite[])value).Length == 0))
 					f.SetValue(c, Enumerable.Range(0, 8).Select(i => DataManager.GetSprite(f.Name + i)).ToArray());
+				if (value is Component[] && depth > 0)
+					for (int i = 0; i < ((Component[])value).Length; i++)
+						if (((Component[])value)[i] == null) ((Component[])value)[i] = Child(c.gameObject, f.Name + i).AddComponent(ft.GetElementType());
 				if (value as UnityEngine.Object != null || !typeof(UnityEngine.Object).IsAssignableFrom(ft) || ft.IsAbstract) continue;
 				if (ft == typeof(Sprite)) f.SetValue(c, DataManager.GetSprite(f.Name));
 				else if (ft == typeof(Texture2D) || ft == typeof(Texture)) f.SetValue(c, new Texture2D(4, 4));

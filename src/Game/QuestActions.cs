@@ -31,8 +31,9 @@ public class QuestActions : Tutorial
 		{
 			logic = _logic;
 			Text = _text;
-			IsComplete = _complete;
-			Progress = _complete ? 1 : 0;
+			// A step already done (e.g. a finished quest loaded from a save) counts whatever the logic reports.
+			IsComplete = _complete || _logic.IsComplete;
+			Progress = IsComplete ? 1 : 0;
 			MaxProgress = 1;
 		}
 

@@ -288,9 +288,12 @@ namespace Mimenia.SDK
 			return festivalEnd > 0;
 		}
 
+		/// <summary>
+		/// Ends the festival on time; a manager shut down (its city loaded again) stops watching.
+		/// </summary>
 		private IEnumerator WatchFestival()
 		{
-			while (IsFestivalActive())
+			while (running && IsFestivalActive())
 				yield return null;
 		}
 

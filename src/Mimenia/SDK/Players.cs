@@ -52,7 +52,13 @@ namespace Mimenia.SDK
 		{
 			Player friend = Player.Active, own = Player.Current;
 			if (friend == null || friend == own) return;
-			foreach (var e in friend.Entities.GetEntities().ToList()) e.Destroy(true);
+			// The views go at once, so none of them hears the own city's load.
+			foreach (var e in friend.Entities.GetEntities().ToList())
+			{
+				GameObject view = e.ViewGameObject;
+				e.Destroy(true);
+				if (view) Object.DestroyImmediate(view);
+			}
 			Object.Destroy(friend.gameObject);
 			Player.Active = own;
 			own.SetViewsActive(true);

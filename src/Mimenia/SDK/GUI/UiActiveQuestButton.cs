@@ -5,7 +5,8 @@ namespace Mimenia.SDK.GUI
 {
 	/// <summary>
 	/// One current quest in the side list: the giver's picture and a mark while new; a click opens
-	/// the quest window. It leaves the list when its quest completes.
+	/// the quest window (where a finished quest's reward is taken). It leaves the list once its quest
+	/// is rewarded or dropped.
 	/// </summary>
 	public class UiActiveQuestButton : GUIItem
 	{
@@ -26,7 +27,6 @@ namespace Mimenia.SDK.GUI
 			icon.sprite = _order.OwnerQuest.GiverImage;
 			newMark.SetActive(_isNew);
 			button.onClick.AddListener(OnClick);
-			CBQuestManager.OnQuestComplete += OnQuestComplete;
 		}
 
 		private void OnClick()
@@ -36,15 +36,14 @@ namespace Mimenia.SDK.GUI
 			QuestsInterface.Show(QuestActionsOrder);
 		}
 
-		private void OnQuestComplete(QuestActionsOrder _order)
+		void Update()
 		{
-			if (_order == QuestActionsOrder)
+			if (QuestActionsOrder != null && QuestActionsOrder.Active == null)
 				DisableObject();
 		}
 
 		public void DisableObject()
 		{
-			CBQuestManager.OnQuestComplete -= OnQuestComplete;
 			button.onClick.RemoveAllListeners();
 			QuestActionsOrder = null;
 			gameObject.SetActive(false);
