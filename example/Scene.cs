@@ -39,6 +39,9 @@ public static class Scene
 		Facebook.Unity.FacebookStandIn.Reset();
 		Application.persistentDataPath = dataPath ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "city-" + Guid.NewGuid().ToString("N"));
 		Mimenia.SDK.Player.Current = Mimenia.SDK.Player.Active = null;
+		SocialManager.friends.Clear();
+		SocialManager.player = null;
+		foreach (string f in new[] { "reference", "token" }) typeof(FBAuth).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		DataManager.Load(true);
 		RegisterViews();
 
@@ -55,7 +58,8 @@ public static class Scene
 		Make<UIMainInterface>("MainInterface");
 		Make<DeskShipController>("Desk");
 		Make<TouristSpawner>("Tourists", go => Set(go.GetComponent<TouristSpawner>(), "mobs", new[] { DataManager.entities["tourist"] }));
-		Make<Mimenia.SDK.Config.BundleManager>("Bundles", go => go.GetComponent<Mimenia.SDK.Config.BundleManager>().bundleList.Add(new Mimenia.SDK.Config.BundleManager.BundleDataSpecs { bundle = CurrentBundle.identifier, MarketAppID = CurrentBundle.identifier }));
+		Make<Mimenia.SDK.Config.BundleManager>("Bundles", go => go.GetComponent<Mimenia.SDK.Config.BundleManager>().bundleList.Add(new Mimenia.SDK.Config.BundleManager.BundleDataSpecs { bundle = CurrentBundle.identifier, MarketAppID = CurrentBundle.identifier,
+			ForumLink = "https://facebook.com/citygame", PostImage = "https://game.example/post.png", FBAppLink = "https://apps.facebook.com/citygame" }));
 		Make<IAPFBWrapper>("Store");
 		Make<SpecialOffers>("Offers", go => JsonUtility.FromJsonOverwrite(DataManager.Raw["offers"].ToString(), go.GetComponent<SpecialOffers>()));
 		Make<UIActiveQuest>("ActiveQuests");
@@ -71,9 +75,22 @@ public static class Scene
 		Player = Make<Mimenia.SDK.Player>("Player", go =>
 		{
 			Fill(go.AddComponent<SocialManager>(), 2);
-			Fill(go.AddComponent<FriendReward>(), 2);
+			var reward = go.AddComponent<FriendReward>();
+			Fill(reward, 2);
+			JsonUtility.FromJsonOverwrite(DataManager.Raw["friendReward"].ToString(), reward);
+			Fill(((ClickerObject)Get(reward, "giftPrefab")).gameObject.AddComponent<FriendIcon>(), 2);
+			// Its prefabs are active under an inactive holder, as assets are: their copies come out active.
+			GameObject assets = Child(go, "Prefabs");
+			assets.SetActive(false);
+			foreach (Component prefab in new[] { (Component)Get(reward, "giftPrefab"), reward.Prefab })
+			{
+				prefab.transform.SetParent(assets.transform, false);
+				prefab.gameObject.SetActive(true);
+			}
 			Fill(go.AddComponent<FBAuth>(), 2);
 		});
+		// The scene's first frame (Start of its objects), before the game loads the player.
+		Frame(0);
 	}
 
 	/// <summary>One frame of the given length (the engine's loop).</summary>
@@ -120,6 +137,11 @@ public static class Scene
 		var go = new GameObject(name);
 		go.transform.SetParent(parent.transform, false);
 		return go;
+	}
+
+	static object Get(object target, string field)
+	{
+		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 	}
 
 	static void Set(object target, string field, object value)

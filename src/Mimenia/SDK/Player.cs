@@ -189,10 +189,22 @@ namespace Mimenia.SDK
 			}
 		}
 
+		/// <summary>
+		/// Makes the views of the city's entities, or removes them at once (one city is shown at a time; a
+		/// hidden view would still hear the other city's events).
+		/// </summary>
 		internal void SetViewsActive(bool _active)
 		{
 			foreach (var e in Entities.GetEntities())
-				if (e.ViewGameObject != null) e.ViewGameObject.SetActive(_active);
+			{
+				GameObject view = e.ViewGameObject;
+				if (_active && !view) e.CreateView();
+				else if (!_active && view)
+				{
+					e.ViewObjectDestroy();
+					DestroyImmediate(view);
+				}
+			}
 		}
 
 		internal static void RaiseAfterLoaded(Player p, bool _isFirst)

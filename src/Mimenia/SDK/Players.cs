@@ -21,7 +21,7 @@ namespace Mimenia.SDK
 		}
 
 		/// <summary>
-		/// Loads the friend's city beside the own one (whose views are hidden) and makes it Active.
+		/// Loads the friend's city beside the own one (whose views are removed) and makes it Active.
 		/// </summary>
 		public static Player LoadFriend(string _userId)
 		{
@@ -46,13 +46,19 @@ namespace Mimenia.SDK
 		}
 
 		/// <summary>
-		/// Leaves a friend's city: it is removed and the own city is shown and Active again.
+		/// Leaves a friend's city: it is removed and the own city's views are made again; it is Active again.
 		/// </summary>
 		public static void GoHome()
 		{
 			Player friend = Player.Active, own = Player.Current;
 			if (friend == null || friend == own) return;
-			foreach (var e in friend.Entities.GetEntities().ToList()) e.Destroy(true);
+			// The views go at once, so none of them hears the own city's load.
+			foreach (var e in friend.Entities.GetEntities().ToList())
+			{
+				GameObject view = e.ViewGameObject;
+				e.Destroy(true);
+				if (view) Object.DestroyImmediate(view);
+			}
 			Object.Destroy(friend.gameObject);
 			Player.Active = own;
 			own.SetViewsActive(true);

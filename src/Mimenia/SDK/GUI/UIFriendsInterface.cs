@@ -37,6 +37,11 @@ namespace Mimenia.SDK.GUI
 			SocialManager.OnFriendsLoaded -= OnFriendsLoaded;
 		}
 
+		void OnDestroy()
+		{
+			SocialManager.OnFriendsLoaded -= OnFriendsLoaded;
+		}
+
 		private void OnFriendsLoaded(System.Collections.Generic.List<SocialManager.SocialData> _friends)
 		{
 			Refresh();

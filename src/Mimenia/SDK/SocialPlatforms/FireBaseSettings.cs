@@ -103,7 +103,8 @@ namespace Mimenia.SDK.SocialPlatforms
 
 		/// <summary>
 		/// On the bot's city the wagon's request becomes one the bot asks help for; at home the bot answers
-		/// the wagon's offline help request.
+		/// the wagon's offline help request when the wagon is next set up, and the wagons look again at their
+		/// help. Helps whose request is gone are forgotten.
 		/// </summary>
 		public void CreateBotTrainGift(Carriage _carriage)
 		{
@@ -114,8 +115,12 @@ namespace Mimenia.SDK.SocialPlatforms
 				return;
 			}
 			string id = _carriage.GetID();
+			HelpedCarriageIDs.RemoveAll(h => !OfflineRequests.Contains(h));
 			if (Player.Active.IsCurrent() && OfflineRequests.Contains(id) && !HelpedCarriageIDs.Contains(id))
+			{
 				HelpedCarriageIDs.Add(id);
+				SocialManager.SocialData.ForceRefreshGifts();
+			}
 		}
 
 		/// <summary>
