@@ -21,7 +21,7 @@ namespace Mimenia.SDK
 		}
 
 		/// <summary>
-		/// Loads the friend's city beside the own one (whose views are hidden) and makes it Active.
+		/// Loads the friend's city beside the own one (whose views are removed) and makes it Active.
 		/// </summary>
 		public static Player LoadFriend(string _userId)
 		{
@@ -46,7 +46,7 @@ namespace Mimenia.SDK
 		}
 
 		/// <summary>
-		/// Leaves a friend's city: it is removed and the own city is shown and Active again.
+		/// Leaves a friend's city: it is removed and the own city's views are made again; it is Active again.
 		/// </summary>
 		public static void GoHome()
 		{
