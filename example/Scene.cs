@@ -27,6 +27,8 @@ public static class Scene
 	};
 
 	public static GameObject Player;
+	// Holds the prefab assets: active themselves (as their copies are), outside the running scene.
+	static GameObject assets;
 
 	/// <summary>
 	/// Clears the engine, the server and the game's statics, then builds the scene (active objects awake, as a
@@ -40,6 +42,8 @@ public static class Scene
 		Application.persistentDataPath = dataPath ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "city-" + Guid.NewGuid().ToString("N"));
 		Mimenia.SDK.Player.Current = Mimenia.SDK.Player.Active = null;
 		DataManager.Load(true);
+		assets = new GameObject("Assets");
+		assets.SetActive(false);
 		RegisterViews();
 
 		Make<Time>("Time");
@@ -54,7 +58,7 @@ public static class Scene
 		Make<SoaringText>("SoaringText");
 		Make<UIMainInterface>("MainInterface");
 		Make<DeskShipController>("Desk");
-		Make<TouristSpawner>("Tourists", go => Set(go.GetComponent<TouristSpawner>(), "mobs", new[] { DataManager.entities["tourist"] }));
+		Make<TouristSpawner>("Tourists", go => Set(go.GetComponent<TouristSpawner>(), "mobs", Enumerable.Repeat(DataManager.entities["tourist"], 3).ToArray()));
 		Make<Mimenia.SDK.Config.BundleManager>("Bundles", go => go.GetComponent<Mimenia.SDK.Config.BundleManager>().bundleList.Add(new Mimenia.SDK.Config.BundleManager.BundleDataSpecs { bundle = CurrentBundle.identifier, MarketAppID = CurrentBundle.identifier }));
 		Make<IAPFBWrapper>("Store");
 		Make<SpecialOffers>("Offers", go => JsonUtility.FromJsonOverwrite(DataManager.Raw["offers"].ToString(), go.GetComponent<SpecialOffers>()));
@@ -67,6 +71,7 @@ public static class Scene
 				w.SetActive(false);
 				Fill(w.AddComponent(t), 3);
 			}
+			Set(go.GetComponentInChildren<UITouristsTimerWindow>(true), "speedUpPrice", new Mimenia.SDK.Items.Item(Mimenia.SDK.Items.PlayerItems.GemsId, 5));
 		});
 		Player = Make<Mimenia.SDK.Player>("Player", go =>
 		{
@@ -97,9 +102,17 @@ public static class Scene
 			switch (d.ClassName)
 			{
 				case "EntityTrain": Fill(go.AddComponent<Train>(), 3); break;
-				case "EntityPort": Fill(go.AddComponent<Steamship>(), 2); break;
-				case "EntityPortPlane": Fill(go.AddComponent<Airplane>(), 2); break;
-				case "EntityTourist": Fill(go.AddComponent<Unit>(), 2); Fill(go.AddComponent<UnitAppearance>(), 2); break;
+				case "EntityPort": Fill(Child(go, "Ship").AddComponent<Steamship>(), 2); break;
+				case "EntityPortPlane":
+					var plane = Child(go, "Plane").AddComponent<Airplane>();
+					Fill(plane, 2);
+					plane.RewardPrefab.transform.SetParent(assets.transform, false);
+					plane.RewardPrefab.gameObject.SetActive(true);
+					break;
+				case "EntityTourist":
+					go.AddComponent<Unit>().appearance = go.AddComponent<UnitAppearance>();
+					go.GetComponent<UnitAppearance>().IdleAnimationStates.Add(new UnitAppearance.IdleState { Value = "Idle" });
+					break;
 			}
 			d.ViewPrefab = go;
 		}

@@ -50,7 +50,7 @@ public class UITouristsTimerWindow : Mimenia.SDK.GUI.WindowBase
 
 	private IEnumerator UpdateTimer()
 	{
-		// Waits only inside the two branches; with neither time set this loop never yields.
+		// With neither time set (the plane landing after a speed-up) it waits a frame.
 		while (this.enabled)
 		{
 			if (entityPortPlane.ArriveTime > 0)
@@ -66,7 +66,8 @@ public class UITouristsTimerWindow : Mimenia.SDK.GUI.WindowBase
 				if (entityPortPlane.SecondsTillDeparture <= 0) Close();
 				yield return new WaitForSeconds(1f);
 			}
-
+			else
+				yield return null;
 		}
 	}
 

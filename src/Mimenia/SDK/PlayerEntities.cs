@@ -108,10 +108,8 @@ namespace Mimenia.SDK
 				}
 				JsonObject p = o.Get<JsonObject>("p", new JsonObject());
 				var pos = new Vector3(p.Get("x", 0f), p.Get("y", 0f), p.Get("z", 0f));
-				EntityBase e = EntityBase.Create(data, pos, _contextPlayerEntity: this);
+				EntityBase e = EntityBase.Create(data, pos, this, o.Get<JsonObject>("d", null));
 				if (o.ContainsKey("i")) e.ID = o.Get("i", e.ID);
-				JsonObject d = o.Get<JsonObject>("d", null);
-				if (d != null) e.Deserialize(d);
 				if (_toStorage) AddEntityInStorage(e);
 			}
 		}

@@ -72,7 +72,8 @@ namespace Mimenia.SDK.Entities
 			return !ReferenceEquals(_entity, null) && !_entity.destroyed;
 		}
 
-		public static EntityBase Create(EntityData _data, Vector3 _position, PlayerEntities _contextPlayerEntity)
+		/// <summary>A loaded entity gets its saved state (_saved) before its view is made.</summary>
+		public static EntityBase Create(EntityData _data, Vector3 _position, PlayerEntities _contextPlayerEntity, JsonObject _saved = null)
 		{
 			Type t = FindType(string.IsNullOrEmpty(_data.ClassName) ? "EntityBase" : _data.ClassName);
 			var e = (EntityBase)Activator.CreateInstance(t);
@@ -90,6 +91,7 @@ namespace Mimenia.SDK.Entities
 			if (_data.JobQueue != null) e.data.Add(new ComponentJobQueueData(e, _data.JobQueue));
 			_contextPlayerEntity.Add(e);
 			e.Init();
+			if (_saved != null) e.Deserialize(_saved);
 			e.CreateView();
 			if (e.Player != null && e.Player.Loaded) EntityBuilder.RaiseBuilt(e);
 			return e;
