@@ -28,6 +28,8 @@ public static class Scene
 	};
 
 	public static GameObject Player;
+	// Holds the prefab assets: active themselves (as their copies are), outside the running scene.
+	static GameObject assets;
 
 	/// <summary>
 	/// Clears the engine, the server and the game's statics, then builds the scene (active objects awake, as a
@@ -44,6 +46,8 @@ public static class Scene
 		SocialManager.player = null;
 		foreach (string f in new[] { "reference", "token" }) typeof(FBAuth).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		DataManager.Load(true);
+		assets = new GameObject("Assets");
+		assets.SetActive(false);
 		RegisterViews();
 
 		Make<Time>("Time");
@@ -58,7 +62,7 @@ public static class Scene
 		Make<SoaringText>("SoaringText");
 		Make<UIMainInterface>("MainInterface");
 		Make<DeskShipController>("Desk");
-		Make<TouristSpawner>("Tourists", go => Set(go.GetComponent<TouristSpawner>(), "mobs", new[] { DataManager.entities["tourist"] }));
+		Make<TouristSpawner>("Tourists", go => Set(go.GetComponent<TouristSpawner>(), "mobs", Enumerable.Repeat(DataManager.entities["tourist"], 3).ToArray()));
 		// The bundle's settings for Google Play and for Amazon.
 		Make<BundleManager>("Bundles", go => go.GetComponent<BundleManager>().bundleList.AddRange(new[] {
 			new BundleManager.BundleDataSpecs { bundle = CurrentBundle.identifier, MarketAppID = CurrentBundle.identifier, ForumLink = "https://facebook.com/citygame",
@@ -91,6 +95,7 @@ public static class Scene
 				stage.FBType = i;
 				Fill(stage, 1);
 			}
+			Set(go.GetComponentInChildren<UITouristsTimerWindow>(true), "speedUpPrice", new Mimenia.SDK.Items.Item(Mimenia.SDK.Items.PlayerItems.GemsId, 5));
 		});
 		Player = Make<Mimenia.SDK.Player>("Player", go =>
 		{
@@ -99,9 +104,6 @@ public static class Scene
 			Fill(reward, 2);
 			JsonUtility.FromJsonOverwrite(DataManager.Raw["friendReward"].ToString(), reward);
 			Fill(((ClickerObject)Get(reward, "giftPrefab")).gameObject.AddComponent<FriendIcon>(), 2);
-			// Its prefabs are active under an inactive holder, as assets are: their copies come out active.
-			GameObject assets = Child(go, "Prefabs");
-			assets.SetActive(false);
 			foreach (Component prefab in new[] { (Component)Get(reward, "giftPrefab"), reward.Prefab })
 			{
 				prefab.transform.SetParent(assets.transform, false);
@@ -139,9 +141,17 @@ public static class Scene
 					train.reversePath.nodes.Reverse(); // leaves from the station
 					go.GetComponentInChildren<Carriage>(true).gameObject.AddComponent<BoxCollider>(); // the wagon's tap area
 					break;
-				case "EntityPort": Fill(go.AddComponent<Steamship>(), 2); break;
-				case "EntityPortPlane": Fill(go.AddComponent<Airplane>(), 2); break;
-				case "EntityTourist": Fill(go.AddComponent<Unit>(), 2); Fill(go.AddComponent<UnitAppearance>(), 2); break;
+				case "EntityPort": Fill(Child(go, "Ship").AddComponent<Steamship>(), 2); break;
+				case "EntityPortPlane":
+					var plane = Child(go, "Plane").AddComponent<Airplane>();
+					Fill(plane, 2);
+					plane.RewardPrefab.transform.SetParent(assets.transform, false);
+					plane.RewardPrefab.gameObject.SetActive(true);
+					break;
+				case "EntityTourist":
+					go.AddComponent<Unit>().appearance = go.AddComponent<UnitAppearance>();
+					go.GetComponent<UnitAppearance>().IdleAnimationStates.Add(new UnitAppearance.IdleState { Value = "Idle" });
+					break;
 			}
 			d.ViewPrefab = go;
 		}
