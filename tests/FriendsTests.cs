@@ -184,7 +184,7 @@ public class FriendsTests
 		FirebaseMessaging.RaiseTokenReceived("device1");
 		Wait(() => "device1".Equals(Value("users/u1/tokens")));
 		FirebaseMessaging.RaiseMessageReceived("Your friend helped you");
-		Assert.Equal("Your friend helped you", SoaringText.instance.LastText);
+		Assert.Equal("Your friend helped you", SoaringText.instance.GetComponentInChildren<Text>(true).text);
 
 		// A lost record is written again when the device token comes.
 		Db("users/u1").RemoveValueAsync();

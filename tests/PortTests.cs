@@ -115,7 +115,7 @@ public class PortTests
 
 		port.Level = 9;
 		Tap(port);
-		Assert.Equal("Level 9 needed", SoaringText.instance.LastText);
+		Assert.Equal("Level 9 needed", SoaringText.instance.GetComponentInChildren<Text>(true).text);
 	}
 
 	/// <summary>The starting city saved with the hydroplane unlocked, and loaded again.</summary>

@@ -82,7 +82,7 @@ public class QuestTests
 		Assert.False(billboard.IsDefaultName);
 		Assert.False(W<BillboardInterface>().IsOpened);
 		Assert.Equal(before + 1, Statistics.Counts["city_renamed"]);
-		Assert.True(P.Quests.IsComplete(DataManager.quests.Get("NameCity")));
+		Assert.True(P.Quests.IsComplete(DataManager.quests.Find("NameCity") as QuestData));
 	}
 
 	[Fact]
@@ -97,7 +97,7 @@ public class QuestTests
 		var garbage = Q("ClearGarbage");
 		Assert.Equal(4, garbage.Active.GetObjectives().Single().MaxProgress);
 		garbage.Active.GetObjectives().Single().Show();
-		Assert.Contains(GameCamera.instance.Shown, P.Entities.GetEntities<EntityGarbage>().Select(g => g.ViewGameObject));
+		Assert.Contains(P.Entities.GetEntities<EntityGarbage>(), g => g.ViewObjectTransform.position + GameCamera.instance.ViewOffset == GameCamera.instance.transform.position);
 		P.Entities.GetEntity<EntityGarbage>().GetData<ComponentMapObjectData>().OnObjectSelect();
 		Assert.Equal(6, P.Entities.GetEntities<EntityGarbage>().Count);
 		Assert.Equal(490, P.Items.ItemCount(1));
@@ -105,7 +105,7 @@ public class QuestTests
 		Assert.Equal(1, Q("ClearGarbage").Active.GetObjectives().Single().Progress);
 		foreach (var g in P.Entities.GetEntities<EntityGarbage>().Take(3))
 			g.Remove();
-		Assert.True(P.Quests.IsComplete(DataManager.quests.Get("ClearGarbage")));
+		Assert.True(P.Quests.IsComplete(DataManager.quests.Find("ClearGarbage") as QuestData));
 		Assert.True(Q("ClearGarbage").IsFinished);
 
 		// NameCity done and level 2 start the population quest: from 0 to at least 10 citizens.
@@ -114,7 +114,7 @@ public class QuestTests
 		var pop = Q("IncreasePopulation");
 		Assert.Equal(10, pop.Active.GetObjectives().Single().MaxProgress);
 		pop.Active.GetObjectives().Single().Show();
-		Assert.Equal(EntityCategory.CityDecoration, W<ShopWindow>().Category);
+		Assert.Equal(EntityCategory.CityDecoration.ToString().Localize(), F<Text>(W<ShopWindow>(), "titleText").text);
 		P.Population.Value = 9;
 		Assert.False(pop.IsFinished);
 		P.Population.Value = 10;
@@ -135,7 +135,7 @@ public class QuestTests
 		Assert.Equal("Name your city", F<Text>(line, "itemDescription").text);
 		Assert.Equal("0/1", F<Text>(line, "itemProgress").text);
 		var rewards = F<GUIList>(w, "rewardsItem");
-		Assert.Equal("1:100 3:10", string.Join(" ", Enumerable.Range(0, rewards.count).Select(i => (ItemPrefab)rewards[i]).Select(r => r.Id + ":" + r.Count)));
+		Assert.Equal("1:100 3:10", string.Join(" ", Enumerable.Range(0, rewards.count).Select(i => (ItemPrefab)rewards[i]).Select(r => r.Id + ":" + F<Text>(r, "countText").text)));
 		Assert.True(w.mobParent.transform.GetChild(0).gameObject.activeSelf);
 		Assert.Equal("Default", w.mobParent.transform.GetChild(0).name);
 
@@ -206,7 +206,7 @@ public class QuestTests
 		Start();
 		var ship = (TaskData)DataManager.tasks.Find("ship");
 		P.CitizenQuests.GenerateQuestMulti(ship, 2);
-		var fest = DataManager.quests.Get("Festival");
+		var fest = DataManager.quests.Find("Festival") as QuestData;
 		var t = Run(new QuestActionsArrowsEnable(), new TutorialActionResetPremades { Data = ship }, new QuestActionQuestWindow(),
 			new TutorialActionFestivalStart(), new TutorialConditionFestivalStart { ExecuteIfAlreadyStarted = true },
 			new TutorialConditionQuestComplete { Quest = fest }, new TutorialConditionFestivalEnd());
@@ -330,7 +330,7 @@ public class QuestTests
 	{
 		Start();
 		Assert.False(WindowBase.Open<UIAchievementInterface>().IsOpened);
-		Assert.Equal(Language.Get("need_level", 3), SoaringText.instance.LastText);
+		Assert.Equal(Language.Get("need_level", 3), SoaringText.instance.GetComponentInChildren<Text>(true).text);
 		P.level = 3;
 		P.Items.AddItem(10, 8, null, StatisticTag.HARVEST, ProcessMethod.NoCheck, DisplayType.Normal);
 		P.Items.AddItem(11, 20, null, StatisticTag.CRAFT_WAGOON, ProcessMethod.NoCheck, DisplayType.Normal);

@@ -17,6 +17,12 @@ public class RailwayTests
 	static void Click(Component w, string button) { Child<Button>(w, button).OnPointerClick(null); }
 	static void Tap(object o) { ((IClickable)o).OnTap(); }
 	static void Take(int id, int count) { P.Items.RemoveItems(new[] { new Item(id, count) }, null, StatisticTag.BUY); }
+	/// <summary>The goods a wagon's bubble asks: its icon and the count after the owned ones.</summary>
+	static string Asked(Carriage w)
+	{
+		var b = w.GetComponentInChildren<BoatBubble>();
+		return b.GetComponentInChildren<Image>(true).sprite.name + " x" + b.GetComponentInChildren<Text>(true).text.Split('/').Last();
+	}
 
 	static void Start()
 	{
@@ -42,7 +48,7 @@ public class RailwayTests
 		Start();
 		EntityTrain t = T(0);
 		var wagons = t.Train.Carriages;
-		Assert.Equal(new[] { "wheat x2", "corn x5" }, wagons.Select(w => w.GetComponentInChildren<BoatBubble>().Item.ToString()));
+		Assert.Equal(new[] { "wheat x2", "corn x5" }, wagons.Select(Asked));
 
 		Tap(wagons[0]);
 		Assert.Equal(4, P.Items.ItemCount(10));
@@ -81,7 +87,7 @@ public class RailwayTests
 		Clocks.Offset += 300;
 		Scene.Frames(250);
 		Assert.True(t.Train.available);
-		Assert.Equal(asked, t.Train.Carriages.Select(w => w.GetComponentInChildren<BoatBubble>().Item.ToString()));
+		Assert.Equal(asked, t.Train.Carriages.Select(Asked));
 		Assert.DoesNotContain(Debug.Logs, l => l.StartsWith("Error"));
 	}
 

@@ -15,16 +15,10 @@ public class ClickerObject : ClickerObjectBase, IClickable
 	ClickerManager.PrefabGroup group;
 	ClickerArea area;
 
-	public ClickerManager.ClickerObjectInfo Info { get; private set; }
-
-	public Bounds Zone { get; private set; }
-
 	public void Init(ClickerManager.PrefabGroup _group, ClickerManager.ClickerObjectInfo _info, ClickerArea _area, Bounds _zone)
 	{
 		group = _group;
-		Info = _info;
 		area = _area;
-		Zone = _zone;
 		gameObject.SetActive(true);
 	}
 

@@ -43,7 +43,7 @@ public static class DataManager
 	}
 
 	/// <summary>
-	/// Entries of the key's array: "$type" names the entry class (else the default), "name" the entry.
+	/// Entries of the key's array, "name" naming the entry.
 	/// An object under key + "Database" fills the database's own fields.
 	/// </summary>
 	static T Make<T>(string key, Type entryType, List<KeyValuePair<DatabaseEntry, JsonObject>> pending) where T : Database
@@ -56,27 +56,12 @@ public static class DataManager
 		foreach (object o in Raw.Get(key, new JsonArray()))
 		{
 			var data = o as JsonObject;
-			Type t = FindType(data.Get("$type", (string)null)) ?? entryType;
-			var entry = (DatabaseEntry)ScriptableObject.CreateInstance(t);
+			var entry = (DatabaseEntry)ScriptableObject.CreateInstance(entryType);
 			entry.name = data.Get("name", string.Empty);
 			db.entries.Add(entry);
 			pending.Add(new KeyValuePair<DatabaseEntry, JsonObject>(entry, data));
 		}
 		return db;
-	}
-
-	static Type FindType(string _name)
-	{
-		if (string.IsNullOrEmpty(_name)) return null;
-		foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-		{
-			Type[] types;
-			try { types = asm.GetTypes(); }
-			catch (Exception) { continue; }
-			foreach (var t in types)
-				if (t.Name == _name) return t;
-		}
-		return null;
 	}
 
 	static UnityEngine.Object Resolve(Type type, string _name)

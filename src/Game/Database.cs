@@ -52,6 +52,4 @@ public abstract class DatabaseEntry : ScriptableObject
 [Serializable]
 public class Stat
 {
-	public string name;
-	public float value;
 }

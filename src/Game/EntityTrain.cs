@@ -10,17 +10,10 @@ using Mimenia.SDK.Quests;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 
-[Serializable]
+/// <summary>A train's wagon count as a visitor sees it (Right).</summary>
 public struct IntPair
 {
-	public int Left;
 	public int Right;
-
-	public IntPair(int _left, int _right)
-	{
-		Left = _left;
-		Right = _right;
-	}
 }
 
 /// <summary>
@@ -78,16 +71,9 @@ public class EntityTrain : EntityBase
 		get { return NextArriveTime > 0 ? Mathf.Max(0, (int)(NextArriveTime - Clocks.time)) : 0; }
 	}
 
-	/// <summary>Left: the completed requests, Right: all of them (the wagons a visitor sees).</summary>
 	public IntPair CarriageCount
 	{
-		get
-		{
-			int done = 0;
-			foreach (var r in Requests)
-				if (r != null && r.IsComplete) done++;
-			return new IntPair(done, Requests.Length);
-		}
+		get { return new IntPair { Right = Requests.Length }; }
 	}
 
 	protected override void Init()

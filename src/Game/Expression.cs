@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// An arithmetic formula set in data: numbers, named arguments (case-sensitive, e.g. L, l, PF), + - * /,
-/// ^ (power, right-associative), unary minus, parentheses and the functions min and max.
+/// ^ (power, right-associative), unary minus, parentheses and the function min.
 /// Arguments not given evaluate to 0; an empty formula evaluates to 0.
 /// </summary>
 [Serializable]
@@ -35,7 +35,7 @@ public class Expression
 
 	public double Evaluate(params Arg[] args)
 	{
-		if (string.IsNullOrEmpty(expression) || expression.Trim().Length == 0) return 0;
+		if (string.IsNullOrWhiteSpace(expression)) return 0;
 		return new Parser { s = expression, args = args }.Run();
 	}
 
@@ -104,7 +104,6 @@ public class Expression
 		double Unary()
 		{
 			if (Eat('-')) return -Unary();
-			if (Eat('+')) return Unary();
 			double b = Primary();
 			return Eat('^') ? Math.Pow(b, Unary()) : b;
 		}
@@ -122,12 +121,6 @@ public class Expression
 			if (i < s.Length && (char.IsDigit(s[i]) || s[i] == '.'))
 			{
 				while (i < s.Length && (char.IsDigit(s[i]) || s[i] == '.')) i++;
-				if (i < s.Length && (s[i] == 'e' || s[i] == 'E'))
-				{
-					i++;
-					if (i < s.Length && (s[i] == '-' || s[i] == '+')) i++;
-					while (i < s.Length && char.IsDigit(s[i])) i++;
-				}
 				return double.Parse(s.Substring(start, i - start), NumberStyles.Float, CultureInfo.InvariantCulture);
 			}
 			while (i < s.Length && (char.IsLetterOrDigit(s[i]) || s[i] == '_')) i++;
@@ -135,12 +128,10 @@ public class Expression
 			if (name.Length == 0) throw new FormatException("Bad expression: " + s);
 			if (Eat('('))
 			{
+				if (name != "min") throw new FormatException("Unknown function " + name);
 				double a = Sum();
 				while (Eat(','))
-				{
-					double b = Sum();
-					a = name == "min" ? Math.Min(a, b) : name == "max" ? Math.Max(a, b) : throw new FormatException("Unknown function " + name);
-				}
+					a = Math.Min(a, Sum());
 				Eat(')');
 				return a;
 			}
@@ -152,18 +143,14 @@ public class Expression
 	}
 }
 
+/// <summary>
+/// Documents an argument of an Expression field (its name, default and meaning).
+/// </summary>
 [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 public class ExpressionArgumentAttribute : Attribute
 {
-	public readonly string Name;
-	public readonly double Default;
-	public readonly string Description;
-
 	public ExpressionArgumentAttribute(string name, double _default, string description)
 	{
-		Name = name;
-		Default = _default;
-		Description = description;
 	}
 }
 
@@ -173,10 +160,7 @@ public class ExpressionArgumentAttribute : Attribute
 [AttributeUsage(AttributeTargets.Field)]
 public class IdAttribute : Attribute
 {
-	public readonly Type Database;
-
 	public IdAttribute(Type database)
 	{
-		Database = database;
 	}
 }

@@ -8,19 +8,14 @@ public static class Extensions
 	public static T GetRandom<T>(this IList<T> list)
 	{
 		if (list == null || list.Count == 0) return default(T);
-		return list[RandomIndex(list.Count)];
-	}
-
-	static int RandomIndex(int count)
-	{
-		return Math.Min(count - 1, (int)UnityEngine.Random.Range(0f, count));
+		return list[UnityEngine.Random.Range(0, list.Count)];
 	}
 
 	public static void Shuffle<T>(this IList<T> list)
 	{
 		for (int i = list.Count - 1; i > 0; i--)
 		{
-			int j = RandomIndex(i + 1);
+			int j = UnityEngine.Random.Range(0, i + 1);
 			T t = list[i];
 			list[i] = list[j];
 			list[j] = t;

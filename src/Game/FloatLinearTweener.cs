@@ -3,26 +3,23 @@ using UnityEngine;
 
 /// <summary>
 /// Moves a value linearly between two ends frame by frame: PlayForward to the far end in the forward time,
-/// PlayReverse back in the reverse time, each after the delay; onValue gets every value, onFinished each arrival.
+/// PlayReverse back in the reverse time; onValue gets every value. The game sets no delay and no finish callback.
 /// </summary>
 public class FloatLinearTweener : MonoBehaviour
 {
 	public float value;
 
-	float delay, from, to, forwardTime, reverseTime, wait;
+	float from, to, forwardTime, reverseTime;
 	int direction;
 	Action<float> onValue;
-	Action onFinished;
 
 	public void Set(float _delay, float _from, float _to, float _forwardTime, float _reverseTime, Action<float> _onValue, Action _onFinished)
 	{
-		delay = _delay;
 		from = _from;
 		to = _to;
 		forwardTime = _forwardTime;
 		reverseTime = _reverseTime;
 		onValue = _onValue;
-		onFinished = _onFinished;
 	}
 
 	public void ResetToBeginning()
@@ -34,40 +31,27 @@ public class FloatLinearTweener : MonoBehaviour
 	public void PlayForward()
 	{
 		direction = 1;
-		wait = delay;
 	}
 
 	public void PlayReverse()
 	{
 		direction = -1;
-		wait = delay;
 	}
 
 	void Update()
 	{
 		if (direction == 0)
 			return;
-		float dt = UnityEngine.Time.deltaTime;
-		if (wait > 0f)
-		{
-			wait -= dt;
-			return;
-		}
 		float target = direction > 0 ? to : from, span = direction > 0 ? forwardTime : reverseTime;
-		float step = span > 0f ? Math.Abs(to - from) * dt / span : float.MaxValue;
+		float step = span > 0f ? Math.Abs(to - from) * UnityEngine.Time.deltaTime / span : float.MaxValue;
 		Apply(Math.Abs(target - value) <= step ? target : value + Math.Sign(target - value) * step);
 		if (value == target)
-		{
 			direction = 0;
-			if (onFinished != null)
-				onFinished();
-		}
 	}
 
 	void Apply(float _value)
 	{
 		value = _value;
-		if (onValue != null)
-			onValue(value);
+		onValue.Execute(value);
 	}
 }

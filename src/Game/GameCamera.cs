@@ -31,15 +31,10 @@ public class GameCamera : MonoBehaviour
 
 	public event Action onDragEnd;
 
-	public float CurrentZoom { get; private set; } = 1f;
-
-	public Vector3 LookAt { get; private set; }
-
+	float zoom = 1f;
+	Vector3 lookAt;
 	/// <summary>What the camera follows (null: nothing).</summary>
-	public Transform Target { get; private set; }
-
-	/// <summary>The object last shown.</summary>
-	public GameObject Shown { get; private set; }
+	Transform target;
 
 	/// <summary>
 	/// Whether input on the object may go through: always with no allowance set; else when the latest allowance lists
@@ -77,31 +72,29 @@ public class GameCamera : MonoBehaviour
 
 	public void Zoom(float _zoom)
 	{
-		CurrentZoom = _zoom;
+		zoom = _zoom;
 		Place();
 	}
 
 	public void Follow(Transform _target)
 	{
-		Target = _target;
+		target = _target;
 		Place();
 	}
 
 	/// <summary>Looks at the object (plus the offset), following it on request.</summary>
 	public void ShowObject(Transform _target, GameObject _object, bool _follow = true, Vector3 _offset = default(Vector3))
 	{
-		Shown = _object;
-		Target = _follow ? _target : null;
-		LookAt = _target.position + _offset;
+		target = _follow ? _target : null;
+		lookAt = _target.position + _offset;
 		Place();
 	}
 
 	/// <summary>The player has ended dragging the view.</summary>
 	public void DragEnd()
 	{
-		Target = null;
-		if (onDragEnd != null)
-			onDragEnd();
+		target = null;
+		onDragEnd.Execute();
 	}
 
 	void Update()
@@ -111,8 +104,8 @@ public class GameCamera : MonoBehaviour
 
 	void Place()
 	{
-		if (Target != null)
-			LookAt = Target.position;
-		transform.position = LookAt + ViewOffset * CurrentZoom;
+		if (target != null)
+			lookAt = target.position;
+		transform.position = lookAt + ViewOffset * zoom;
 	}
 }

@@ -22,7 +22,6 @@ public class QuestActions : Tutorial
 
 		public Sprite Icon;
 		public string Text;
-		public string Hint;
 		public bool IsComplete;
 		public int Progress;
 		public int MaxProgress;
@@ -41,7 +40,6 @@ public class QuestActions : Tutorial
 		{
 			logic = _logic;
 			Text = _text;
-			Hint = _hint;
 			Icon = _icon;
 			Progress = _progress;
 			MaxProgress = _max;

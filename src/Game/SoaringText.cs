@@ -12,8 +12,6 @@ public class SoaringText : MonoBehaviour
 	[SerializeField]
 	private Text text;
 
-	public string LastText { get; private set; }
-
 	void Awake()
 	{
 		instance = this;
@@ -31,7 +29,6 @@ public class SoaringText : MonoBehaviour
 
 	private void Show(string _text, float _time)
 	{
-		LastText = _text;
 		text.text = _text;
 		text.gameObject.SetActive(true);
 		StopAllCoroutines();

@@ -7,13 +7,6 @@ namespace Mimenia.SDK
 	/// </summary>
 	public class Billboard : MonoBehaviour
 	{
-		public bool Mirror;
-
-		void Update()
-		{
-			ApplyBillboardRotation(transform, Camera.main, Mirror, true, true);
-		}
-
 		/// <summary>
 		/// Turns the transform as the camera is turned: its pitch and/or yaw, mirrored (half a turn more) on request.
 		/// </summary>

@@ -3,13 +3,10 @@ using UnityEngine;
 namespace Mimenia.SDK
 {
 	/// <summary>
-	/// A cargo box on the port's desk: shows the goods its request asks and whether it is done; a tap pays them.
+	/// A cargo box on the port's desk, one a request; a tap pays the goods it asks.
 	/// </summary>
 	public class BoatBox : MonoBehaviour, IClickable
 	{
-		public SpriteRenderer Icon;
-		public GameObject DoneMark;
-
 		DeskShipController desk;
 
 		public EntityRailway.Request Request { get; private set; }
@@ -18,10 +15,6 @@ namespace Mimenia.SDK
 		{
 			desk = _desk;
 			Request = _request;
-			if (Icon != null && _request.Item != null)
-				Icon.sprite = _request.Item.Data.icon;
-			if (DoneMark != null)
-				DoneMark.SetActive(_request.IsComplete);
 			gameObject.SetActive(true);
 		}
 

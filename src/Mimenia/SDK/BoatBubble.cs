@@ -19,9 +19,6 @@ namespace Mimenia.SDK
 		[SerializeField]
 		private Animator animator;
 
-		public Item Item { get; private set; }
-		public bool FriendHelps { get; private set; }
-
 		public bool Active
 		{
 			get { return gameObject.activeSelf; }
@@ -30,8 +27,6 @@ namespace Mimenia.SDK
 
 		public void Init(Item _item, bool _friendHelps)
 		{
-			Item = _item;
-			FriendHelps = _friendHelps;
 			icon.sprite = _item.Data.icon;
 			int owned = Player.Current.Items.ItemCount(_item.id);
 			countText.text = _friendHelps ? _item.Count.ToString() : owned + "/" + _item.Count;

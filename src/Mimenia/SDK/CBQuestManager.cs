@@ -16,13 +16,7 @@ namespace Mimenia.SDK
 	{
 		public class QuestList
 		{
-			public readonly string Name;
 			internal readonly List<QuestActionsOrder> Orders = new List<QuestActionsOrder>();
-
-			public QuestList(string _name)
-			{
-				Name = _name;
-			}
 
 			public IEnumerable<QuestActionsOrder> GetCurrents()
 			{
@@ -35,8 +29,8 @@ namespace Mimenia.SDK
 		public static event Action<QuestActionsOrder> OnQuestComplete;
 		public static event Action<QuestActionsOrder> OnQuestBegin;
 
-		public readonly QuestList MainQuests = new QuestList("main");
-		public readonly QuestList FestivalQuests = new QuestList("festival");
+		public readonly QuestList MainQuests = new QuestList();
+		public readonly QuestList FestivalQuests = new QuestList();
 
 		private readonly HashSet<string> done = new HashSet<string>();
 		private long festivalEnd;
@@ -70,17 +64,7 @@ namespace Mimenia.SDK
 		{
 			List<Item> result = new List<Item>();
 			foreach (IEnumerable<Item> part in _items)
-			{
-				if (part == null) continue;
-				foreach (Item item in part)
-				{
-					Item same = result.Find(x => x.id == item.id);
-					if (same == null)
-						result.Add(new Item(item.id, (int)item.Count));
-					else
-						same.Count = (int)same.Count + (int)item.Count;
-				}
-			}
+				PlayerItems.AddItemsToListWithoutDuplicates(part, result);
 			return result;
 		}
 
@@ -126,7 +110,7 @@ namespace Mimenia.SDK
 		private void CheckNew()
 		{
 			if (!running) return;
-			foreach (QuestData quest in DataManager.quests.All)
+			foreach (QuestData quest in DataManager.quests.entries)
 			{
 				if (done.Contains(quest.name) || Find(quest) != null) continue;
 				if (quest.Level > Player.Current.level) continue;
@@ -232,7 +216,7 @@ namespace Mimenia.SDK
 			{
 				foreach (JsonObject o in saved)
 				{
-					QuestData quest = DataManager.quests.Get(o.Get("n", string.Empty));
+					QuestData quest = DataManager.quests.Find(o.Get("n", string.Empty)) as QuestData;
 					if (quest == null || Find(quest) != null) continue;
 					QuestActionsOrder order = new QuestActionsOrder(quest, this) { GotSavedata = true };
 					JsonArray states = o.Get<JsonArray>("o", null);
@@ -265,8 +249,7 @@ namespace Mimenia.SDK
 
 		public void StartFestival()
 		{
-			JsonObject settings = DataSections.Get("festival");
-			festivalEnd = Clocks.time + (settings != null ? settings.Get("Duration", 86400L) : 86400L);
+			festivalEnd = Clocks.time + DataManager.Raw.Get("festival", new JsonObject()).Get("Duration", 86400L);
 			OnFestivalStart.Execute();
 			CheckNew();
 			Player.Current.StartCoroutine(WatchFestival());

@@ -7,15 +7,10 @@ namespace Mimenia.SDK
 	/// </summary>
 	internal static class DataSections
 	{
-		internal static JsonObject Get(string _key)
-		{
-			DataManager.Load();
-			return DataManager.Raw != null && DataManager.Raw.ContainsKey(_key) ? DataManager.Raw[_key] as JsonObject : null;
-		}
-
 		internal static bool Read(string _key, object _target)
 		{
-			JsonObject section = Get(_key);
+			DataManager.Load();
+			JsonObject section = DataManager.Raw.Get<JsonObject>(_key, null);
 			if (section == null) return false;
 			JsonUtility.FromJsonOverwrite(section.ToJson(), _target);
 			return true;

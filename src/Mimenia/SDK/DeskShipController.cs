@@ -91,7 +91,6 @@ namespace Mimenia.SDK
 			Payment.Pay(request.Item, StatisticTag.QUEST, () =>
 			{
 				request.IsComplete = true;
-				_box.Init(this, request);
 				port.TrySendShip();
 			}, null, _box.gameObject);
 		}

@@ -82,11 +82,6 @@ namespace Mimenia.SDK
 			get { return string.IsNullOrEmpty(cityName); }
 		}
 
-		public string CityName
-		{
-			get { return IsDefaultName ? Language.Get("city_name") : cityName; }
-		}
-
 		protected override void Init()
 		{
 			base.Init();
@@ -114,7 +109,7 @@ namespace Mimenia.SDK
 		void ShowName()
 		{
 			var text = GetViewComponentInChildren<UnityEngine.UI.Text>();
-			if (text) text.text = CityName;
+			if (text) text.text = IsDefaultName ? Language.Get("city_name") : cityName;
 		}
 
 		public override JsonObject Serialize()

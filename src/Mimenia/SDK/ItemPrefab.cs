@@ -19,7 +19,6 @@ namespace Mimenia.SDK
 		protected Text countText;
 
 		public int Id { get; private set; }
-		public string Count { get { return countText.text; } }
 
 		public void Init(int _id, string _count)
 		{

@@ -12,16 +12,11 @@ namespace Mimenia.SDK
 
 		public JsonArray(int capacity) : base(capacity) { }
 
-		public string ToJson()
+		public override string ToString()
 		{
 			var sb = new StringBuilder();
 			JsonObject.Write(sb, this);
 			return sb.ToString();
-		}
-
-		public override string ToString()
-		{
-			return ToJson();
 		}
 
 		public static JsonArray FromJson(string json)

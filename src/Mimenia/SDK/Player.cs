@@ -15,8 +15,6 @@ namespace Mimenia.SDK
 	/// </summary>
 	public class Player : MonoBehaviour
 	{
-		public const string SaveFile = "player.json";
-
 		public static Player Current;
 		public static Player Active;
 
@@ -61,7 +59,7 @@ namespace Mimenia.SDK
 
 		public static string SavePath
 		{
-			get { return Path.Combine(Application.persistentDataPath, SaveFile); }
+			get { return Path.Combine(Application.persistentDataPath, "player.json"); }
 		}
 
 		static long Day(long _time)
@@ -181,7 +179,7 @@ namespace Mimenia.SDK
 		/// </summary>
 		internal void CheckLevel()
 		{
-			JsonArray levels = DataManager.Raw == null ? null : DataManager.Raw.Get<JsonArray>("levels", null);
+			JsonArray levels = DataManager.Raw.Get<JsonArray>("levels", null);
 			while (levels != null && level < levels.Count && Items.Experience.Count >= JsonObject.Convert(levels[level], long.MaxValue))
 			{
 				level++;

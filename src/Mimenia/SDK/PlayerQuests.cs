@@ -13,8 +13,6 @@ namespace Mimenia.SDK
 	{
 		private readonly HashSet<string> completed = new HashSet<string>();
 
-		public PlayerQuests() { }
-
 		public void ResetCompletionFlag(string _complexID)
 		{
 			completed.Remove(_complexID);

@@ -119,7 +119,7 @@ namespace Mimenia.SDK
 		protected void ShowObject(List<EntityBase> _entities)
 		{
 			if (_entities.Count > 0)
-				ShowObject(_entities[UnityEngine.Random.Range(0, _entities.Count)], false);
+				ShowObject(_entities.GetRandom(), false);
 		}
 	}
 

@@ -12,27 +12,12 @@ namespace Mimenia.SDK
 	{
 		[SerializeField]
 		private Text titleText;
-		[SerializeField]
-		private Button closeButton;
-
-		public EntityCategory Category { get; private set; }
 
 		public static void Show(EntityCategory _category)
 		{
 			ShopWindow window = GUIManager.Instance.GetWindow<ShopWindow>();
-			window.Category = _category;
 			window.Open();
 			window.titleText.text = _category.ToString().Localize();
-		}
-
-		public override void OnOpen()
-		{
-			closeButton.onClick.AddListener(() => Close());
-		}
-
-		public override void OnClose()
-		{
-			closeButton.onClick.RemoveAllListeners();
 		}
 	}
 }

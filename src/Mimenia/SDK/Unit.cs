@@ -15,19 +15,13 @@ namespace Mimenia.SDK
 
 		public event Action<Unit> OnStop;
 
+		Vector3 destination;
+
 		public bool IsMoving { get; private set; }
-
-		public Vector3 Destination { get; private set; }
-
-		void Awake()
-		{
-			if (appearance == null)
-				appearance = GetComponentInChildren<UnitAppearance>();
-		}
 
 		public void Move(Vector3 _target)
 		{
-			Destination = _target;
+			destination = _target;
 			IsMoving = true;
 			if (appearance != null)
 				appearance.TriggerState(WalkState);
@@ -42,14 +36,14 @@ namespace Mimenia.SDK
 		{
 			if (!IsMoving)
 				return;
-			Vector3 d = Destination - transform.position;
+			Vector3 d = destination - transform.position;
 			float step = Speed * UnityEngine.Time.deltaTime;
 			if (d.magnitude > step)
 			{
 				transform.position += d.normalized * step;
 				return;
 			}
-			transform.position = Destination;
+			transform.position = destination;
 			IsMoving = false;
 			if (OnStop != null)
 				OnStop(this);

@@ -27,11 +27,8 @@ namespace Mimenia.SDK
 		Animator animator;
 		float stateStart;
 
-		public string CurrentState { get; private set; }
-
 		public void TriggerState(string _state)
 		{
-			CurrentState = _state;
 			stateStart = UnityEngine.Time.time;
 			if (animator == null)
 				animator = GetComponentInChildren<Animator>();
@@ -57,7 +54,7 @@ namespace Mimenia.SDK
 		{
 			while (IdleAnimationStates.Count > 0)
 			{
-				TriggerState(IdleAnimationStates[UnityEngine.Random.Range(0, IdleAnimationStates.Count)].Value);
+				TriggerState(IdleAnimationStates.GetRandom().Value);
 				yield return null;
 				yield return new WaitForSeconds(CurrentAnimationTimeLeft());
 			}
