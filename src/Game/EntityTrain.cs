@@ -68,7 +68,7 @@ public class EntityTrain : EntityBase
 
 	public int SecondsTillArrival
 	{
-		get { return NextArriveTime > 0 ? Mathf.Max(0, (int)(NextArriveTime - Clocks.time)) : 0; }
+		get { return Mathf.Max(0, (int)(NextArriveTime - Clocks.time)); }
 	}
 
 	public IntPair CarriageCount
@@ -118,7 +118,7 @@ public class EntityTrain : EntityBase
 	public bool IsAllCompleted()
 	{
 		foreach (var r in Requests)
-			if (r != null && !r.IsComplete) return false;
+			if (!r.IsComplete) return false;
 		return Requests.Length > 0;
 	}
 
@@ -214,7 +214,7 @@ public class EntityTrain : EntityBase
 	{
 		JsonObject r = base.Serialize();
 		var t = new JsonArray(Requests.Length);
-		foreach (var q in Requests) t.Add((q ?? new EntityRailway.Request()).Serialize());
+		foreach (var q in Requests) t.Add(q.Serialize());
 		r["t"] = t;
 		r["b"] = bought;
 		if (NextArriveTime > 0) r["a"] = NextArriveTime;

@@ -74,9 +74,9 @@ public static class Extensions
 	/// <summary>
 	/// Calls the action after the given seconds of game time, while the owner stays active.
 	/// </summary>
-	public static Coroutine CallTimeout(this MonoBehaviour owner, Action action, float seconds)
+	public static void CallTimeout(this MonoBehaviour owner, Action action, float seconds)
 	{
-		return owner.StartCoroutine(Timeout(action, seconds));
+		owner.StartCoroutine(Timeout(action, seconds));
 	}
 
 	static IEnumerator Timeout(Action action, float seconds)

@@ -137,8 +137,7 @@ public class JsonObject : Dictionary<string, object>
 	{
 		if (string.IsNullOrEmpty(json)) return null;
 		int i = 0;
-		object r = ParseValue(json, ref i);
-		return r;
+		return ParseValue(json, ref i);
 	}
 
 	static void Skip(string s, ref int i)

@@ -14,31 +14,16 @@ public enum Side
 /// </summary>
 public abstract class ZoneBorderElement : MonoBehaviour
 {
-	[SerializeField]
-	SpriteRenderer spriteRenderer;
-	[SerializeField]
-	Transform trans;
-
-	/// <summary>The piece's picture (the first one under it unless set).</summary>
+	/// <summary>The piece's picture: the first one under it.</summary>
 	public SpriteRenderer Renderer
 	{
-		get
-		{
-			if (spriteRenderer == null)
-				spriteRenderer = GetComponentInChildren<SpriteRenderer>(true);
-			return spriteRenderer;
-		}
+		get { return GetComponentInChildren<SpriteRenderer>(true); }
 	}
 
 	/// <summary>The transform of the picture (the piece's own without one).</summary>
 	public Transform Trans
 	{
-		get
-		{
-			if (trans == null)
-				trans = Renderer != null ? Renderer.transform : transform;
-			return trans;
-		}
+		get { return Renderer != null ? Renderer.transform : transform; }
 	}
 
 	public abstract float Init(Side _side);

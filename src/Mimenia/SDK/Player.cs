@@ -32,8 +32,6 @@ namespace Mimenia.SDK
 		public Population Population;
 		/// <summary>True once the city is loaded.</summary>
 		public bool Loaded;
-		/// <summary>The data the city was loaded from.</summary>
-		public JsonObject LoadedData;
 
 		internal string userId = string.Empty;
 		long lastSaveTime;
@@ -137,7 +135,6 @@ namespace Mimenia.SDK
 				if (Entities != null)
 					foreach (var e in Entities.GetEntities().ToList()) e.Destroy(true);
 				Loaded = false;
-				LoadedData = d;
 				Entities = new PlayerEntities(this);
 				Items = new PlayerItems(this);
 				Population = new Population();

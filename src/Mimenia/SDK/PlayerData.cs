@@ -6,7 +6,7 @@ namespace Mimenia.SDK
 {
 	/// <summary>
 	/// Extra parts of the save: each key's data is written by its save function and given back to its
-	/// load function (null when absent). A subscriber coming after the own city loaded gets its data at once.
+	/// load function (null when absent).
 	/// </summary>
 	public static class PlayerData
 	{
@@ -16,8 +16,6 @@ namespace Mimenia.SDK
 		public static void SerializationSubscribe(string key, Func<Player, JsonObject> save, Action<Player, JsonObject> load)
 		{
 			subscriptions[key] = new KeyValuePair<Func<Player, JsonObject>, Action<Player, JsonObject>>(save, load);
-			Player p = Player.Current;
-			if (p != null && p.Loaded) load(p, p.LoadedData == null ? null : p.LoadedData.Get<JsonObject>(key, null));
 		}
 	}
 

@@ -11,7 +11,6 @@ namespace Mimenia.SDK
 	{
 		public float Speed = 1.5f;
 		public UnitAppearance appearance;
-		public string WalkState = "Walk";
 
 		public event Action<Unit> OnStop;
 
@@ -23,8 +22,6 @@ namespace Mimenia.SDK
 		{
 			destination = _target;
 			IsMoving = true;
-			if (appearance != null)
-				appearance.TriggerState(WalkState);
 		}
 
 		public void Stop()
