@@ -10,17 +10,10 @@ using Mimenia.SDK.Quests;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 
-[Serializable]
+/// <summary>A train's wagon count as a visitor sees it (Right).</summary>
 public struct IntPair
 {
-	public int Left;
 	public int Right;
-
-	public IntPair(int _left, int _right)
-	{
-		Left = _left;
-		Right = _right;
-	}
 }
 
 /// <summary>
@@ -75,19 +68,12 @@ public class EntityTrain : EntityBase
 
 	public int SecondsTillArrival
 	{
-		get { return NextArriveTime > 0 ? Mathf.Max(0, (int)(NextArriveTime - Clocks.time)) : 0; }
+		get { return Mathf.Max(0, (int)(NextArriveTime - Clocks.time)); }
 	}
 
-	/// <summary>Left: the completed requests, Right: all of them (the wagons a visitor sees).</summary>
 	public IntPair CarriageCount
 	{
-		get
-		{
-			int done = 0;
-			foreach (var r in Requests)
-				if (r != null && r.IsComplete) done++;
-			return new IntPair(done, Requests.Length);
-		}
+		get { return new IntPair { Right = Requests.Length }; }
 	}
 
 	protected override void Init()
@@ -132,7 +118,7 @@ public class EntityTrain : EntityBase
 	public bool IsAllCompleted()
 	{
 		foreach (var r in Requests)
-			if (r != null && !r.IsComplete) return false;
+			if (!r.IsComplete) return false;
 		return Requests.Length > 0;
 	}
 
@@ -228,7 +214,7 @@ public class EntityTrain : EntityBase
 	{
 		JsonObject r = base.Serialize();
 		var t = new JsonArray(Requests.Length);
-		foreach (var q in Requests) t.Add((q ?? new EntityRailway.Request()).Serialize());
+		foreach (var q in Requests) t.Add(q.Serialize());
 		r["t"] = t;
 		r["b"] = bought;
 		if (NextArriveTime > 0) r["a"] = NextArriveTime;

@@ -15,8 +15,6 @@ namespace Mimenia.SDK
 	/// </summary>
 	public class Player : MonoBehaviour
 	{
-		public const string SaveFile = "player.json";
-
 		public static Player Current;
 		public static Player Active;
 
@@ -34,8 +32,6 @@ namespace Mimenia.SDK
 		public Population Population;
 		/// <summary>True once the city is loaded.</summary>
 		public bool Loaded;
-		/// <summary>The data the city was loaded from.</summary>
-		public JsonObject LoadedData;
 
 		internal string userId = string.Empty;
 		long lastSaveTime;
@@ -61,7 +57,7 @@ namespace Mimenia.SDK
 
 		public static string SavePath
 		{
-			get { return Path.Combine(Application.persistentDataPath, SaveFile); }
+			get { return Path.Combine(Application.persistentDataPath, "player.json"); }
 		}
 
 		static long Day(long _time)
@@ -139,7 +135,6 @@ namespace Mimenia.SDK
 				if (Entities != null)
 					foreach (var e in Entities.GetEntities().ToList()) e.Destroy(true);
 				Loaded = false;
-				LoadedData = d;
 				Entities = new PlayerEntities(this);
 				Items = new PlayerItems(this);
 				Population = new Population();
@@ -181,7 +176,7 @@ namespace Mimenia.SDK
 		/// </summary>
 		internal void CheckLevel()
 		{
-			JsonArray levels = DataManager.Raw == null ? null : DataManager.Raw.Get<JsonArray>("levels", null);
+			JsonArray levels = DataManager.Raw.Get<JsonArray>("levels", null);
 			while (levels != null && level < levels.Count && Items.Experience.Count >= JsonObject.Convert(levels[level], long.MaxValue))
 			{
 				level++;
