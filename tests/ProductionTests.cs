@@ -70,7 +70,7 @@ public class ProductionTests
 		Assert.Equal("lv2", F<Text>(corn, "needLevelText").text);
 		Assert.False(corn.Active);
 		wheat.OnPointerUp(new PointerEventData());
-		Assert.Same(wheat.receipeCraftData, GUIManager.Instance.GetWindow<UIReceipeHint>().Recipe);
+		Assert.Equal(wheat.receipeCraftData.Item.name.CapitalLocalize(), F<Text>(GUIManager.Instance.GetWindow<UIReceipeHint>(), "titleText").text);
 		Drag(wheat, farm.ViewGameObject);
 		Assert.False(w.IsOpened);
 		Assert.Equal(5, p.Items.ItemCount(10));
@@ -174,14 +174,14 @@ public class ProductionTests
 		Assert.Equal(new[] { "-10%", "+25%" }, rows.Select(r => r.Text.text));
 		Assert.Equal("1", w.UpdateLevel.text);
 		Click(rows[1].UpdateButton);
-		UIDialog.Current.Press(0);
+		Click(F<Button>(gui.GetWindow<UIDialog>(), "blueButton"));
 		Assert.Equal(400, p.Items.Coins.Count);
 		Assert.Equal(1, port.GetData<ComponentJobQueueData>().Settings.GetUpgradeLevel(ComponentJobQueue.UpgradeType.Reward));
 		Assert.True(w.IsOpened);
 		Assert.Equal("2", w.UpdateLevel.text);
 		p.Items.Coins.Count = 150;
 		Click(rows[0].UpdateButton);
-		UIDialog.Current.Press(0);
+		Click(F<Button>(gui.GetWindow<UIDialog>(), "blueButton"));
 		Assert.Equal(150, p.Items.Coins.Count);
 		Assert.True(gui.GetWindow<UIBank>().IsOpened);
 		gui.GetWindow<UIBank>().Close();

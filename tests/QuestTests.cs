@@ -57,6 +57,8 @@ public class QuestTests
 	static UiActiveQuestButton[] QuestButtons() =>
 		F<GUIList>(UIActiveQuest.instance, "questGuiList").GetComponentsInChildren<UiActiveQuestButton>().Where(b => b.QuestActionsOrder != null).ToArray();
 
+	static TutorialAction Current(Tutorial t) => t.Steps.First(s => !s.IsComplete);
+
 	static Tutorial Run(params TutorialAction[] steps)
 	{
 		var t = ScriptableObject.CreateInstance<Tutorial>();
@@ -217,7 +219,7 @@ public class QuestTests
 		Assert.True(P.Quests.IsFestivalActive());
 
 		// The festival quest's own step shows its window; the tutorial waits for that quest.
-		Assert.IsType<TutorialConditionQuestComplete>(t.Current);
+		Assert.IsType<TutorialConditionQuestComplete>(Current(t));
 		var w = W<QuestsInterface>();
 		Scene.Frames(3);
 		Assert.True(w.IsOpened);
@@ -227,7 +229,7 @@ public class QuestTests
 		Assert.Equal(20, P.Items.ItemCount(PlayerItems.GemsId));
 		Assert.True(GameCamera.IsAllowed(null, false));
 		Assert.True(P.Quests.IsComplete(fest));
-		Assert.IsType<TutorialConditionFestivalEnd>(t.Current);
+		Assert.IsType<TutorialConditionFestivalEnd>(Current(t));
 
 		Clocks.Offset += 86400;
 		Scene.Frames(1);
@@ -248,11 +250,11 @@ public class QuestTests
 		Assert.Equal("James", icon.Data.FaceBookID);
 		icon.OnClick();
 		Assert.Contains("wagon1", FireBaseSettings.Instance.HelpedCarriageIDs);
-		Assert.IsType<TutorialConditionOnFriendLoaded>(t.Current);
+		Assert.IsType<TutorialConditionOnFriendLoaded>(Current(t));
 		Players.GoHome();
 		var gift = t.UITargets.Single();
 		Assert.Same(FriendReward.Instance.GetGift("James"), gift);
-		Assert.IsType<TutorialConditionGiftTaken>(t.Current);
+		Assert.IsType<TutorialConditionGiftTaken>(Current(t));
 		FriendReward.Instance.Packs = new System.Collections.Generic.List<FriendReward.ItemPack> { new FriendReward.ItemPack { Rewards = { new Item(PlayerItems.CoinsId, 30) } } };
 		gift.GetComponent<ClickerObject>().OnTap();
 		Assert.True(t.IsComplete);
@@ -379,7 +381,7 @@ public class QuestTests
 		Assert.IsType<EntityCityBillboard>(P.Entities.Storage.Single());
 		Assert.Equal("0,-2 1,-2 5,-2", string.Join(" ", TheRoad.Instance.Points.Values.Select(p => p.X + "," + p.Y).OrderBy(s => s)));
 		Assert.Equal("9,6", string.Join(" ", Mimenia.SDK.Road.Path.Instance.Points.Values.Select(p => p.X + "," + p.Y)));
-		Assert.True(area.LaunchOnTrigger.IsRunning);
+		Assert.Same(area.LaunchOnTrigger, area.LaunchOnTrigger.Steps[0].Owner);
 	}
 
 	[Fact]

@@ -17,6 +17,8 @@ public class RailwayTests
 	static void Click(Component w, string button) { Child<Button>(w, button).OnPointerClick(null); }
 	static void Tap(object o) { ((IClickable)o).OnTap(); }
 	static void Take(int id, int count) { P.Items.RemoveItems(new[] { new Item(id, count) }, null, StatisticTag.BUY); }
+	static string N(Item i) { return i.name + " x" + i.Count; }
+	static string Asked(Carriage w) { return N(w.GetComponentInChildren<BoatBubble>().Item); }
 
 	static void Start()
 	{
@@ -42,7 +44,7 @@ public class RailwayTests
 		Start();
 		EntityTrain t = T(0);
 		var wagons = t.Train.Carriages;
-		Assert.Equal(new[] { "wheat x2", "corn x5" }, wagons.Select(w => w.GetComponentInChildren<BoatBubble>().Item.ToString()));
+		Assert.Equal(new[] { "wheat x2", "corn x5" }, wagons.Select(Asked));
 
 		Tap(wagons[0]);
 		Assert.Equal(4, P.Items.ItemCount(10));
@@ -69,19 +71,19 @@ public class RailwayTests
 		Assert.False(t.IsAllCompleted());
 
 		string dir = Application.persistentDataPath;
-		var asked = t.Requests.Select(r => r.Item.ToString()).ToArray();
+		var asked = t.Requests.Select(r => N(r.Item)).ToArray();
 		P.Save();
 		Scene.Build(dir);
 		Player.Load();
 		Scene.Frames(5);
 		t = T(0);
 		Assert.Equal(arrival, t.NextArriveTime);
-		Assert.Equal(asked, t.Requests.Select(r => r.Item.ToString()));
+		Assert.Equal(asked, t.Requests.Select(r => N(r.Item)));
 
 		Clocks.Offset += 300;
 		Scene.Frames(250);
 		Assert.True(t.Train.available);
-		Assert.Equal(asked, t.Train.Carriages.Select(w => w.GetComponentInChildren<BoatBubble>().Item.ToString()));
+		Assert.Equal(asked, t.Train.Carriages.Select(Asked));
 		Assert.DoesNotContain(Debug.Logs, l => l.StartsWith("Error"));
 	}
 

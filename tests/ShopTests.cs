@@ -32,6 +32,11 @@ public class ShopTests
 		return c.GetComponentsInChildren<T>(true).First(x => x.name == name);
 	}
 
+	static bool Selected(string tab)
+	{
+		return Get<Transform>(Get<TabItem>(Bank, tab), "selectedMark").gameObject.activeSelf;
+	}
+
 	// Price, amount and badge of each shown bank bundle.
 	static string[] Rows()
 	{
@@ -49,11 +54,11 @@ public class ShopTests
 		Player p = Start();
 		UIBank.ShowGem(StatisticTag.BUY);
 		Scene.Frames(5);
-		Assert.True(Bank.IsOpened && Get<TabItem>(Bank, "gemTabButton").Selected && !Get<TabItem>(Bank, "coinTabButton").Selected);
+		Assert.True(Bank.IsOpened && Selected("gemTabButton") && !Selected("coinTabButton"));
 		Assert.Equal(new[] { "0.99 $ 100 ", "3.99 $ 500 BEST!" }, Rows());
 		UIBank.ShowCoin(StatisticTag.BUY);
 		Scene.Frames(5);
-		Assert.True(Get<TabItem>(Bank, "coinTabButton").Selected && !Get<TabItem>(Bank, "gemTabButton").Selected);
+		Assert.True(Selected("coinTabButton") && !Selected("gemTabButton"));
 		Assert.Equal(new[] { "0.99 $ 1100 HIT!" }, Rows());
 		FacebookStandIn.Pays = true;
 		Bank.GetComponentInChildren<BankItem>().OnClick();
@@ -165,6 +170,6 @@ public class ShopTests
 		Assert.Same(file.asTexture, banner.img.texture);
 		Assert.Equal("Gems -50%", banner.text.text);
 		banner.OnPointerClick(new PointerEventData());
-		Assert.True(Bank.IsOpened && Get<TabItem>(Bank, "gemTabButton").Selected);
+		Assert.True(Bank.IsOpened && Selected("gemTabButton"));
 	}
 }

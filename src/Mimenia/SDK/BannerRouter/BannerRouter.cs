@@ -14,16 +14,11 @@ namespace Mimenia.SDK.BannerRouter
 
 	/// <summary>
 	/// Does what a banner asks when clicked: ACTION "gems"/"coins" opens the bank on that tab, "offer"
-	/// shows the special offer, "url" opens URL. Profile events kept here choose banners.
+	/// shows the special offer. Profile events kept here choose banners.
 	/// </summary>
 	public static class BannerRouter
 	{
 		public static readonly Dictionary<RouterEvent, string> Events = new Dictionary<RouterEvent, string>();
-
-		/// <summary>
-		/// The last routed action and its target, e.g. "url:https://...".
-		/// </summary>
-		public static string LastRoute;
 
 		public static void SetEvent(RouterEvent _event, string _value)
 		{
@@ -33,9 +28,7 @@ namespace Mimenia.SDK.BannerRouter
 		public static void click(LoadedFile _file)
 		{
 			if (_file == null) return;
-			string action = _file.GetValue(FileParam.ACTION);
-			LastRoute = action;
-			switch (action)
+			switch (_file.GetValue(FileParam.ACTION))
 			{
 				case "gems":
 					UIBank.ShowGem(StatisticTag.BUY);
@@ -45,9 +38,6 @@ namespace Mimenia.SDK.BannerRouter
 					break;
 				case "offer":
 					SpecialOffers.ShowOffer();
-					break;
-				case "url":
-					LastRoute = "url:" + _file.GetValue(FileParam.URL);
 					break;
 				default:
 					Debug.LogWarning("Banner without action: " + _file.GetValue(FileParam.DESCR));

@@ -61,7 +61,6 @@ namespace Mimenia.SDK.Entities
 	public class ComponentAnimatorData
 	{
 		public readonly EntityBase Entity;
-		public string State { get; private set; }
 
 		public ComponentAnimatorData(EntityBase _entity)
 		{
@@ -70,7 +69,6 @@ namespace Mimenia.SDK.Entities
 
 		public void SwitchToState(string _state)
 		{
-			State = _state;
 			var animator = Entity.GetViewComponentInChildren<Animator>();
 			if (animator) animator.Play(_state);
 		}

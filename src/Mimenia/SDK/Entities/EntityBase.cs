@@ -75,8 +75,7 @@ namespace Mimenia.SDK.Entities
 		/// <summary>A loaded entity gets its saved state (_saved) before its view is made.</summary>
 		public static EntityBase Create(EntityData _data, Vector3 _position, PlayerEntities _contextPlayerEntity, JsonObject _saved = null)
 		{
-			Type t = FindType(string.IsNullOrEmpty(_data.ClassName) ? "EntityBase" : _data.ClassName);
-			var e = (EntityBase)Activator.CreateInstance(t);
+			var e = (EntityBase)Activator.CreateInstance(FindType(_data.ClassName));
 			e.EntityData = _data;
 			e.Player = _contextPlayerEntity.Player;
 			e.position = _position;
@@ -97,22 +96,12 @@ namespace Mimenia.SDK.Entities
 			return e;
 		}
 
-		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
-
 		static Type FindType(string _name)
 		{
-			Type r;
-			if (types.TryGetValue(_name, out r)) return r;
-			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type[] all;
-				try { all = asm.GetTypes(); }
-				catch (Exception) { continue; }
-				foreach (var t in all)
-					if (t.Name == _name && typeof(EntityBase).IsAssignableFrom(t)) r = t;
-			}
-			if (r == null) Debug.LogError("No entity class " + _name);
-			return types[_name] = r ?? typeof(EntityBase);
+			foreach (var t in typeof(EntityBase).Assembly.GetTypes())
+				if (t.Name == _name && typeof(EntityBase).IsAssignableFrom(t)) return t;
+			Debug.LogError("No entity class " + _name);
+			return typeof(EntityBase);
 		}
 
 		/// <summary>Makes the view: a copy of the data's prefab (or an empty object) under the entities' root.</summary>

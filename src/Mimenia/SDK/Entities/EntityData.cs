@@ -33,24 +33,24 @@ namespace Mimenia.SDK.Entities
 		public ComponentJobQueueSettings JobQueue;
 		[NonSerialized]
 		public GameObject ViewPrefab;
-		/// <summary>JSON for the entity's fields; read from the data entry's "fields" when null.</summary>
 		[NonSerialized]
-		public string Fields;
+		string fields;
 
+		/// <summary>JSON for the entity's fields: the data entry's "fields".</summary>
 		internal string GetFields()
 		{
-			if (Fields == null)
+			if (fields == null)
 			{
-				Fields = string.Empty;
+				fields = string.Empty;
 				if (DataManager.Raw != null)
 					foreach (object o in DataManager.Raw.Get("entities", new JsonArray()))
 					{
 						var j = o as JsonObject;
 						JsonObject f = j != null && j.Get("name", string.Empty) == name ? j.Get<JsonObject>("fields", null) : null;
-						if (f != null) Fields = f.ToJson();
+						if (f != null) fields = f.ToJson();
 					}
 			}
-			return Fields;
+			return fields;
 		}
 	}
 

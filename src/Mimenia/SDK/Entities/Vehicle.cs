@@ -29,8 +29,6 @@ namespace Mimenia.SDK.Entities
 
 		public virtual bool unlocked { get { return true; } }
 
-		public bool IsMoving { get { return route != null; } }
-
 		public bool IsWiggling { get; private set; }
 
 		protected virtual void Awake()

@@ -13,19 +13,20 @@ namespace Mimenia.SDK.GUI
 		[SerializeField]
 		protected Image fill;
 
+		private int max;
+
 		public int Value { get; protected set; }
-		public int Max { get; protected set; }
 
 		public void SetWithoutAnimation(int _value, int _max)
 		{
-			Max = _max;
+			max = _max;
 			Show(_value);
 		}
 
 		protected virtual void Show(int _value)
 		{
 			Value = _value;
-			fill.fillAmount = Max > 0 ? (float)_value / Max : 0f;
+			fill.fillAmount = max > 0 ? (float)_value / max : 0f;
 		}
 	}
 

@@ -23,14 +23,11 @@ namespace Mimenia.SDK.GUI
 		private int index;
 		private Action<int> onClick;
 
-		public bool Selected { get; private set; }
-
 		public void Init(Sprite _icon, string _name, Sprite _tabSprite, bool _selected, int _index, Action<int> _onClick)
 		{
 			iconImage.sprite = _icon;
 			label.text = _name.Localize();
 			tabImage.sprite = _tabSprite;
-			Selected = _selected;
 			selectedMark.SetActive(_selected);
 			index = _index;
 			onClick = _onClick;

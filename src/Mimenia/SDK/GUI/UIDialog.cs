@@ -47,13 +47,9 @@ namespace Mimenia.SDK.GUI
 		[SerializeField]
 		private Button closeButton;
 
-		public static UIDialog Current { get; private set; }
-		public readonly List<ButtonInfo> Buttons = new List<ButtonInfo>();
-
 		public static void Show(string _title, string _text, List<Item> _price, ButtonInfo[] _buttons)
 		{
 			UIDialog dialog = GUIManager.Instance.GetWindow<UIDialog>();
-			Current = dialog;
 			dialog.Open();
 			dialog.titleText.text = _title;
 			dialog.messageText.text = _text;
@@ -62,8 +58,6 @@ namespace Mimenia.SDK.GUI
 			{
 				((ItemPrefab)dialog.priceList.getElement(i)).Init(_price[i].id, _price[i].Count.ToString());
 			}
-			dialog.Buttons.Clear();
-			dialog.Buttons.AddRange(_buttons);
 			dialog.blueButton.gameObject.SetActive(false);
 			dialog.redButton.gameObject.SetActive(false);
 			foreach (ButtonInfo info in _buttons)
@@ -78,15 +72,8 @@ namespace Mimenia.SDK.GUI
 				button.onClick.AddListener(() => dialog.Press(pressed));
 			}
 			dialog.closeButton.onClick.RemoveAllListeners();
-			dialog.closeButton.onClick.AddListener(() => dialog.Press(dialog.Buttons.Find(b => b.OnClose)));
-		}
-
-		/// <summary>
-		/// Presses the button at that index of Buttons.
-		/// </summary>
-		public void Press(int _index)
-		{
-			Press(Buttons[_index]);
+			ButtonInfo onClose = Array.Find(_buttons, b => b.OnClose);
+			dialog.closeButton.onClick.AddListener(() => dialog.Press(onClose));
 		}
 
 		private void Press(ButtonInfo _button)

@@ -18,11 +18,8 @@ namespace Mimenia.SDK.GUI
 		[SerializeField]
 		private Button closeButton;
 
-		public Item Item { get; private set; }
-
 		public void Init(Item _item)
 		{
-			Item = _item;
 			settings = WindowSettings.Secondary;
 			Open();
 			icon.sprite = _item.Data.icon;

@@ -15,11 +15,8 @@ namespace Mimenia.SDK.GUI
 		[SerializeField]
 		private GUIList components;
 
-		public ItemCraftData Recipe { get; private set; }
-
 		public void Init(ItemCraftData _recipe)
 		{
-			Recipe = _recipe;
 			settings = WindowSettings.Secondary;
 			Open();
 			titleText.text = _recipe.Item.name.CapitalLocalize();

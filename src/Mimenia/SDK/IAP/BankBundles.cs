@@ -39,7 +39,6 @@ namespace Mimenia.SDK.IAP
 				}
 				return _list;
 			}
-			set { _list = value; }
 		}
 
 		/// <summary>

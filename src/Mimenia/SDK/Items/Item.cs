@@ -47,11 +47,6 @@ namespace Mimenia.SDK.Items
 		{
 			return new Item(a.id, a.count + b.count);
 		}
-
-		public override string ToString()
-		{
-			return name + " x" + count;
-		}
 	}
 
 	[Serializable]

@@ -23,8 +23,6 @@ namespace Mimenia.SDK.Items
 		private StatisticTag statisticTag;
 		private GameObject source;
 
-		public List<Item> Items { get { return items; } }
-
 		public void SetItems(List<Item> _items, StatisticTag _tag, GameObject _source)
 		{
 			items = _items;

@@ -6,8 +6,7 @@ namespace Mimenia.SDK.Networking
 	public enum FileParam
 	{
 		DESCR,
-		ACTION,
-		URL
+		ACTION
 	}
 
 	/// <summary>

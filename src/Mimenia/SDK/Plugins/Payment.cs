@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Quests;
 using Mimenia.SDK.SocialPlatforms;
@@ -34,10 +33,7 @@ namespace Mimenia.SDK.Plugins
 			PlayerItems storage = Player.Current.Items;
 			var price = new List<Item>();
 			foreach (var i in _price) PlayerItems.AddItemsToListWithoutDuplicates(i, price);
-			var missing = new List<Item>();
-			foreach (var i in price)
-				if (!storage.CanRemoveItem(i)) missing.Add(new Item(i.id, i.Count - storage.ItemCount(i.id)));
-
+			List<Item> missing = price.FindAll(i => !storage.CanRemoveItem(i));
 			if (missing.Count == 0)
 			{
 				storage.RemoveItems(price, _source, _tag);
@@ -45,9 +41,8 @@ namespace Mimenia.SDK.Plugins
 				return;
 			}
 
-			Debug.Log("Payment refused, missing: " + string.Join(", ", missing.ConvertAll(i => i.ToString()).ToArray()));
-			if (missing.Exists(i => i.id == PlayerItems.GemsId)) OpenBank(true, _tag);
-			else if (missing.Exists(i => i.id == PlayerItems.CoinsId)) OpenBank(false, _tag);
+			if (missing.Exists(i => i.id == PlayerItems.GemsId)) UIBank.ShowGem(_tag);
+			else if (missing.Exists(i => i.id == PlayerItems.CoinsId)) UIBank.ShowCoin(_tag);
 			else if (_helpTarget != null && _state == RequestState.None)
 			{
 				var items = new JsonArray();
@@ -61,13 +56,6 @@ namespace Mimenia.SDK.Plugins
 				FBAuth.SetGiftRequest(_helpTarget.GetID(), items);
 			}
 			_onFail.Execute();
-		}
-
-		static void OpenBank(bool _gems, StatisticTag _tag)
-		{
-			if (GUIManager.Instance == null || GUIManager.Instance.GetWindow<UIBank>() == null) return;
-			if (_gems) UIBank.ShowGem(_tag);
-			else UIBank.ShowCoin(_tag);
 		}
 	}
 }

@@ -26,16 +26,11 @@ namespace Mimenia.SDK.Plugins
 	{
 		public static readonly Dictionary<string, int> Counts = new Dictionary<string, int>();
 
-		public static void Count(string _event)
-		{
-			int c;
-			Counts.TryGetValue(_event, out c);
-			Counts[_event] = c + 1;
-		}
-
 		public static void CityRenamed()
 		{
-			Count("city_renamed");
+			int c;
+			Counts.TryGetValue("city_renamed", out c);
+			Counts["city_renamed"] = c + 1;
 		}
 
 		public static void SetGender(string _gender)

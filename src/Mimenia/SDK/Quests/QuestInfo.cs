@@ -14,8 +14,7 @@ namespace Mimenia.SDK.Quests
 
 	public enum QuestRewardVisibility
 	{
-		Normal,
-		Hidden
+		Normal
 	}
 
 	[Serializable]

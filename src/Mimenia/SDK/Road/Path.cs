@@ -33,11 +33,6 @@ namespace Mimenia.SDK.Road
 			PlayerData.SerializationSubscribe(Key, Save, Load);
 		}
 
-		public void Add(RoadPoint _point)
-		{
-			Points[_point.Key] = _point;
-		}
-
 		public void Delete(List<RoadPoint> _points)
 		{
 			foreach (RoadPoint p in _points)

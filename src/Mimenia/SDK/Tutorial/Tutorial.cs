@@ -11,8 +11,6 @@ namespace Mimenia.SDK.Tutorial
 	public class Tutorial : ScriptableObject
 	{
 		public List<TutorialAction> Steps = new List<TutorialAction>();
-		[Tooltip("Сценка, которая запустила эту (для Root)")]
-		public Tutorial Parent;
 
 		[NonSerialized]
 		public List<GameObject> UITargets = new List<GameObject>();
@@ -23,8 +21,6 @@ namespace Mimenia.SDK.Tutorial
 		private bool running, advancing;
 
 		public bool IsComplete { get; private set; }
-		public bool IsRunning { get { return running; } }
-		public TutorialAction Current { get { return running && index >= 0 && index < Steps.Count ? Steps[index] : null; } }
 
 		public void Begin()
 		{
@@ -111,16 +107,7 @@ namespace Mimenia.SDK.Tutorial
 
 		public Tutorial Owner { get { return owner; } }
 
-		public Tutorial Root
-		{
-			get
-			{
-				Tutorial t = owner;
-				while (t != null && t.Parent != null)
-					t = t.Parent;
-				return t;
-			}
-		}
+		public Tutorial Root { get { return owner; } }
 
 		public bool IsComplete { get; private set; }
 

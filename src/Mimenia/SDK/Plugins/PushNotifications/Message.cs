@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace Mimenia.SDK.Plugins.PushNotifications
 {
 	/// <summary>
@@ -24,20 +22,6 @@ namespace Mimenia.SDK.Plugins.PushNotifications
 			Id = _id;
 			Time = _time;
 			TextKey = _textKey;
-		}
-
-		/// <summary>The messages of every ISender entity of the own city.</summary>
-		public static List<Message> CollectAll()
-		{
-			var r = new List<Message>();
-			if (Player.Current == null || Player.Current.Entities == null) return r;
-			foreach (var e in Player.Current.Entities.GetEntities())
-			{
-				var sender = e as ISender;
-				Message[] m = sender != null ? sender.PushMessage() : null;
-				if (m != null) r.AddRange(m);
-			}
-			return r;
 		}
 	}
 }
