@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Facebook.Unity;
 using Firebase.Database;
@@ -16,6 +15,7 @@ using Mimenia.SDK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestScene;
 using Social = Mimenia.SDK.SocialPlatforms.SocialManager;
 
 /// <summary>
@@ -94,16 +94,11 @@ public class FriendsTests
 		File.WriteAllBytes(Social.basePath + "/" + _id + ".png", t.EncodeToPNG());
 	}
 
-	static T Field<T>(object _o, string _name)
-	{
-		return (T)_o.GetType().GetField(_name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_o);
-	}
-
-	static Dictionary<string, ClickerObject> Gifts() { return Field<Dictionary<string, ClickerObject>>(FriendReward.Instance, "gifts"); }
+	static Dictionary<string, ClickerObject> Gifts() { return F<Dictionary<string, ClickerObject>>(FriendReward.Instance, "gifts"); }
 
 	static ClickerObject VisitReward()
 	{
-		ClickerObject r = Field<ClickerObject>(FriendReward.Instance, "existing");
+		ClickerObject r = F<ClickerObject>(FriendReward.Instance, "existing");
 		return r ? r : null;
 	}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
@@ -10,31 +9,22 @@ using Mimenia.SDK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestScene;
 
 public class PortTests
 {
 	static void Tap(EntityBase e) { e.GetData<ComponentMapObjectData>().OnObjectSelect(); }
 
-	static T F<T>(object o, string name)
-	{
-		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-	}
-
 	static void Reload()
 	{
 		Player.Current.Save();
-		Scene.Build(Application.persistentDataPath);
-		Player.Load();
-		Scene.Frames(5);
+		Load(Application.persistentDataPath);
 	}
 
 	/// <summary>The starting city; a tap repairs the port, a second takes the first reward, requests follow.</summary>
 	static EntityPort RepairedPort()
 	{
-		Scene.Build();
-		Player.Load();
-		Scene.Frames(5);
-		var port = Player.Current.Entities.GetEntity<EntityPort>();
+		var port = Load().Entities.GetEntity<EntityPort>();
 		Tap(port);
 		Tap(port);
 		Scene.Frames(25);
@@ -121,9 +111,7 @@ public class PortTests
 	/// <summary>The starting city saved with the hydroplane unlocked, and loaded again.</summary>
 	static EntityPortPlane UnlockedPlane()
 	{
-		Scene.Build();
-		Player.Load();
-		var plane = Player.Current.Entities.GetEntity<EntityPortPlane>();
+		var plane = Load().Entities.GetEntity<EntityPortPlane>();
 		Assert.Null(plane.PushMessage());
 		plane.Unlocked = true;
 		Reload();

@@ -9,27 +9,10 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestScene;
 
 public class ProductionTests
 {
-	static Player Start()
-	{
-		Scene.Build();
-		Player.Load();
-		Scene.Frames(2);
-		return Player.Current;
-	}
-
-	// A serialized field of a piece, as its prefab holds it.
-	static T F<T>(object o, string name)
-	{
-		for (System.Type t = o.GetType(); ; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(o);
-		}
-	}
-
 	static void Click(Button b)
 	{
 		b.OnPointerClick(new PointerEventData());
@@ -61,7 +44,7 @@ public class ProductionTests
 	[Fact]
 	public void J30_SowAndHarvest()
 	{
-		Player p = Start();
+		Player p = Load();
 		EntityProducer farm = p.Entities.GetEntity<EntityProducer>();
 		SowItemPrefab[] items = OpenFarm(farm);
 		var w = GUIManager.Instance.GetWindow<SowOrHarwestInterface>();
@@ -87,7 +70,7 @@ public class ProductionTests
 	[Fact]
 	public void SowingNeedsSeedsAndRoomInTheQueueAndHarvestNeedsRoomInStorage()
 	{
-		Player p = Start();
+		Player p = Load();
 		EntityProducer farm = p.Entities.GetEntity<EntityProducer>();
 		p.Items.Get(10).Count = 0;
 		Drag(OpenFarm(farm)[0], farm.ViewGameObject);
@@ -119,7 +102,7 @@ public class ProductionTests
 	[Fact]
 	public void J36_JobProgress()
 	{
-		Player p = Start();
+		Player p = Load();
 		EntityProducer farm = p.Entities.GetEntity<EntityProducer>();
 		farm.jobs.AddJob(ItemDatabase.instance[10]);
 		p.Items.Gems.Count = 0;
@@ -145,7 +128,7 @@ public class ProductionTests
 	[Fact]
 	public void ProgressWindowCountsDownABareFinishTimeAndCloses()
 	{
-		Start();
+		Load();
 		var w = GUIManager.Instance.GetWindow<UIProgressInterface>();
 		Assert.False(w.Open(Clocks.time - 1, 60));
 		bool sped = false;
@@ -162,7 +145,7 @@ public class ProductionTests
 	[Fact]
 	public void J39_Upgrades()
 	{
-		Player p = Start();
+		Player p = Load();
 		EntityPort port = p.Entities.GetEntity<EntityPort>();
 		port.NextArriveTime = Clocks.time + 600;
 		GUIManager gui = GUIManager.Instance;
@@ -206,16 +189,14 @@ public class ProductionTests
 	[Fact]
 	public void QueueAndUpgradesSurviveSaveAndLoad()
 	{
-		Player p = Start();
+		Player p = Load();
 		EntityProducer farm = p.Entities.GetEntity<EntityProducer>();
 		farm.jobs.AddJob(ItemDatabase.instance[10]);
 		farm.jobs.AddJob(ItemDatabase.instance[11]);
 		long end = farm.jobs.GetCurrentJob().End;
 		p.Entities.GetEntity<EntityPort>().GetData<ComponentJobQueueData>().Settings.TryUpgrade(ComponentJobQueue.UpgradeType.City, null);
 		p.Save();
-		Scene.Build(Application.persistentDataPath);
-		Player.Load();
-		p = Player.Current;
+		p = Load(Application.persistentDataPath);
 		farm = p.Entities.GetEntity<EntityProducer>();
 		Assert.Equal(end, farm.jobs.GetCurrentJob().End);
 		Clocks.Offset += 60;
@@ -228,7 +209,7 @@ public class ProductionTests
 	[Fact]
 	public void J43_ClickerArea()
 	{
-		Start();
+		Load();
 		GameObject prefab = Make("clicker");
 		prefab.SetActive(false);
 		PoolManager.Pools.Create("clickers").Add(prefab.transform);
@@ -258,7 +239,7 @@ public class ProductionTests
 	[Fact]
 	public void J16_Bubbles()
 	{
-		Player p = Start();
+		Player p = Load();
 		Transform node = p.Entities.GetEntity<EntityProducer>().BubbleNode;
 		GameObject group = Make("bonus", node);
 		group.AddComponent<BubbleGroup>();
@@ -289,7 +270,7 @@ public class ProductionTests
 	[Fact]
 	public void J03_BlackoutTransition()
 	{
-		Start();
+		Load();
 		GameObject go = new GameObject("Blackout", typeof(CanvasGroup), typeof(BlackoutScreenTransition));
 		var alpha = go.GetComponent<CanvasGroup>();
 		bool swapped = false;
@@ -332,7 +313,7 @@ public class ProductionTests
 	[Fact]
 	public void J15_UnitName()
 	{
-		Start();
+		Load();
 		GameObject go = Make("example");
 		go.SetActive(false);
 		go.AddComponent<IdPropertyExample>().id = 2;
@@ -344,7 +325,7 @@ public class ProductionTests
 	[Fact]
 	public void J25_Present()
 	{
-		Start();
+		Load();
 		GameObject go = Make("present");
 		go.SetActive(false);
 		GameObject top = Make("top", go.transform);
@@ -370,7 +351,7 @@ public class ProductionTests
 	[Fact]
 	public void J31_Databases()
 	{
-		Start();
+		Load();
 		TaskDatabase tasks = TaskDatabase.instance;
 		Assert.Equal("ship", tasks[2].name);
 		Assert.Equal(new[] { "train" }, tasks.GetByCategory(QuestType.Train).Select(t => t.name));
@@ -383,7 +364,7 @@ public class ProductionTests
 	[Fact]
 	public void J33_Time()
 	{
-		Start();
+		Load();
 		Scene.Frame(0.25f);
 		Assert.Equal(0.25f, Time.deltaTime);
 		Assert.Equal(0.25f, Time.unscaledDeltaTime);
@@ -392,7 +373,7 @@ public class ProductionTests
 	[Fact]
 	public void J41_ZoneBorders()
 	{
-		Start();
+		Load();
 		GameObject go = Make("border");
 		go.SetActive(false);
 		var border = go.AddComponent<ZoneBorder>();
@@ -426,7 +407,7 @@ public class ProductionTests
 	[Fact]
 	public void J42_EnhancedButton()
 	{
-		Start();
+		Load();
 		GameObject go = Make("button");
 		go.SetActive(false);
 		var image = go.AddComponent<Image>();
@@ -451,7 +432,7 @@ public class ProductionTests
 	[Fact]
 	public void J44_ChangeAnimation()
 	{
-		Start();
+		Load();
 		GameObject pen = Make("pen");
 		pen.AddComponent<ChangeAnimation>();
 		Animator a = Make("a", pen.transform).AddComponent<Animator>(), b = Make("b", pen.transform).AddComponent<Animator>();
@@ -466,7 +447,7 @@ public class ProductionTests
 	[Fact]
 	public void J45_DropTarget()
 	{
-		Player p = Start();
+		Player p = Load();
 		EntityProducer farm = p.Entities.GetEntity<EntityProducer>();
 		SowItemPrefab wheat = OpenFarm(farm)[0];
 		var target = Make("target").AddComponent<DropTargetSample>();

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
@@ -14,27 +13,11 @@ using Mimenia.SDK.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestScene;
 
 public class QuestTests
 {
 	static Player P => Player.Current;
-
-	static void Start()
-	{
-		Scene.Build();
-		Player.Load();
-		Scene.Frames(3);
-	}
-
-	static T F<T>(object o, string n)
-	{
-		for (var t = o.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(n, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		return default(T);
-	}
 
 	static T W<T>() where T : WindowBase => GUIManager.Instance.GetWindow<T>();
 
@@ -71,7 +54,7 @@ public class QuestTests
 	[Fact]
 	public void J01_RenameTheCity()
 	{
-		Start();
+		Load();
 		var billboard = P.Entities.GetEntity<EntityCityBillboard>();
 		string named = null;
 		billboard.OnNameChanged += n => named = n;
@@ -90,7 +73,7 @@ public class QuestTests
 	[Fact]
 	public void J28_QuestLogics()
 	{
-		Start();
+		Load();
 		// No garbage: a goal under three abandons the garbage quest.
 		Assert.Null(Q("ClearGarbage"));
 		for (int i = 0; i < 7; i++)
@@ -126,7 +109,7 @@ public class QuestTests
 	[Fact]
 	public void J26_QuestWindow()
 	{
-		Start();
+		Load();
 		F<Button>(QuestButtons().Single(), "button").onClick.Invoke();
 		var w = W<QuestsInterface>();
 		Scene.Frames(5);
@@ -163,7 +146,7 @@ public class QuestTests
 	[Fact]
 	public void J27_ActiveQuests()
 	{
-		Start();
+		Load();
 		var b = QuestButtons().Single();
 		Assert.Same(Q("NameCity"), b.QuestActionsOrder);
 		Assert.True(F<GameObject>(b, "newMark").activeSelf);
@@ -185,7 +168,7 @@ public class QuestTests
 	[Fact]
 	public void J24_MoneyObjective()
 	{
-		Start();
+		Load();
 		EntityBase.Create(DataManager.entities["house"], new Vector3(-20, 0, 4), P.Entities);
 		var obj = new ObjectiveMoney();
 		obj.Generate(DataManager.items[PlayerItems.CoinsId]);
@@ -205,7 +188,7 @@ public class QuestTests
 	[Fact]
 	public void J29_FestivalTutorialSteps()
 	{
-		Start();
+		Load();
 		var ship = (TaskData)DataManager.tasks.Find("ship");
 		P.CitizenQuests.GenerateQuestMulti(ship, 2);
 		var fest = DataManager.quests.Get("Festival");
@@ -240,7 +223,7 @@ public class QuestTests
 	[Fact]
 	public void J29_FriendTutorialSteps()
 	{
-		Start();
+		Load();
 		FBAuth.SetGiftRequest("wagon1", new JsonArray());
 		var t = Run(new TutorialConditionFriendEvent { Event = TutorialConditionFriendEvent.EventType.RequestSent },
 			new TutorialActionSelectFriend(), new TutorialConditionOnFriendLoaded { FBID = "Friend" },
@@ -264,7 +247,7 @@ public class QuestTests
 	[Fact]
 	public void J32_AnimationTexts()
 	{
-		Start();
+		Load();
 		var w = W<UITraningAnimation>();
 		w.PlayAnim(TraningAnimationEnum.TraningSow);
 		var sow = F<UITraningAnimation.TraningAnimation[]>(w, "animatorList")[0].Animator.gameObject;
@@ -286,7 +269,7 @@ public class QuestTests
 	[Fact]
 	public void J38_TrainingAnimation()
 	{
-		Start();
+		Load();
 		var w = W<UITraningAnimation>();
 		w.PlayAnim(TraningAnimationEnum.TraningSow);
 		Assert.True(w.IsOpened);
@@ -313,7 +296,7 @@ public class QuestTests
 	[Fact]
 	public void J37_SuperFriendlyButton()
 	{
-		Start();
+		Load();
 		UISuperFriendly.QuestStage = 1;
 		var buttons = W<UISuperFriendly>().GetComponentsInChildren<UISuperFriendlyButton>(true);
 		WindowBase.Open<UISuperFriendly>();
@@ -330,7 +313,7 @@ public class QuestTests
 	[Fact]
 	public void J34_Achievements()
 	{
-		Start();
+		Load();
 		Assert.False(WindowBase.Open<UIAchievementInterface>().IsOpened);
 		Assert.Equal(Language.Get("need_level", 3), SoaringText.instance.LastText);
 		P.level = 3;
@@ -360,7 +343,7 @@ public class QuestTests
 	[Fact]
 	public void J40_FreeArea()
 	{
-		Start();
+		Load();
 		EntityBase.Create(DataManager.entities["garbage"], new Vector3(3, 0, 0), P.Entities);
 		P.Save();
 		var save = JsonObject.FromJson(File.ReadAllText(Player.SavePath));
@@ -387,7 +370,7 @@ public class QuestTests
 	[Fact]
 	public void FinishedQuestKeepsItsRewardAcrossLoad()
 	{
-		Start();
+		Load();
 		Rename("Oakvale");
 		Reload();
 		var b = QuestButtons().Single();
@@ -409,7 +392,7 @@ public class QuestTests
 		try
 		{
 			// Ended with its quest's window still open: the quest is dropped and the camera freed.
-			Start();
+			Load();
 			P.Quests.StartFestival();
 			Assert.True(W<QuestsInterface>().IsOpened);
 			Clocks.Offset += 86400;
@@ -418,7 +401,7 @@ public class QuestTests
 			Assert.True(GameCamera.IsAllowed(null, false));
 
 			// A finished festival quest stays; the festival outlives a load and ends once.
-			Start();
+			Load();
 			P.Quests.StartFestival();
 			F<Button>(W<QuestsInterface>(), "closeButton").onClick.Invoke();
 			Reload();

@@ -8,24 +8,17 @@ using Mimenia.SDK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestScene;
 
 public class RailwayTests
 {
 	static Player P { get { return Player.Current; } }
 	static EntityTrain T(int i) { return P.Entities.GetEntities<EntityTrain>()[i]; }
-	static T Child<T>(Component c, string name) where T : Component { return c.GetComponentsInChildren<T>(true).First(x => x.name == name); }
 	static void Click(Component w, string button) { Child<Button>(w, button).OnPointerClick(null); }
 	static void Tap(object o) { ((IClickable)o).OnTap(); }
 	static void Take(int id, int count) { P.Items.RemoveItems(new[] { new Item(id, count) }, null, StatisticTag.BUY); }
 	static string N(Item i) { return i.name + " x" + i.Count; }
 	static string Asked(Carriage w) { return N(w.GetComponentInChildren<BoatBubble>().Item); }
-
-	static void Start()
-	{
-		Scene.Build();
-		Player.Load();
-		Scene.Frames(5);
-	}
 
 	/// <summary>Completes every request of the bought trains, takes the rewards and lets them leave.</summary>
 	static void SendAll()
@@ -41,7 +34,7 @@ public class RailwayTests
 	[Fact]
 	public void J04_FillTheTrain()
 	{
-		Start();
+		Load();
 		EntityTrain t = T(0);
 		var wagons = t.Train.Carriages;
 		Assert.Equal(new[] { "wheat x2", "corn x5" }, wagons.Select(Asked));
@@ -73,9 +66,7 @@ public class RailwayTests
 		string dir = Application.persistentDataPath;
 		var asked = t.Requests.Select(r => N(r.Item)).ToArray();
 		P.Save();
-		Scene.Build(dir);
-		Player.Load();
-		Scene.Frames(5);
+		Load(dir);
 		t = T(0);
 		Assert.Equal(arrival, t.NextArriveTime);
 		Assert.Equal(asked, t.Requests.Select(r => N(r.Item)));
@@ -90,7 +81,7 @@ public class RailwayTests
 	[Fact]
 	public void J05_BuyATrain()
 	{
-		Start();
+		Load();
 		EntityTrain t = T(1);
 		t.GetData<ComponentMapObjectData>().OnObjectSelect();
 		var w = GUIManager.Instance.GetWindow<UIBuyTrain>();
@@ -107,7 +98,7 @@ public class RailwayTests
 	[Fact]
 	public void J06_SpeedUpTrains()
 	{
-		Start();
+		Load();
 		T(1).Unlock();
 		Scene.Frames(250);
 		SendAll();
@@ -129,7 +120,7 @@ public class RailwayTests
 	[Fact]
 	public void RailwayPaymentsRefusedWithoutCoinsOrGems()
 	{
-		Start();
+		Load();
 		Take(1, 450);
 		T(1).GetData<ComponentMapObjectData>().OnObjectSelect();
 		Click(GUIManager.Instance.GetWindow<UIBuyTrain>(), "okButton");

@@ -13,6 +13,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestScene;
 
 public class ShopTests
 {
@@ -20,27 +21,20 @@ public class ShopTests
 
 	static Player Start(string path = null)
 	{
-		Scene.Build(path);
-		Player.Load();
-		Scene.Frames(5);
+		Player p = Load(path);
 		FacebookStandIn.SignIn("u1", "t1", "{\"id\":\"u1\"}");
-		return Player.Current;
-	}
-
-	static T Get<T>(Component c, string name) where T : Component
-	{
-		return c.GetComponentsInChildren<T>(true).First(x => x.name == name);
+		return p;
 	}
 
 	static bool Selected(string tab)
 	{
-		return Get<Transform>(Get<TabItem>(Bank, tab), "selectedMark").gameObject.activeSelf;
+		return Child<Transform>(Child<TabItem>(Bank, tab), "selectedMark").gameObject.activeSelf;
 	}
 
 	// Price, amount and badge of each shown bank bundle.
 	static string[] Rows()
 	{
-		return Bank.GetComponentsInChildren<BankItem>().Select(b => Get<Text>(b, "priceText").text + " " + Get<Text>(b, "countText").text + " " + Get<Text>(b, "_badgeText").text).ToArray();
+		return Bank.GetComponentsInChildren<BankItem>().Select(b => Child<Text>(b, "priceText").text + " " + Child<Text>(b, "countText").text + " " + Child<Text>(b, "_badgeText").text).ToArray();
 	}
 
 	static void AddExp(Player p, int exp)
@@ -106,9 +100,9 @@ public class ShopTests
 		Assert.True(button.activeSelf && w.IsOpened);
 		Assert.Matches("^(50:00|49:5.)$", UIMainInterface.MainInterface.offerTimeText.text);
 		Assert.InRange(w.GetComponentInChildren<UITimeSlider>().Value, 2995, 3000);
-		Assert.Equal("2.99 $ 1.99 $ -33% 300", string.Join(" ", new[] { "oldPrice", "newPrice", "salePercent", "saleValueText" }.Select(n => Get<Text>(w, n).text)));
+		Assert.Equal("2.99 $ 1.99 $ -33% 300", string.Join(" ", new[] { "oldPrice", "newPrice", "salePercent", "saleValueText" }.Select(n => Child<Text>(w, n).text)));
 		FacebookStandIn.Pays = true;
-		Get<Button>(w, "buyNowButton").onClick.Invoke();
+		Child<Button>(w, "buyNowButton").onClick.Invoke();
 		Scene.Frames(5);
 		Assert.False(w.IsOpened || button.activeSelf);
 		Assert.Equal(320, p.Items.Gems.Count);
