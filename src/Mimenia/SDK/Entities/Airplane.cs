@@ -8,16 +8,6 @@ namespace Mimenia.SDK.Entities
 		/// <summary>The clicker left at the port when the plane departs.</summary>
 		public ClickerObject RewardPrefab;
 
-		public void Send()
-		{
-			Leave();
-		}
-
-		public void Summon(EventHandler _onArrive, float _delay)
-		{
-			Come(_onArrive, _delay);
-		}
-
 		/// <summary>Away, at the start of the landing path.</summary>
 		public void MoveToStartPosition()
 		{

@@ -21,16 +21,6 @@ namespace Mimenia.SDK.Entities
 				RewardBox = transform;
 		}
 
-		public void Send()
-		{
-			Leave();
-		}
-
-		public void Summon(EventHandler _onArrive, float _delay)
-		{
-			Come(_onArrive, _delay);
-		}
-
 		public void SpeedUp(EventHandler _onArrive)
 		{
 			Place(true);

@@ -99,7 +99,7 @@ namespace Mimenia.SDK.Entities
 		#region Shared by the ship and the plane
 
 		/// <summary>Goes away along the reverse path (or the path backwards).</summary>
-		protected void Leave()
+		public void Send()
 		{
 			StopAllCoroutines();
 			available = false;
@@ -108,7 +108,7 @@ namespace Mimenia.SDK.Entities
 		}
 
 		/// <summary>After the delay, comes in from the path start and calls back on arrival.</summary>
-		protected void Come(EventHandler _onArrive, float _delay)
+		public void Summon(EventHandler _onArrive, float _delay)
 		{
 			StopAllCoroutines();
 			StartCoroutine(RCome(_onArrive, _delay));

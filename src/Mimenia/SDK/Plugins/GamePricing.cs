@@ -9,7 +9,7 @@ namespace Mimenia.SDK.Plugins
 	/// </summary>
 	public static class GamePricing
 	{
-		public const int SecondsPerGem = 600;
+		const int SecondsPerGem = 600;
 
 		public static event Action PriceCalculationModified;
 

@@ -20,8 +20,7 @@ namespace Mimenia.SDK.Quests
 		private void Awake()
 		{
 			Instance = this;
-			if (Achivements.Count == 0)
-				DataSections.Read("achievements", this);
+			DataSections.Read("achievements", this);
 			PlayerItems.ItemsUpdatedEventGlobal += OnItemsUpdated;
 			PlayerData.SerializationSubscribe("achievements", Save, Load);
 		}
