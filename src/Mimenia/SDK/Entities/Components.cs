@@ -20,7 +20,6 @@ namespace Mimenia.SDK.Entities
 	{
 		public Vector3 MapSize = Vector3.one;
 		public Vector3 EntrancePosition;
-		public bool IsClickable = true;
 	}
 
 	/// <summary>
@@ -31,14 +30,13 @@ namespace Mimenia.SDK.Entities
 	{
 		public readonly EntityBase Entity;
 		public readonly ComponentMapObjectSettings Settings;
-		public bool IsClickable;
+		public bool IsClickable = true;
 		public event Func<bool, bool> OnSelectFirst;
 
 		public ComponentMapObjectData(EntityBase _entity, ComponentMapObjectSettings _settings)
 		{
 			Entity = _entity;
 			Settings = _settings;
-			IsClickable = _settings.IsClickable;
 		}
 
 		public Vector3 MapSize

@@ -68,8 +68,7 @@ namespace Mimenia.SDK.GUI
 				if (label != null)
 					label.text = info.Text;
 				button.onClick.RemoveAllListeners();
-				ButtonInfo pressed = info;
-				button.onClick.AddListener(() => dialog.Press(pressed));
+				button.onClick.AddListener(() => dialog.Press(info));
 			}
 			dialog.closeButton.onClick.RemoveAllListeners();
 			ButtonInfo onClose = Array.Find(_buttons, b => b.OnClose);
