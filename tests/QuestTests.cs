@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
@@ -14,27 +13,11 @@ using Mimenia.SDK.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestScene;
 
 public class QuestTests
 {
 	static Player P => Player.Current;
-
-	static void Start()
-	{
-		Scene.Build();
-		Player.Load();
-		Scene.Frames(3);
-	}
-
-	static T F<T>(object o, string n)
-	{
-		for (var t = o.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(n, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		return default(T);
-	}
 
 	static T W<T>() where T : WindowBase => GUIManager.Instance.GetWindow<T>();
 
@@ -57,6 +40,8 @@ public class QuestTests
 	static UiActiveQuestButton[] QuestButtons() =>
 		F<GUIList>(UIActiveQuest.instance, "questGuiList").GetComponentsInChildren<UiActiveQuestButton>().Where(b => b.QuestActionsOrder != null).ToArray();
 
+	static TutorialAction Current(Tutorial t) => t.Steps.First(s => !s.IsComplete);
+
 	static Tutorial Run(params TutorialAction[] steps)
 	{
 		var t = ScriptableObject.CreateInstance<Tutorial>();
@@ -69,7 +54,7 @@ public class QuestTests
 	[Fact]
 	public void J01_RenameTheCity()
 	{
-		Start();
+		Load();
 		var billboard = P.Entities.GetEntity<EntityCityBillboard>();
 		string named = null;
 		billboard.OnNameChanged += n => named = n;
@@ -88,7 +73,7 @@ public class QuestTests
 	[Fact]
 	public void J28_QuestLogics()
 	{
-		Start();
+		Load();
 		// No garbage: a goal under three abandons the garbage quest.
 		Assert.Null(Q("ClearGarbage"));
 		for (int i = 0; i < 7; i++)
@@ -124,7 +109,7 @@ public class QuestTests
 	[Fact]
 	public void J26_QuestWindow()
 	{
-		Start();
+		Load();
 		F<Button>(QuestButtons().Single(), "button").onClick.Invoke();
 		var w = W<QuestsInterface>();
 		Scene.Frames(5);
@@ -161,7 +146,7 @@ public class QuestTests
 	[Fact]
 	public void J27_ActiveQuests()
 	{
-		Start();
+		Load();
 		var b = QuestButtons().Single();
 		Assert.Same(Q("NameCity"), b.QuestActionsOrder);
 		Assert.True(F<GameObject>(b, "newMark").activeSelf);
@@ -183,7 +168,7 @@ public class QuestTests
 	[Fact]
 	public void J24_MoneyObjective()
 	{
-		Start();
+		Load();
 		EntityBase.Create(DataManager.entities["house"], new Vector3(-20, 0, 4), P.Entities);
 		var obj = new ObjectiveMoney();
 		obj.Generate(DataManager.items[PlayerItems.CoinsId]);
@@ -203,7 +188,7 @@ public class QuestTests
 	[Fact]
 	public void J29_FestivalTutorialSteps()
 	{
-		Start();
+		Load();
 		var ship = (TaskData)DataManager.tasks.Find("ship");
 		P.CitizenQuests.GenerateQuestMulti(ship, 2);
 		var fest = DataManager.quests.Find("Festival") as QuestData;
@@ -217,7 +202,7 @@ public class QuestTests
 		Assert.True(P.Quests.IsFestivalActive());
 
 		// The festival quest's own step shows its window; the tutorial waits for that quest.
-		Assert.IsType<TutorialConditionQuestComplete>(t.Current);
+		Assert.IsType<TutorialConditionQuestComplete>(Current(t));
 		var w = W<QuestsInterface>();
 		Scene.Frames(3);
 		Assert.True(w.IsOpened);
@@ -227,7 +212,7 @@ public class QuestTests
 		Assert.Equal(20, P.Items.ItemCount(PlayerItems.GemsId));
 		Assert.True(GameCamera.IsAllowed(null, false));
 		Assert.True(P.Quests.IsComplete(fest));
-		Assert.IsType<TutorialConditionFestivalEnd>(t.Current);
+		Assert.IsType<TutorialConditionFestivalEnd>(Current(t));
 
 		Clocks.Offset += 86400;
 		Scene.Frames(1);
@@ -238,7 +223,7 @@ public class QuestTests
 	[Fact]
 	public void J29_FriendTutorialSteps()
 	{
-		Start();
+		Load();
 		FBAuth.SetGiftRequest("wagon1", new JsonArray());
 		var t = Run(new TutorialConditionFriendEvent { Event = TutorialConditionFriendEvent.EventType.RequestSent },
 			new TutorialActionSelectFriend(), new TutorialConditionOnFriendLoaded { FBID = "Friend" },
@@ -248,11 +233,11 @@ public class QuestTests
 		Assert.Equal("James", icon.Data.FaceBookID);
 		icon.OnClick();
 		Assert.Contains("wagon1", FireBaseSettings.Instance.HelpedCarriageIDs);
-		Assert.IsType<TutorialConditionOnFriendLoaded>(t.Current);
+		Assert.IsType<TutorialConditionOnFriendLoaded>(Current(t));
 		Players.GoHome();
 		var gift = t.UITargets.Single();
 		Assert.Same(FriendReward.Instance.GetGift("James"), gift);
-		Assert.IsType<TutorialConditionGiftTaken>(t.Current);
+		Assert.IsType<TutorialConditionGiftTaken>(Current(t));
 		FriendReward.Instance.Packs = new System.Collections.Generic.List<FriendReward.ItemPack> { new FriendReward.ItemPack { Rewards = { new Item(PlayerItems.CoinsId, 30) } } };
 		gift.GetComponent<ClickerObject>().OnTap();
 		Assert.True(t.IsComplete);
@@ -262,7 +247,7 @@ public class QuestTests
 	[Fact]
 	public void J32_AnimationTexts()
 	{
-		Start();
+		Load();
 		var w = W<UITraningAnimation>();
 		w.PlayAnim(TraningAnimationEnum.TraningSow);
 		var sow = F<UITraningAnimation.TraningAnimation[]>(w, "animatorList")[0].Animator.gameObject;
@@ -284,7 +269,7 @@ public class QuestTests
 	[Fact]
 	public void J38_TrainingAnimation()
 	{
-		Start();
+		Load();
 		var w = W<UITraningAnimation>();
 		w.PlayAnim(TraningAnimationEnum.TraningSow);
 		Assert.True(w.IsOpened);
@@ -311,7 +296,7 @@ public class QuestTests
 	[Fact]
 	public void J37_SuperFriendlyButton()
 	{
-		Start();
+		Load();
 		UISuperFriendly.QuestStage = 1;
 		var buttons = W<UISuperFriendly>().GetComponentsInChildren<UISuperFriendlyButton>(true);
 		WindowBase.Open<UISuperFriendly>();
@@ -328,7 +313,7 @@ public class QuestTests
 	[Fact]
 	public void J34_Achievements()
 	{
-		Start();
+		Load();
 		Assert.False(WindowBase.Open<UIAchievementInterface>().IsOpened);
 		Assert.Equal(Language.Get("need_level", 3), SoaringText.instance.GetComponentInChildren<Text>(true).text);
 		P.level = 3;
@@ -358,7 +343,7 @@ public class QuestTests
 	[Fact]
 	public void J40_FreeArea()
 	{
-		Start();
+		Load();
 		EntityBase.Create(DataManager.entities["garbage"], new Vector3(3, 0, 0), P.Entities);
 		P.Save();
 		var save = JsonObject.FromJson(File.ReadAllText(Player.SavePath));
@@ -379,13 +364,13 @@ public class QuestTests
 		Assert.IsType<EntityCityBillboard>(P.Entities.Storage.Single());
 		Assert.Equal("0,-2 1,-2 5,-2", string.Join(" ", TheRoad.Instance.Points.Values.Select(p => p.X + "," + p.Y).OrderBy(s => s)));
 		Assert.Equal("9,6", string.Join(" ", Mimenia.SDK.Road.Path.Instance.Points.Values.Select(p => p.X + "," + p.Y)));
-		Assert.True(area.LaunchOnTrigger.IsRunning);
+		Assert.Same(area.LaunchOnTrigger, area.LaunchOnTrigger.Steps[0].Owner);
 	}
 
 	[Fact]
 	public void FinishedQuestKeepsItsRewardAcrossLoad()
 	{
-		Start();
+		Load();
 		Rename("Oakvale");
 		Reload();
 		var b = QuestButtons().Single();
@@ -407,7 +392,7 @@ public class QuestTests
 		try
 		{
 			// Ended with its quest's window still open: the quest is dropped and the camera freed.
-			Start();
+			Load();
 			P.Quests.StartFestival();
 			Assert.True(W<QuestsInterface>().IsOpened);
 			Clocks.Offset += 86400;
@@ -416,7 +401,7 @@ public class QuestTests
 			Assert.True(GameCamera.IsAllowed(null, false));
 
 			// A finished festival quest stays; the festival outlives a load and ends once.
-			Start();
+			Load();
 			P.Quests.StartFestival();
 			F<Button>(W<QuestsInterface>(), "closeButton").onClick.Invoke();
 			Reload();

@@ -8,12 +8,12 @@ using Mimenia.SDK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestScene;
 
 public class RailwayTests
 {
 	static Player P { get { return Player.Current; } }
 	static EntityTrain T(int i) { return P.Entities.GetEntities<EntityTrain>()[i]; }
-	static T Child<T>(Component c, string name) where T : Component { return c.GetComponentsInChildren<T>(true).First(x => x.name == name); }
 	static void Click(Component w, string button) { Child<Button>(w, button).OnPointerClick(null); }
 	static void Tap(object o) { ((IClickable)o).OnTap(); }
 	static void Take(int id, int count) { P.Items.RemoveItems(new[] { new Item(id, count) }, null, StatisticTag.BUY); }
@@ -24,12 +24,6 @@ public class RailwayTests
 		return b.GetComponentInChildren<Image>(true).sprite.name + " x" + b.GetComponentInChildren<Text>(true).text.Split('/').Last();
 	}
 
-	static void Start()
-	{
-		Scene.Build();
-		Player.Load();
-		Scene.Frames(5);
-	}
 
 	/// <summary>Completes every request of the bought trains, takes the rewards and lets them leave.</summary>
 	static void SendAll()
@@ -45,7 +39,7 @@ public class RailwayTests
 	[Fact]
 	public void J04_FillTheTrain()
 	{
-		Start();
+		Load();
 		EntityTrain t = T(0);
 		var wagons = t.Train.Carriages;
 		Assert.Equal(new[] { "wheat x2", "corn x5" }, wagons.Select(Asked));
@@ -75,14 +69,12 @@ public class RailwayTests
 		Assert.False(t.IsAllCompleted());
 
 		string dir = Application.persistentDataPath;
-		var asked = t.Requests.Select(r => r.Item.ToString()).ToArray();
+		var asked = t.Requests.Select(r => r.Item.name + " x" + r.Item.Count).ToArray();
 		P.Save();
-		Scene.Build(dir);
-		Player.Load();
-		Scene.Frames(5);
+		Load(dir);
 		t = T(0);
 		Assert.Equal(arrival, t.NextArriveTime);
-		Assert.Equal(asked, t.Requests.Select(r => r.Item.ToString()));
+		Assert.Equal(asked, t.Requests.Select(r => r.Item.name + " x" + r.Item.Count));
 
 		Clocks.Offset += 300;
 		Scene.Frames(250);
@@ -94,7 +86,7 @@ public class RailwayTests
 	[Fact]
 	public void J05_BuyATrain()
 	{
-		Start();
+		Load();
 		EntityTrain t = T(1);
 		t.GetData<ComponentMapObjectData>().OnObjectSelect();
 		var w = GUIManager.Instance.GetWindow<UIBuyTrain>();
@@ -111,7 +103,7 @@ public class RailwayTests
 	[Fact]
 	public void J06_SpeedUpTrains()
 	{
-		Start();
+		Load();
 		T(1).Unlock();
 		Scene.Frames(250);
 		SendAll();
@@ -133,7 +125,7 @@ public class RailwayTests
 	[Fact]
 	public void RailwayPaymentsRefusedWithoutCoinsOrGems()
 	{
-		Start();
+		Load();
 		Take(1, 450);
 		T(1).GetData<ComponentMapObjectData>().OnObjectSelect();
 		Click(GUIManager.Instance.GetWindow<UIBuyTrain>(), "okButton");

@@ -13,6 +13,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestScene;
 
 public class ShopTests
 {
@@ -20,22 +21,20 @@ public class ShopTests
 
 	static Player Start(string path = null)
 	{
-		Scene.Build(path);
-		Player.Load();
-		Scene.Frames(5);
+		Player p = Load(path);
 		FacebookStandIn.SignIn("u1", "t1", "{\"id\":\"u1\"}");
-		return Player.Current;
+		return p;
 	}
 
-	static T Get<T>(Component c, string name) where T : Component
+	static bool Selected(string tab)
 	{
-		return c.GetComponentsInChildren<T>(true).First(x => x.name == name);
+		return Child<Transform>(Child<TabItem>(Bank, tab), "selectedMark").gameObject.activeSelf;
 	}
 
 	// Price, amount and badge of each shown bank bundle.
 	static string[] Rows()
 	{
-		return Bank.GetComponentsInChildren<BankItem>().Select(b => Get<Text>(b, "priceText").text + " " + Get<Text>(b, "countText").text + " " + Get<Text>(b, "_badgeText").text).ToArray();
+		return Bank.GetComponentsInChildren<BankItem>().Select(b => Child<Text>(b, "priceText").text + " " + Child<Text>(b, "countText").text + " " + Child<Text>(b, "_badgeText").text).ToArray();
 	}
 
 	static void AddExp(Player p, int exp)
@@ -49,11 +48,11 @@ public class ShopTests
 		Player p = Start();
 		UIBank.ShowGem(StatisticTag.BUY);
 		Scene.Frames(5);
-		Assert.True(Bank.IsOpened && Get<TabItem>(Bank, "gemTabButton").Selected && !Get<TabItem>(Bank, "coinTabButton").Selected);
+		Assert.True(Bank.IsOpened && Selected("gemTabButton") && !Selected("coinTabButton"));
 		Assert.Equal(new[] { "0.99 $ 100 ", "3.99 $ 500 BEST!" }, Rows());
 		UIBank.ShowCoin(StatisticTag.BUY);
 		Scene.Frames(5);
-		Assert.True(Get<TabItem>(Bank, "coinTabButton").Selected && !Get<TabItem>(Bank, "gemTabButton").Selected);
+		Assert.True(Selected("coinTabButton") && !Selected("gemTabButton"));
 		Assert.Equal(new[] { "0.99 $ 1100 HIT!" }, Rows());
 		FacebookStandIn.Pays = true;
 		Bank.GetComponentInChildren<BankItem>().OnClick();
@@ -101,9 +100,9 @@ public class ShopTests
 		Assert.True(button.activeSelf && w.IsOpened);
 		Assert.Matches("^(50:00|49:5.)$", UIMainInterface.MainInterface.offerTimeText.text);
 		Assert.InRange(w.GetComponentInChildren<UITimeSlider>().Value, 2995, 3000);
-		Assert.Equal("2.99 $ 1.99 $ -33% 300", string.Join(" ", new[] { "oldPrice", "newPrice", "salePercent", "saleValueText" }.Select(n => Get<Text>(w, n).text)));
+		Assert.Equal("2.99 $ 1.99 $ -33% 300", string.Join(" ", new[] { "oldPrice", "newPrice", "salePercent", "saleValueText" }.Select(n => Child<Text>(w, n).text)));
 		FacebookStandIn.Pays = true;
-		Get<Button>(w, "buyNowButton").onClick.Invoke();
+		Child<Button>(w, "buyNowButton").onClick.Invoke();
 		Scene.Frames(5);
 		Assert.False(w.IsOpened || button.activeSelf);
 		Assert.Equal(320, p.Items.Gems.Count);
@@ -165,6 +164,6 @@ public class ShopTests
 		Assert.Same(file.asTexture, banner.img.texture);
 		Assert.Equal("Gems -50%", banner.text.text);
 		banner.OnPointerClick(new PointerEventData());
-		Assert.True(Bank.IsOpened && Get<TabItem>(Bank, "gemTabButton").Selected);
+		Assert.True(Bank.IsOpened && Selected("gemTabButton"));
 	}
 }

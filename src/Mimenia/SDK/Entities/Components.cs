@@ -20,7 +20,6 @@ namespace Mimenia.SDK.Entities
 	{
 		public Vector3 MapSize = Vector3.one;
 		public Vector3 EntrancePosition;
-		public bool IsClickable = true;
 	}
 
 	/// <summary>
@@ -31,14 +30,13 @@ namespace Mimenia.SDK.Entities
 	{
 		public readonly EntityBase Entity;
 		public readonly ComponentMapObjectSettings Settings;
-		public bool IsClickable;
+		public bool IsClickable = true;
 		public event Func<bool, bool> OnSelectFirst;
 
 		public ComponentMapObjectData(EntityBase _entity, ComponentMapObjectSettings _settings)
 		{
 			Entity = _entity;
 			Settings = _settings;
-			IsClickable = _settings.IsClickable;
 		}
 
 		public Vector3 MapSize
@@ -61,7 +59,6 @@ namespace Mimenia.SDK.Entities
 	public class ComponentAnimatorData
 	{
 		public readonly EntityBase Entity;
-		public string State { get; private set; }
 
 		public ComponentAnimatorData(EntityBase _entity)
 		{
@@ -70,7 +67,6 @@ namespace Mimenia.SDK.Entities
 
 		public void SwitchToState(string _state)
 		{
-			State = _state;
 			var animator = Entity.GetViewComponentInChildren<Animator>();
 			if (animator) animator.Play(_state);
 		}
