@@ -142,7 +142,7 @@ public class FriendsTests
 		Assert.Equal(new object[] { "app_non_users" }, FacebookStandIn.AppRequests[1].Filters);
 		Assert.Equal(5, FacebookStandIn.AppRequests[1].MaxRecipients);
 		Social.FacebookPostLevelUp(4);
-		Assert.Equal("I reached level 4!", FacebookStandIn.ShareLinks.Single().Title);
+		Assert.Equal("I reached level 4!", FacebookStandIn.ShareLinks.Single());
 
 		Player.Current.Save();
 		Start(false, Application.persistentDataPath);
@@ -278,7 +278,7 @@ public class FriendsTests
 		Tap(reward);
 		Scene.Frames(25);
 		Assert.Equal(coins + 30, Count(1));
-		Assert.Equal("f1", FacebookStandIn.FeedShares.Single().ToId);
+		Assert.Equal("f1", FacebookStandIn.FeedShares.Single());
 		Home();
 		Visit("f1");
 		Assert.Null(VisitReward());

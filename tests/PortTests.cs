@@ -157,7 +157,7 @@ public class PortTests
 		Assert.Empty(p.Entities.GetEntities<EntityTourist>());
 		Assert.False(plane.Airplane.available);
 		Assert.True(plane.SecondsTillArrival > 0);
-		var reward = UnityEngine.Object.FindObjectOfType<ClickerObject>();
+		var reward = (ClickerObject)UnityEngine.Object.FindObjectOfType(typeof(ClickerObject));
 		int coins = p.Items.ItemCount(1);
 		reward.OnTap();
 		Assert.Equal(coins + 5 * p.level, p.Items.ItemCount(1));

@@ -290,8 +290,9 @@ public class ProductionTests
 	public void J03_BlackoutTransition()
 	{
 		Start();
-		GameObject go = new GameObject("Blackout", typeof(CanvasGroup), typeof(BlackoutScreenTransition));
-		var alpha = go.GetComponent<CanvasGroup>();
+		GameObject go = new GameObject("Blackout");
+		var alpha = go.AddComponent<CanvasGroup>();
+		go.AddComponent<BlackoutScreenTransition>();
 		bool swapped = false;
 		BlackoutScreenTransition.instance.StartTransition(() => swapped = true);
 		Scene.Frames(10);
@@ -359,7 +360,7 @@ public class ProductionTests
 		Assert.True(go.transform.localScale.y < 0.9f);
 		Scene.Frames(4);
 		Assert.False(top.activeSelf);
-		var lid = Object.FindObjectOfType<ObjectParticle>();
+		var lid = (ObjectParticle)Object.FindObjectOfType(typeof(ObjectParticle));
 		float y = lid.transform.position.y;
 		Scene.Frames(3);
 		Assert.True(lid.transform.position.y > y + 0.5f);

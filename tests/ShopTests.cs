@@ -79,7 +79,7 @@ public class ShopTests
 		PlayerItems.OnGlobalPurchased -= onBought;
 		Assert.True(p.Items.Gems.Count == 120 && BankBundles.BuySum == sum + 1 && bought._tag == "gems_100");
 		// A scene without a store: nothing is bought.
-		UnityEngine.Object.DestroyImmediate(UnityEngine.Object.FindObjectOfType<IAPFBWrapper>().gameObject);
+		UnityEngine.Object.DestroyImmediate(((IAPFBWrapper)UnityEngine.Object.FindObjectOfType(typeof(IAPFBWrapper))).gameObject);
 		gems100.OnClick();
 		Assert.Contains("Error: Store not initialized ", Debug.Logs);
 		Assert.Equal(120, p.Items.Gems.Count);
@@ -157,7 +157,7 @@ public class ShopTests
 	public void J02_BannerShowsFileAndRoutesClick()
 	{
 		Start();
-		BannerButton banner = UnityEngine.Object.FindObjectOfType<BannerButton>();
+		var banner = (BannerButton)UnityEngine.Object.FindObjectOfType(typeof(BannerButton));
 		LoadedFile file = new LoadedFile(new Texture2D(4, 4));
 		file.Params[FileParam.DESCR] = "Gems -50%";
 		file.Params[FileParam.ACTION] = "gems";

@@ -108,31 +108,20 @@ namespace Facebook.Unity
 		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
 			int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
-			var sent = new FacebookStandIn.AppRequestSent
-			{
-				Message = message, To = to == null ? null : to.ToList(), Filters = filters == null ? null : filters.ToList(),
-				ExcludeIds = excludeIds == null ? null : excludeIds.ToList(), MaxRecipients = maxRecipients, Data = data, Title = title
-			};
-			FacebookStandIn.AppRequests.Add(sent);
+			FacebookStandIn.AppRequests.Add(new FacebookStandIn.AppRequestSent { Message = message, Filters = filters == null ? null : filters.ToList(), MaxRecipients = maxRecipients });
 			if (callback != null) callback(new Result(null, new Dictionary<string, object> { { "request", FacebookStandIn.AppRequests.Count.ToString() } }));
 		}
 
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
-			if (IsLoggedIn) FacebookStandIn.ShareLinks.Add(new FacebookStandIn.ShareLinkSent { ContentUrl = contentURL, Title = contentTitle, Description = contentDescription, PhotoUrl = photoURL });
+			if (IsLoggedIn) FacebookStandIn.ShareLinks.Add(contentTitle);
 			Shared(callback, FacebookStandIn.ShareLinks.Count);
 		}
 
 		public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "", Uri picture = null,
 			string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
 		{
-			if (IsLoggedIn)
-			{
-				FacebookStandIn.FeedShares.Add(new FacebookStandIn.FeedShareSent
-				{
-					ToId = toId, Link = link, LinkName = linkName, LinkCaption = linkCaption, LinkDescription = linkDescription, Picture = picture, MediaSource = mediaSource
-				});
-			}
+			if (IsLoggedIn) FacebookStandIn.FeedShares.Add(toId);
 			Shared(callback, FacebookStandIn.FeedShares.Count);
 		}
 
@@ -161,22 +150,9 @@ namespace Facebook.Unity
 	{
 		public class AppRequestSent
 		{
-			public string Message, Data, Title;
-			public List<string> To, ExcludeIds;
+			public string Message;
 			public List<object> Filters;
 			public int? MaxRecipients;
-		}
-
-		public class ShareLinkSent
-		{
-			public Uri ContentUrl, PhotoUrl;
-			public string Title, Description;
-		}
-
-		public class FeedShareSent
-		{
-			public string ToId, LinkName, LinkCaption, LinkDescription, MediaSource;
-			public Uri Link, Picture;
 		}
 
 		/// <summary>The Facebook user of this device (null: nobody); login signs this user in.</summary>
@@ -190,8 +166,9 @@ namespace Facebook.Unity
 		public static bool Pays;
 
 		public static readonly List<AppRequestSent> AppRequests = new List<AppRequestSent>();
-		public static readonly List<ShareLinkSent> ShareLinks = new List<ShareLinkSent>();
-		public static readonly List<FeedShareSent> FeedShares = new List<FeedShareSent>();
+		/// <summary>The titles of the links shared and the ids of the feeds posted to.</summary>
+		public static readonly List<string> ShareLinks = new List<string>();
+		public static readonly List<string> FeedShares = new List<string>();
 
 		/// <summary>Signs this user in (AccessToken.CurrentAccessToken follows) with that profile and friends.</summary>
 		public static void SignIn(string userId, string token, string profile, params string[] friends)

@@ -1,6 +1,6 @@
 // Stand-in of the Firebase app, analytics and editor SDK parts (Firebase, Firebase.Analytics, Firebase.Unity.Editor,
 // Firebase.RemoteConfig), not Firebase itself: dependencies are always available, analytics keeps the user properties
-// set, the editor database address is only kept.
+// set, the editor database address is not used (there is one database).
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -27,8 +27,6 @@ namespace Firebase
 			Auth.FirebaseAuth.ResetForTests();
 			Analytics.FirebaseAnalytics.UserProperties.Clear();
 			Messaging.FirebaseMessaging.ResetForTests();
-			Invites.FirebaseInvites.ResetForTests();
-			Unity.Editor.FirebaseEditorExtensions.DatabaseUrl = null;
 		}
 	}
 }
@@ -48,10 +46,7 @@ namespace Firebase.Unity.Editor
 {
 	public static class FirebaseEditorExtensions
 	{
-		/// <summary>Host/test side: the last address given.</summary>
-		public static string DatabaseUrl { get; internal set; }
-
-		public static void SetEditorDatabaseUrl(FirebaseApp app, string url) { DatabaseUrl = url; }
+		public static void SetEditorDatabaseUrl(FirebaseApp app, string url) { }
 	}
 }
 

@@ -1,7 +1,6 @@
 // Stand-in of Firebase Cloud Messaging and Invites (Firebase.Messaging, Firebase.Invites), not Firebase itself:
-// nothing arrives by itself; the host raises the events with the Raise... functions.
+// nothing arrives by itself; the host raises the messaging events with the Raise... functions; no invitation arrives.
 using System;
-using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace Firebase.Messaging
@@ -31,10 +30,7 @@ namespace Firebase.Messaging
 		public static event EventHandler<TokenReceivedEventArgs> TokenReceived;
 		public static event EventHandler<MessageReceivedEventArgs> MessageReceived;
 
-		/// <summary>Host/test side: the topics subscribed to.</summary>
-		public static readonly List<string> Topics = new List<string>();
-
-		public static void Subscribe(string topic) { Topics.Add(topic); }
+		public static void Subscribe(string topic) { }
 
 		/// <summary>Host hook: the device got a registration token.</summary>
 		public static void RaiseTokenReceived(string token)
@@ -53,7 +49,6 @@ namespace Firebase.Messaging
 		{
 			TokenReceived = null;
 			MessageReceived = null;
-			Topics.Clear();
 		}
 	}
 }
@@ -62,8 +57,8 @@ namespace Firebase.Invites
 {
 	public class InviteReceivedEventArgs : EventArgs
 	{
-		public string InvitationId { get; internal set; }
-		public Uri DeepLink { get; internal set; }
+		public string InvitationId { get; }
+		public Uri DeepLink { get; }
 	}
 
 	public class InviteErrorReceivedEventArgs : EventArgs
@@ -77,28 +72,5 @@ namespace Firebase.Invites
 		public static event EventHandler<InviteErrorReceivedEventArgs> ErrorReceived;
 
 		public static Task ConvertInvitationAsync(string invitationId) { return Task.CompletedTask; }
-
-		/// <summary>Host hooks: the app was opened from an invitation, without one, or the check failed.</summary>
-		public static void RaiseInviteReceived(string invitationId, Uri deepLink)
-		{
-			if (InviteReceived != null) InviteReceived(null, new InviteReceivedEventArgs { InvitationId = invitationId, DeepLink = deepLink });
-		}
-
-		public static void RaiseInviteNotReceived()
-		{
-			if (InviteNotReceived != null) InviteNotReceived(null, EventArgs.Empty);
-		}
-
-		public static void RaiseErrorReceived()
-		{
-			if (ErrorReceived != null) ErrorReceived(null, new InviteErrorReceivedEventArgs());
-		}
-
-		internal static void ResetForTests()
-		{
-			InviteReceived = null;
-			InviteNotReceived = null;
-			ErrorReceived = null;
-		}
 	}
 }

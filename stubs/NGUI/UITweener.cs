@@ -25,8 +25,6 @@ public abstract class UITweener : MonoBehaviour
 	public enum Method
 	{
 		Linear,
-		EaseIn,
-		EaseOut,
 		EaseInOut
 	}
 
@@ -53,14 +51,7 @@ public abstract class UITweener : MonoBehaviour
 	void Step(float delta)
 	{
 		factor = duration > 0f ? Math.Min(1f, factor + delta / duration) : 1f;
-		float t = factor;
-		switch (method)
-		{
-			case Method.EaseIn: t = t * t; break;
-			case Method.EaseOut: t = t * (2f - t); break;
-			case Method.EaseInOut: t = t * t * (3f - 2f * t); break;
-		}
-		Sample(t);
+		Sample(method == Method.EaseInOut ? factor * factor * (3f - 2f * factor) : factor);
 		if (factor < 1f) return;
 		enabled = false;
 		foreach (EventDelegate d in onFinished.ToArray()) d.Execute();
@@ -113,10 +104,7 @@ public class TweenColor : UITweener
 
 	protected void Awake() { from = to = value; }
 
-	protected override void Sample(float t)
-	{
-		value = new Color(from.r + (to.r - from.r) * t, from.g + (to.g - from.g) * t, from.b + (to.b - from.b) * t, from.a + (to.a - from.a) * t);
-	}
+	protected override void Sample(float t) { value = Color.Lerp(from, to, t); }
 
 	public static TweenColor Begin(GameObject go, float duration, Color color)
 	{

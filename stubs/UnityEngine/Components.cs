@@ -10,16 +10,9 @@ namespace UnityEngine
 		public static Camera main { get { return (Camera)Object.FindObjectOfType(typeof(Camera)); } }
 	}
 
-	public class Renderer : Component
-	{
-		public bool enabled = true;
-		public Material material;
-	}
-
-	public class SpriteRenderer : Renderer
+	public class SpriteRenderer : Component
 	{
 		public Sprite sprite;
-		public Color color = Color.white;
 	}
 
 	public class Collider : Component
@@ -48,14 +41,12 @@ namespace UnityEngine
 	{
 		/// <summary>Host extra: the last state told to play (Play or CrossFade).</summary>
 		public string CurrentState { get; private set; }
-		/// <summary>Host extra: the last trigger set.</summary>
-		public string LastTrigger { get; private set; }
 		/// <summary>Host extra: the length reported for the current state (there are no clips).</summary>
 		public float StateLength = 1f;
 
 		public void Play(string stateName) { CurrentState = stateName; }
 		public void CrossFade(string stateName, float transitionDuration) { CurrentState = stateName; }
-		public void SetTrigger(string name) { LastTrigger = name; }
+		public void SetTrigger(string name) { }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { length = StateLength }; }
 	}
 
@@ -63,18 +54,15 @@ namespace UnityEngine
 	{
 		/// <summary>Host extra: the clip playing, null when stopped.</summary>
 		public string CurrentClip { get; private set; }
-		public bool isPlaying { get { return CurrentClip != null; } }
 
-		public bool Play(string animation) { CurrentClip = animation; return true; }
 		public void CrossFade(string animation, float fadeLength) { CurrentClip = animation; }
 		public void Stop() { CurrentClip = null; }
 	}
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class Material : Object
@@ -83,23 +71,15 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
 	}
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5,
+		RGBA32
 	}
 
 	public class Texture : Object
 	{
-		public virtual int width { get { return 0; } }
-		public virtual int height { get { return 0; } }
 	}
 
 	/// <summary>Pixels kept as Color, row 0 at the bottom; PNG through StbImageSharp / StbImageWriteSharp.</summary>
@@ -115,8 +95,8 @@ namespace UnityEngine
 			h = height;
 			px = new Color[w * h];
 		}
-		public override int width { get { return w; } }
-		public override int height { get { return h; } }
+		public int width { get { return w; } }
+		public int height { get { return h; } }
 		public Color[] GetPixels() { return (Color[])px.Clone(); }
 		public void SetPixels(Color[] colors) { Array.Copy(colors, px, Math.Min(colors.Length, px.Length)); }
 		public void Apply(bool updateMipmaps = true) { }

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -228,17 +227,13 @@ namespace UnityEngine
 		public static void print(object message) { Debug.Log(message); }
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator root;
@@ -280,7 +275,6 @@ namespace UnityEngine
 				until = y is WaitForSeconds w ? Time.time + w.seconds : 0;
 				wait = null;
 				if (y is Coroutine c) wait = () => c.done;
-				else if (y is WWW www) wait = () => www.isDone;
 				return;
 			}
 		}
@@ -349,26 +343,16 @@ namespace UnityEngine
 	}
 
 	/// <summary>Reads file:// addresses only (no network here); done at once.</summary>
-	public class WWW : IDisposable
+	public class WWW
 	{
-		public readonly string url;
-		public readonly byte[] bytes;
-		public readonly string error;
-		public bool isDone { get; private set; }
+		readonly byte[] bytes;
 
 		public WWW(string url)
 		{
-			this.url = url;
-			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
-			{
-				try { bytes = File.ReadAllBytes(new Uri(url).LocalPath); }
-				catch (Exception e) { error = e.Message; }
-			}
-			else error = "Cannot resolve destination host";
-			isDone = true;
+			string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath : null;
+			if (File.Exists(path)) bytes = File.ReadAllBytes(path);
 		}
 
-		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 		public Texture2D texture
 		{
 			get
@@ -378,6 +362,5 @@ namespace UnityEngine
 				return t;
 			}
 		}
-		public void Dispose() { }
 	}
 }

@@ -23,13 +23,10 @@ namespace UnityEngine
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false); }
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, true); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, true); }
 		public static void Destroy(Object obj) { Host.Destroy(obj, false); }
 		public static void DestroyImmediate(Object obj) { Host.Destroy(obj, true); }
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type)
 		{
 			foreach (GameObject g in Host.objects.ToArray())
@@ -71,10 +68,6 @@ namespace UnityEngine
 			comps.Add(t);
 			Host.objects.Add(this);
 		}
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type c in components) AddComponent(c);
-		}
 
 		public Transform transform { get { return t; } }
 		public GameObject gameObject { get { return this; } }
@@ -103,13 +96,6 @@ namespace UnityEngine
 				if (c is T r) return r;
 			return default(T);
 		}
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in comps)
-				if (type.IsInstanceOfType(c)) return c;
-			return null;
-		}
-		public T[] GetComponents<T>() { return comps.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			T[] all = GetComponentsInChildren<T>(includeInactive);
@@ -156,12 +142,9 @@ namespace UnityEngine
 		public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component

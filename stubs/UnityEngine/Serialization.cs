@@ -45,7 +45,7 @@ namespace UnityEngine
 
 		static bool Kind(Type t)
 		{
-			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(UnityEventBase).IsAssignableFrom(t)) return true;
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(UnityEvent).IsAssignableFrom(t)) return true;
 			if (t.IsArray) return t.GetArrayRank() == 1 && Kind(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Kind(t.GetGenericArguments()[0]);
 			if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsPointer || t.Namespace != null && t.Namespace.StartsWith("System")) return false;
@@ -142,7 +142,7 @@ namespace UnityEngine
 		{
 			if (v == null) return null;
 			if (v is Object u) return map.TryGetValue(u, out object n) ? n : u;
-			if (v is UnityEventBase) return Activator.CreateInstance(v.GetType(), true);
+			if (v is UnityEvent) return Activator.CreateInstance(v.GetType(), true);
 			Type t = v.GetType();
 			if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate) return v;
 			if (depth > 10) return null;
@@ -172,13 +172,6 @@ namespace UnityEngine
 		/// <summary>Host extra: resolves an asset reference (field type, name) to an object; set by the game's data loader.</summary>
 		public static Func<Type, string, Object> ResolveAsset;
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
-
-		public static T FromJson<T>(string json)
-		{
-			object o = Ser.New(typeof(T));
-			FromJsonOverwrite(json, o);
-			return (T)o;
-		}
 
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{

@@ -17,16 +17,11 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 
-	public abstract class UnityEventBase
-	{
-	}
-
 	/// <summary>Runtime listeners only (no persistent inspector listeners exist here).</summary>
-	public class UnityEvent : UnityEventBase
+	public class UnityEvent
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke()
 		{
@@ -44,14 +39,12 @@ namespace UnityEngine.EventSystems
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
 	public class PointerEventData
 	{
 		public Vector2 position;
 		public List<GameObject> hovered = new List<GameObject>();
 		public GameObject pointerPress;
-		public GameObject pointerDrag;
 	}
 
 	public abstract class UIBehaviour : MonoBehaviour
@@ -62,24 +55,17 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
-	public class Selectable : UIBehaviour
+	public class Button : UIBehaviour, IPointerClickHandler
 	{
-		public bool interactable = true;
-	}
-
-	public class Button : Selectable, IPointerClickHandler
-	{
-		public class ButtonClickedEvent : UnityEvent { }
-
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+		public UnityEvent onClick = new UnityEvent();
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (IsActive() && interactable) onClick.Invoke();
+			if (IsActive()) onClick.Invoke();
 		}
 	}
 
-	public class InputField : Selectable
+	public class InputField : UIBehaviour
 	{
 		public string text = "";
 	}
