@@ -273,7 +273,7 @@ public class FriendsTests
 		Start();
 		Visit("f1");
 		ClickerObject reward = VisitReward();
-		Assert.Contains(AreaManager.instance.AreasUnlocked[0].Nodes, n => (Vector3)n.position == reward.transform.position && n.mapObject == null);
+		Assert.Contains(AreaManager.instance.AreasUnlocked[0].Nodes, n => ((Vector3)n.position - reward.transform.position).sqrMagnitude < 1e-6f && n.mapObject == null);
 		int coins = Count(1);
 		Tap(reward);
 		Scene.Frames(25);
