@@ -267,19 +267,7 @@ namespace Firebase.Database
 				}
 				return d.Count == 0 ? null : d;
 			}
-			switch (Convert.GetTypeCode(v))
-			{
-				case TypeCode.Single:
-				case TypeCode.Double:
-				case TypeCode.Decimal:
-					return Convert.ToDouble(v);
-				case TypeCode.Char:
-				case TypeCode.Object:
-				case TypeCode.DateTime:
-					return v.ToString();
-				default:
-					return Convert.ToInt64(v);
-			}
+			return v is double ? v : Convert.ToInt64(v);
 		}
 
 		/// <summary>Parsed JSON as plain values, for Normalize.</summary>
