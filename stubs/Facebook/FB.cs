@@ -32,7 +32,7 @@ namespace Facebook.Unity
 	public interface IPayResult : IResult { }
 
 	/// <summary>The one result class behind every callback type.</summary>
-	class Result : IGraphResult, ILoginResult, IShareResult, IAppRequestResult, IPayResult
+	class Result : IGraphResult, ILoginResult, IShareResult, IPayResult
 	{
 		internal Result(string error, Dictionary<string, object> values = null)
 		{
@@ -109,26 +109,19 @@ namespace Facebook.Unity
 			int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
 			FacebookStandIn.AppRequests.Add(new FacebookStandIn.AppRequestSent { Message = message, Filters = filters == null ? null : filters.ToList(), MaxRecipients = maxRecipients });
-			if (callback != null) callback(new Result(null, new Dictionary<string, object> { { "request", FacebookStandIn.AppRequests.Count.ToString() } }));
 		}
 
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
 			if (IsLoggedIn) FacebookStandIn.ShareLinks.Add(contentTitle);
-			Shared(callback, FacebookStandIn.ShareLinks.Count);
+			if (callback != null) callback(new Result(IsLoggedIn ? null : NotLoggedIn));
 		}
 
 		public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "", Uri picture = null,
 			string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
 		{
 			if (IsLoggedIn) FacebookStandIn.FeedShares.Add(toId);
-			Shared(callback, FacebookStandIn.FeedShares.Count);
-		}
-
-		static void Shared(FacebookDelegate<IShareResult> callback, int count)
-		{
-			Result r = IsLoggedIn ? new Result(null, new Dictionary<string, object> { { "postId", FacebookStandIn.UserId + "_" + count } }) : new Result(NotLoggedIn);
-			if (callback != null) callback(r);
+			if (callback != null) callback(new Result(IsLoggedIn ? null : NotLoggedIn));
 		}
 
 		public static class Canvas
@@ -137,9 +130,7 @@ namespace Facebook.Unity
 			public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null, int? quantityMax = null,
 				string requestId = null, string pricepointId = null, string testCurrency = null, FacebookDelegate<IPayResult> callback = null)
 			{
-				Result r = FacebookStandIn.Pays
-					? new Result(null, new Dictionary<string, object> { { "request_id", requestId }, { "status", "completed" }, { "quantity", quantity } })
-					: new Result("payment not made");
+				Result r = FacebookStandIn.Pays ? new Result(null, new Dictionary<string, object> { { "request_id", requestId } }) : new Result("payment not made");
 				if (callback != null) callback(r);
 			}
 		}
