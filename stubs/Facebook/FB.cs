@@ -38,12 +38,10 @@ namespace Facebook.Unity
 		{
 			Error = error;
 			ResultDictionary = values ?? new Dictionary<string, object>();
-			RawResult = error == null ? Json(ResultDictionary) : null;
+			RawResult = error == null ? JsonSerializer.Serialize(ResultDictionary, options) : null;
 		}
 
 		static readonly JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-
-		internal static string Json(object value) { return JsonSerializer.Serialize(value, options); }
 
 		internal Result(string error, string raw) : this(error) { RawResult = raw; }
 
@@ -99,7 +97,7 @@ namespace Facebook.Unity
 		{
 			string path = query.Split('?')[0].TrimEnd('/');
 			Result r = !IsLoggedIn ? new Result(NotLoggedIn)
-				: path == "/me" ? new Result(null, FacebookStandIn.Profile ?? Result.Json(new Dictionary<string, string> { { "id", FacebookStandIn.UserId } }))
+				: path == "/me" ? new Result(null, FacebookStandIn.Profile)
 				: path == "/me/friends" ? new Result(null, "{\"data\":[" + string.Join(",", FacebookStandIn.Friends) + "]}")
 				: new Result("unknown graph path " + path);
 			if (callback != null) callback(r);

@@ -103,7 +103,6 @@ namespace UnityEngine
 					objects.Remove(k);
 				}
 			}
-			else if (o is Transform) Debug.LogError("Destroying the transform component is not permitted.");
 			else if (o is Component c)
 			{
 				if (c is MonoBehaviour m)
@@ -314,7 +313,6 @@ namespace UnityEngine
 			lock (Logs)
 			{
 				Logs.Add(s);
-				if (Logs.Count > 10000) Logs.RemoveAt(0);
 			}
 		}
 		public static void Log(object message) { Write(message + ""); }

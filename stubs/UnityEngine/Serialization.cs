@@ -3,11 +3,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text.Json;
 using UnityEngine.Events;
-using UnityEngine.Serialization;
 
 #pragma warning disable SYSLIB0050
 
@@ -55,26 +54,21 @@ namespace UnityEngine
 		internal static object New(Type t)
 		{
 			if (typeof(ScriptableObject).IsAssignableFrom(t)) return ScriptableObject.CreateInstance(t);
-			try { return Activator.CreateInstance(t, true); }
-			catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(t); }
+			return Activator.CreateInstance(t, true);
 		}
 	}
 
 	/// <summary>Instantiate: copies a hierarchy, its components and their serialized fields.</summary>
 	static class Cloner
 	{
-		internal static Object Clone(Object original, Transform parent, bool hasParent)
+		internal static Object Clone(Object original, Transform parent)
 		{
-			if (original is GameObject g) return CloneGo(g, parent, hasParent);
-			if (original is Component c) return CloneGo(c.gameObject, parent, hasParent).comps[c.gameObject.comps.IndexOf(c)];
-			Dictionary<object, object> none = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			Object o = (Object)Ser.New(original.GetType());
-			Copy(original, o, none, 0);
-			o.name = original.name + "(Clone)";
-			return o;
+			if (original is GameObject g) return CloneGo(g, parent);
+			Component c = (Component)original;
+			return CloneGo(c.gameObject, parent).comps[c.gameObject.comps.IndexOf(c)];
 		}
 
-		static GameObject CloneGo(GameObject src, Transform parent, bool hasParent)
+		static GameObject CloneGo(GameObject src, Transform parent)
 		{
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			List<(GameObject, GameObject)> pairs = new List<(GameObject, GameObject)>();
@@ -88,7 +82,7 @@ namespace UnityEngine
 				}
 			root.name = src.name + "(Clone)";
 			Transform t = root.transform, st = src.transform;
-			if (hasParent && parent != null)
+			if (parent != null)
 			{
 				t.p = parent;
 				parent.children.Add(t);
@@ -145,7 +139,6 @@ namespace UnityEngine
 			if (v is UnityEvent) return Activator.CreateInstance(v.GetType(), true);
 			Type t = v.GetType();
 			if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate) return v;
-			if (depth > 10) return null;
 			if (v is Array a)
 			{
 				Array c = Array.CreateInstance(t.GetElementType(), a.Length);
@@ -159,7 +152,7 @@ namespace UnityEngine
 				return c;
 			}
 			if (t.IsValueType && Ser.Engine(t)) return v;
-			object o = t.IsValueType ? RuntimeHelpers.GetUninitializedObject(t) : Ser.New(t);
+			object o = Ser.New(t);
 			Copy(v, o, map, depth + 1);
 			return o;
 		}
@@ -175,42 +168,26 @@ namespace UnityEngine
 
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{
-			using (JsonDocument d = JsonDocument.Parse(json, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
+			using (JsonDocument d = JsonDocument.Parse(json))
 				Fill(d.RootElement, objectToOverwrite);
 		}
 
 		static void Fill(JsonElement e, object target)
 		{
-			if (e.ValueKind != JsonValueKind.Object) return;
 			foreach (FieldInfo f in Ser.Fields(target.GetType()))
-			{
-				JsonElement v;
-				bool found = e.TryGetProperty(f.Name, out v);
-				if (!found)
-					foreach (FormerlySerializedAsAttribute a in f.GetCustomAttributes<FormerlySerializedAsAttribute>())
-						if (found = e.TryGetProperty(a.oldName, out v)) break;
-				if (found) f.SetValue(target, Read(v, f.FieldType, f.GetValue(target)));
-			}
+				if (e.TryGetProperty(f.Name, out JsonElement v)) f.SetValue(target, Read(v, f.FieldType, f.GetValue(target)));
 			if (target is ISerializationCallbackReceiver r) r.OnAfterDeserialize();
 		}
 
 		static object Read(JsonElement v, Type t, object old)
 		{
-			JsonValueKind k = v.ValueKind;
-			if (k == JsonValueKind.Null) return t.IsValueType ? old : null;
-			if (typeof(Object).IsAssignableFrom(t)) return k == JsonValueKind.String && ResolveAsset != null ? ResolveAsset(t, v.GetString()) : null;
-			if (t == typeof(string)) return k == JsonValueKind.String ? v.GetString() : v.GetRawText();
-			if (t == typeof(bool)) return k == JsonValueKind.True || k == JsonValueKind.Number && v.GetDouble() != 0;
-			if (t.IsEnum) return k == JsonValueKind.String ? Enum.Parse(t, v.GetString(), true) : Enum.ToObject(t, v.GetInt64());
-			if (t.IsPrimitive)
-			{
-				if (k == JsonValueKind.String) return Convert.ChangeType(double.Parse(v.GetString(), CultureInfo.InvariantCulture), t, CultureInfo.InvariantCulture);
-				if (t != typeof(float) && t != typeof(double) && v.TryGetInt64(out long l)) return Convert.ChangeType(l, t, CultureInfo.InvariantCulture);
-				return Convert.ChangeType(v.GetDouble(), t, CultureInfo.InvariantCulture);
-			}
+			if (typeof(Object).IsAssignableFrom(t)) return ResolveAsset(t, v.GetString());
+			if (t == typeof(string)) return v.GetString();
+			if (t == typeof(bool)) return v.GetBoolean();
+			if (t.IsEnum) return Enum.Parse(t, v.GetString());
+			if (t.IsPrimitive) return Convert.ChangeType(v.GetDouble(), t, CultureInfo.InvariantCulture);
 			if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
-				if (k != JsonValueKind.Array) return old;
 				Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
 				IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(et));
 				foreach (JsonElement x in v.EnumerateArray()) list.Add(Read(x, et, null));
@@ -219,9 +196,8 @@ namespace UnityEngine
 				list.CopyTo(a, 0);
 				return a;
 			}
-			if (k != JsonValueKind.Object) return old;
 			Type rt = t;
-			if (v.TryGetProperty("$type", out JsonElement tn)) rt = FindType(tn.GetString()) ?? t;
+			if (v.TryGetProperty("$type", out JsonElement tn)) rt = FindType(tn.GetString());
 			object o = old != null && old.GetType() == rt ? old : Ser.New(rt);
 			Fill(v, o);
 			return o;
@@ -231,21 +207,9 @@ namespace UnityEngine
 		{
 			lock (types)
 			{
-				if (types.TryGetValue(name, out Type r)) return r;
-				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-				{
-					Type[] all;
-					try { all = a.GetTypes(); }
-					catch (ReflectionTypeLoadException e) { all = e.Types; }
-					foreach (Type t in all)
-						if (t != null && (t.Name == name || t.FullName == name) && !t.IsAbstract)
-						{
-							r = t;
-							break;
-						}
-					if (r != null) break;
-				}
-				return types[name] = r;
+				if (!types.TryGetValue(name, out Type r))
+					types[name] = r = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(t => t.Name == name);
+				return r;
 			}
 		}
 	}
