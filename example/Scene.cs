@@ -27,7 +27,6 @@ public static class Scene
 		{ "priceList", typeof(ItemPrefab) }, { "components", typeof(ItemPrefab) }, { "itemsList", typeof(ItemPrefab) }, { "friendsList", typeof(FriendsIcon) },
 	};
 
-	public static GameObject Player;
 	// Holds the prefab assets: active themselves (as their copies are), outside the running scene.
 	static GameObject assets;
 
@@ -97,7 +96,7 @@ public static class Scene
 			}
 			Set(go.GetComponentInChildren<UITouristsTimerWindow>(true), "speedUpPrice", new Mimenia.SDK.Items.Item(Mimenia.SDK.Items.PlayerItems.GemsId, 5));
 		});
-		Player = Make<Mimenia.SDK.Player>("Player", go =>
+		Make<Mimenia.SDK.Player>("Player", go =>
 		{
 			Fill(go.AddComponent<SocialManager>(), 2);
 			var reward = go.AddComponent<FriendReward>();
@@ -157,14 +156,13 @@ public static class Scene
 		}
 	}
 
-	static GameObject Make<T>(string name, Action<GameObject> build = null) where T : Component
+	static void Make<T>(string name, Action<GameObject> build = null) where T : Component
 	{
 		var go = new GameObject(name);
 		go.SetActive(false);
 		Fill(go.AddComponent<T>(), 3);
 		if (build != null) build(go);
 		go.SetActive(true);
-		return go;
 	}
 
 	static GameObject Child(GameObject parent, string name)
@@ -186,7 +184,7 @@ public static class Scene
 
 	/// <summary>
 	/// Gives each serialized engine-object field that is still empty what the prefab would hold: a child object
-	/// with that component, a child object, a blank sprite or texture, a path with two points.
+	/// with that component, a child object, sprites for a sprite list, a path with two points.
 	/// </summary>
 	public static void Fill(Component c, int depth)
 	{
@@ -202,16 +200,11 @@ public static class Scene
 					for (int i = 0; i < ((Component[])value).Length; i++)
 						if (((Component[])value)[i] == null) ((Component[])value)[i] = Child(c.gameObject, f.Name + i).AddComponent(ft.GetElementType());
 				if (value as UnityEngine.Object != null || !typeof(UnityEngine.Object).IsAssignableFrom(ft) || ft.IsAbstract) continue;
-				if (ft == typeof(Sprite)) f.SetValue(c, DataManager.GetSprite(f.Name));
-				else if (ft == typeof(Texture2D) || ft == typeof(Texture)) f.SetValue(c, new Texture2D(4, 4));
-				else if (ft == typeof(GameObject)) f.SetValue(c, Child(c.gameObject, f.Name));
+				if (ft == typeof(GameObject)) f.SetValue(c, Child(c.gameObject, f.Name));
 				else if (typeof(Component).IsAssignableFrom(ft) && depth > 0)
 				{
-					GameObject go = ft == typeof(Transform) ? Child(c.gameObject, f.Name) : null;
-					if (go != null) { f.SetValue(c, go.transform); continue; }
-					go = Child(c.gameObject, f.Name);
-					bool prefab = f.Name.EndsWith("Prefab") || f.Name.EndsWith("prefab");
-					if (prefab) go.SetActive(false);
+					GameObject go = Child(c.gameObject, f.Name);
+					if (f.Name.EndsWith("Prefab") || f.Name.EndsWith("prefab")) go.SetActive(false);
 					Component made = go.AddComponent(ft);
 					Fill(made, depth - 1);
 					if (made is BezierPath) ((BezierPath)made).nodes.AddRange(new[] { c.transform.position + new Vector3(-20, 0, 0), c.transform.position });
