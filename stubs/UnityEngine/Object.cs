@@ -32,7 +32,6 @@ namespace UnityEngine
 			foreach (GameObject g in Host.objects.ToArray())
 			{
 				if (g.destroyed || !g.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(g)) return g;
 				foreach (Component c in g.comps)
 					if (type.IsInstanceOfType(c)) return c;
 			}

@@ -176,7 +176,6 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in Ser.Fields(target.GetType()))
 				if (e.TryGetProperty(f.Name, out JsonElement v)) f.SetValue(target, Read(v, f.FieldType, f.GetValue(target)));
-			if (target is ISerializationCallbackReceiver r) r.OnAfterDeserialize();
 		}
 
 		static object Read(JsonElement v, Type t, object old)
