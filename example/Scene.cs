@@ -73,7 +73,7 @@ public static class Scene
 		Make<BannerButton>("Banner");
 		Make<GUIManager>("GUI", go =>
 		{
-			foreach (Type t in typeof(Train).Assembly.GetTypes().Where(t => typeof(WindowBase).IsAssignableFrom(t) && !t.IsAbstract).OrderBy(t => t.Name))
+			foreach (Type t in typeof(Train).Assembly.GetTypes().Where(t => typeof(WindowBase).IsAssignableFrom(t) && !t.IsAbstract))
 			{
 				GameObject w = Child(go, t.Name);
 				w.SetActive(false);
@@ -191,7 +191,7 @@ public static class Scene
 		for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
 				object value = f.GetValue(c);
 				Type ft = f.FieldType;
 				if (ft == typeof(Sprite[]) && (value == null || ((Sprite[])value).Length == 0))
@@ -199,7 +199,7 @@ public static class Scene
 				if (value is Component[] && depth > 0)
 					for (int i = 0; i < ((Component[])value).Length; i++)
 						if (((Component[])value)[i] == null) ((Component[])value)[i] = Child(c.gameObject, f.Name + i).AddComponent(ft.GetElementType());
-				if (value as UnityEngine.Object != null || !typeof(UnityEngine.Object).IsAssignableFrom(ft) || ft.IsAbstract) continue;
+				if (value as UnityEngine.Object != null || !typeof(UnityEngine.Object).IsAssignableFrom(ft)) continue;
 				if (ft == typeof(GameObject)) f.SetValue(c, Child(c.gameObject, f.Name));
 				else if (typeof(Component).IsAssignableFrom(ft) && depth > 0)
 				{
