@@ -90,16 +90,8 @@ public class TweenColor : UITweener
 
 	public Color value
 	{
-		get
-		{
-			Graphic g = GetComponent<Graphic>();
-			return g != null ? g.color : to;
-		}
-		set
-		{
-			Graphic g = GetComponent<Graphic>();
-			if (g != null) g.color = value;
-		}
+		get { return GetComponent<Graphic>().color; }
+		set { GetComponent<Graphic>().color = value; }
 	}
 
 	protected void Awake() { from = to = value; }

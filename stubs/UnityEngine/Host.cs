@@ -182,7 +182,7 @@ namespace UnityEngine
 		internal static void Message(MonoBehaviour m, string name, object arg)
 		{
 			MethodInfo mi = Find(m.GetType(), name, 1);
-			if (mi != null && (arg == null || mi.GetParameters()[0].ParameterType.IsInstanceOfType(arg))) Invoke(m, mi, new object[] { arg });
+			if (mi != null) Invoke(m, mi, new object[] { arg });
 			else if ((mi = Find(m.GetType(), name, 0)) != null) Invoke(m, mi, null);
 		}
 

@@ -138,7 +138,7 @@ namespace UnityEngine
 			if (v is Object u) return map.TryGetValue(u, out object n) ? n : u;
 			if (v is UnityEvent) return Activator.CreateInstance(v.GetType(), true);
 			Type t = v.GetType();
-			if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate) return v;
+			if (t.IsPrimitive || t.IsEnum || v is string) return v;
 			if (v is Array a)
 			{
 				Array c = Array.CreateInstance(t.GetElementType(), a.Length);
