@@ -196,9 +196,9 @@ public static class Scene
 				Type ft = f.FieldType;
 				if (ft == typeof(Sprite[]) && (value == null || ((Sprite[])value).Length == 0))
 					f.SetValue(c, Enumerable.Range(0, 8).Select(i => DataManager.GetSprite(f.Name + i)).ToArray());
-				if (value is Component[] && depth > 0)
-					for (int i = 0; i < ((Component[])value).Length; i++)
-						if (((Component[])value)[i] == null) ((Component[])value)[i] = Child(c.gameObject, f.Name + i).AddComponent(ft.GetElementType());
+				if (value is Component[] list && depth > 0)
+					for (int i = 0; i < list.Length; i++)
+						if (list[i] == null) list[i] = Child(c.gameObject, f.Name + i).AddComponent(ft.GetElementType());
 				if (value as UnityEngine.Object != null || !typeof(UnityEngine.Object).IsAssignableFrom(ft)) continue;
 				if (ft == typeof(GameObject)) f.SetValue(c, Child(c.gameObject, f.Name));
 				else if (typeof(Component).IsAssignableFrom(ft) && depth > 0)
@@ -209,8 +209,7 @@ public static class Scene
 					Fill(made, depth - 1);
 					if (made is BezierPath) ((BezierPath)made).nodes.AddRange(new[] { c.transform.position + new Vector3(-20, 0, 0), c.transform.position });
 					if (made is UnityEngine.UI.Button) { Child(go, "Label").AddComponent<UnityEngine.UI.Text>(); go.AddComponent<UnityEngine.UI.Image>(); }
-					Type element;
-					if ((made is GUIList || made is PooledScrollPanel) && listElements.TryGetValue(f.Name, out element))
+					if ((made is GUIList || made is PooledScrollPanel) && listElements.TryGetValue(f.Name, out Type element))
 					{
 						GameObject template = Child(go, "Template");
 						template.SetActive(false);
