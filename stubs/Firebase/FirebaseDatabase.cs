@@ -132,7 +132,7 @@ namespace Firebase.Database
 		public DataSnapshot Child(string path)
 		{
 			string[] p = Store.Split(path);
-			return new DataSnapshot(p.Length == 0 ? Key : p[p.Length - 1], Store.Get(node, p));
+			return new DataSnapshot(p[p.Length - 1], Store.Get(node, p));
 		}
 
 		public bool HasChild(string path) { return Store.Get(node, Store.Split(path)) != null; }

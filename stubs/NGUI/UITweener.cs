@@ -43,7 +43,6 @@ public abstract class UITweener : MonoBehaviour
 		duration = _duration;
 		factor = 0f;
 		enabled = true;
-		if (duration <= 0f) Step(0f);
 	}
 
 	protected void Update() { Step(Time.deltaTime); }

@@ -50,12 +50,6 @@ namespace UnityEngine
 			if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsPointer || t.Namespace != null && t.Namespace.StartsWith("System")) return false;
 			return (t.Attributes & TypeAttributes.Serializable) != 0 || t.IsAbstract;
 		}
-
-		internal static object New(Type t)
-		{
-			if (typeof(ScriptableObject).IsAssignableFrom(t)) return ScriptableObject.CreateInstance(t);
-			return Activator.CreateInstance(t, true);
-		}
 	}
 
 	/// <summary>Instantiate: copies a hierarchy, its components and their serialized fields.</summary>
@@ -152,7 +146,7 @@ namespace UnityEngine
 				return c;
 			}
 			if (t.IsValueType && Ser.Engine(t)) return v;
-			object o = Ser.New(t);
+			object o = Activator.CreateInstance(t, true);
 			Copy(v, o, map, depth + 1);
 			return o;
 		}
@@ -197,7 +191,7 @@ namespace UnityEngine
 			}
 			Type rt = t;
 			if (v.TryGetProperty("$type", out JsonElement tn)) rt = FindType(tn.GetString());
-			object o = old != null && old.GetType() == rt ? old : Ser.New(rt);
+			object o = old != null && old.GetType() == rt ? old : Activator.CreateInstance(rt, true);
 			Fill(v, o);
 			return o;
 		}
