@@ -27,7 +27,6 @@ public static class Scene
 		{ "priceList", typeof(ItemPrefab) }, { "components", typeof(ItemPrefab) }, { "itemsList", typeof(ItemPrefab) }, { "friendsList", typeof(FriendsIcon) },
 	};
 
-	public static GameObject Player;
 	// Holds the prefab assets: active themselves (as their copies are), outside the running scene.
 	static GameObject assets;
 
@@ -74,7 +73,7 @@ public static class Scene
 		Make<BannerButton>("Banner");
 		Make<GUIManager>("GUI", go =>
 		{
-			foreach (Type t in typeof(Train).Assembly.GetTypes().Where(t => typeof(WindowBase).IsAssignableFrom(t) && !t.IsAbstract).OrderBy(t => t.Name))
+			foreach (Type t in typeof(Train).Assembly.GetTypes().Where(t => typeof(WindowBase).IsAssignableFrom(t) && !t.IsAbstract))
 			{
 				GameObject w = Child(go, t.Name);
 				w.SetActive(false);
@@ -97,7 +96,7 @@ public static class Scene
 			}
 			Set(go.GetComponentInChildren<UITouristsTimerWindow>(true), "speedUpPrice", new Mimenia.SDK.Items.Item(Mimenia.SDK.Items.PlayerItems.GemsId, 5));
 		});
-		Player = Make<Mimenia.SDK.Player>("Player", go =>
+		Make<Mimenia.SDK.Player>("Player", go =>
 		{
 			Fill(go.AddComponent<SocialManager>(), 2);
 			var reward = go.AddComponent<FriendReward>();
@@ -157,14 +156,13 @@ public static class Scene
 		}
 	}
 
-	static GameObject Make<T>(string name, Action<GameObject> build = null) where T : Component
+	static void Make<T>(string name, Action<GameObject> build = null) where T : Component
 	{
 		var go = new GameObject(name);
 		go.SetActive(false);
 		Fill(go.AddComponent<T>(), 3);
 		if (build != null) build(go);
 		go.SetActive(true);
-		return go;
 	}
 
 	static GameObject Child(GameObject parent, string name)
@@ -186,38 +184,32 @@ public static class Scene
 
 	/// <summary>
 	/// Gives each serialized engine-object field that is still empty what the prefab would hold: a child object
-	/// with that component, a child object, a blank sprite or texture, a path with two points.
+	/// with that component, a child object, sprites for a sprite list, a path with two points.
 	/// </summary>
 	public static void Fill(Component c, int depth)
 	{
 		for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
 				object value = f.GetValue(c);
 				Type ft = f.FieldType;
 				if (ft == typeof(Sprite[]) && (value == null || ((Sprite[])value).Length == 0))
 					f.SetValue(c, Enumerable.Range(0, 8).Select(i => DataManager.GetSprite(f.Name + i)).ToArray());
-				if (value is Component[] && depth > 0)
-					for (int i = 0; i < ((Component[])value).Length; i++)
-						if (((Component[])value)[i] == null) ((Component[])value)[i] = Child(c.gameObject, f.Name + i).AddComponent(ft.GetElementType());
-				if (value as UnityEngine.Object != null || !typeof(UnityEngine.Object).IsAssignableFrom(ft) || ft.IsAbstract) continue;
-				if (ft == typeof(Sprite)) f.SetValue(c, DataManager.GetSprite(f.Name));
-				else if (ft == typeof(Texture2D) || ft == typeof(Texture)) f.SetValue(c, new Texture2D(4, 4));
-				else if (ft == typeof(GameObject)) f.SetValue(c, Child(c.gameObject, f.Name));
+				if (value is Component[] list && depth > 0)
+					for (int i = 0; i < list.Length; i++)
+						if (list[i] == null) list[i] = Child(c.gameObject, f.Name + i).AddComponent(ft.GetElementType());
+				if (value as UnityEngine.Object != null || !typeof(UnityEngine.Object).IsAssignableFrom(ft)) continue;
+				if (ft == typeof(GameObject)) f.SetValue(c, Child(c.gameObject, f.Name));
 				else if (typeof(Component).IsAssignableFrom(ft) && depth > 0)
 				{
-					GameObject go = ft == typeof(Transform) ? Child(c.gameObject, f.Name) : null;
-					if (go != null) { f.SetValue(c, go.transform); continue; }
-					go = Child(c.gameObject, f.Name);
-					bool prefab = f.Name.EndsWith("Prefab") || f.Name.EndsWith("prefab");
-					if (prefab) go.SetActive(false);
+					GameObject go = Child(c.gameObject, f.Name);
+					if (f.Name.EndsWith("Prefab") || f.Name.EndsWith("prefab")) go.SetActive(false);
 					Component made = go.AddComponent(ft);
 					Fill(made, depth - 1);
 					if (made is BezierPath) ((BezierPath)made).nodes.AddRange(new[] { c.transform.position + new Vector3(-20, 0, 0), c.transform.position });
 					if (made is UnityEngine.UI.Button) { Child(go, "Label").AddComponent<UnityEngine.UI.Text>(); go.AddComponent<UnityEngine.UI.Image>(); }
-					Type element;
-					if ((made is GUIList || made is PooledScrollPanel) && listElements.TryGetValue(f.Name, out element))
+					if ((made is GUIList || made is PooledScrollPanel) && listElements.TryGetValue(f.Name, out Type element))
 					{
 						GameObject template = Child(go, "Template");
 						template.SetActive(false);

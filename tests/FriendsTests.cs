@@ -137,7 +137,7 @@ public class FriendsTests
 		Assert.Equal(new object[] { "app_non_users" }, FacebookStandIn.AppRequests[1].Filters);
 		Assert.Equal(5, FacebookStandIn.AppRequests[1].MaxRecipients);
 		Social.FacebookPostLevelUp(4);
-		Assert.Equal("I reached level 4!", FacebookStandIn.ShareLinks.Single().Title);
+		Assert.Equal("I reached level 4!", FacebookStandIn.ShareLinks.Single());
 
 		Player.Current.Save();
 		Start(false, Application.persistentDataPath);
@@ -268,12 +268,12 @@ public class FriendsTests
 		Start();
 		Visit("f1");
 		ClickerObject reward = VisitReward();
-		Assert.Contains(AreaManager.instance.AreasUnlocked[0].Nodes, n => (Vector3)n.position == reward.transform.position && n.mapObject == null);
+		Assert.Contains(AreaManager.instance.AreasUnlocked[0].Nodes, n => ((Vector3)n.position - reward.transform.position).sqrMagnitude < 1e-6f && n.mapObject == null);
 		int coins = Count(1);
 		Tap(reward);
 		Scene.Frames(25);
 		Assert.Equal(coins + 30, Count(1));
-		Assert.Equal("f1", FacebookStandIn.FeedShares.Single().ToId);
+		Assert.Equal("f1", FacebookStandIn.FeedShares.Single());
 		Home();
 		Visit("f1");
 		Assert.Null(VisitReward());

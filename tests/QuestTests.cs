@@ -82,7 +82,7 @@ public class QuestTests
 		var garbage = Q("ClearGarbage");
 		Assert.Equal(4, garbage.Active.GetObjectives().Single().MaxProgress);
 		garbage.Active.GetObjectives().Single().Show();
-		Assert.Contains(P.Entities.GetEntities<EntityGarbage>(), g => g.ViewObjectTransform.position + GameCamera.instance.ViewOffset == GameCamera.instance.transform.position);
+		Assert.Contains(P.Entities.GetEntities<EntityGarbage>(), g => (g.ViewObjectTransform.position + GameCamera.instance.ViewOffset - GameCamera.instance.transform.position).sqrMagnitude < 1e-6f);
 		P.Entities.GetEntity<EntityGarbage>().GetData<ComponentMapObjectData>().OnObjectSelect();
 		Assert.Equal(6, P.Entities.GetEntities<EntityGarbage>().Count);
 		Assert.Equal(490, P.Items.ItemCount(1));

@@ -32,18 +32,16 @@ namespace Facebook.Unity
 	public interface IPayResult : IResult { }
 
 	/// <summary>The one result class behind every callback type.</summary>
-	class Result : IGraphResult, ILoginResult, IShareResult, IAppRequestResult, IPayResult
+	class Result : IGraphResult, ILoginResult, IShareResult, IPayResult
 	{
 		internal Result(string error, Dictionary<string, object> values = null)
 		{
 			Error = error;
 			ResultDictionary = values ?? new Dictionary<string, object>();
-			RawResult = error == null ? Json(ResultDictionary) : null;
+			RawResult = error == null ? JsonSerializer.Serialize(ResultDictionary, options) : null;
 		}
 
 		static readonly JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-
-		internal static string Json(object value) { return JsonSerializer.Serialize(value, options); }
 
 		internal Result(string error, string raw) : this(error) { RawResult = raw; }
 
@@ -99,7 +97,7 @@ namespace Facebook.Unity
 		{
 			string path = query.Split('?')[0].TrimEnd('/');
 			Result r = !IsLoggedIn ? new Result(NotLoggedIn)
-				: path == "/me" ? new Result(null, FacebookStandIn.Profile ?? Result.Json(new Dictionary<string, string> { { "id", FacebookStandIn.UserId } }))
+				: path == "/me" ? new Result(null, FacebookStandIn.Profile)
 				: path == "/me/friends" ? new Result(null, "{\"data\":[" + string.Join(",", FacebookStandIn.Friends) + "]}")
 				: new Result("unknown graph path " + path);
 			if (callback != null) callback(r);
@@ -108,38 +106,20 @@ namespace Facebook.Unity
 		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
 			int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
-			var sent = new FacebookStandIn.AppRequestSent
-			{
-				Message = message, To = to == null ? null : to.ToList(), Filters = filters == null ? null : filters.ToList(),
-				ExcludeIds = excludeIds == null ? null : excludeIds.ToList(), MaxRecipients = maxRecipients, Data = data, Title = title
-			};
-			FacebookStandIn.AppRequests.Add(sent);
-			if (callback != null) callback(new Result(null, new Dictionary<string, object> { { "request", FacebookStandIn.AppRequests.Count.ToString() } }));
+			FacebookStandIn.AppRequests.Add(new FacebookStandIn.AppRequestSent { Message = message, Filters = filters == null ? null : filters.ToList(), MaxRecipients = maxRecipients });
 		}
 
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
-			if (IsLoggedIn) FacebookStandIn.ShareLinks.Add(new FacebookStandIn.ShareLinkSent { ContentUrl = contentURL, Title = contentTitle, Description = contentDescription, PhotoUrl = photoURL });
-			Shared(callback, FacebookStandIn.ShareLinks.Count);
+			if (IsLoggedIn) FacebookStandIn.ShareLinks.Add(contentTitle);
+			if (callback != null) callback(new Result(IsLoggedIn ? null : NotLoggedIn));
 		}
 
 		public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "", Uri picture = null,
 			string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
 		{
-			if (IsLoggedIn)
-			{
-				FacebookStandIn.FeedShares.Add(new FacebookStandIn.FeedShareSent
-				{
-					ToId = toId, Link = link, LinkName = linkName, LinkCaption = linkCaption, LinkDescription = linkDescription, Picture = picture, MediaSource = mediaSource
-				});
-			}
-			Shared(callback, FacebookStandIn.FeedShares.Count);
-		}
-
-		static void Shared(FacebookDelegate<IShareResult> callback, int count)
-		{
-			Result r = IsLoggedIn ? new Result(null, new Dictionary<string, object> { { "postId", FacebookStandIn.UserId + "_" + count } }) : new Result(NotLoggedIn);
-			if (callback != null) callback(r);
+			if (IsLoggedIn) FacebookStandIn.FeedShares.Add(toId);
+			if (callback != null) callback(new Result(IsLoggedIn ? null : NotLoggedIn));
 		}
 
 		public static class Canvas
@@ -148,9 +128,7 @@ namespace Facebook.Unity
 			public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null, int? quantityMax = null,
 				string requestId = null, string pricepointId = null, string testCurrency = null, FacebookDelegate<IPayResult> callback = null)
 			{
-				Result r = FacebookStandIn.Pays
-					? new Result(null, new Dictionary<string, object> { { "request_id", requestId }, { "status", "completed" }, { "quantity", quantity } })
-					: new Result("payment not made");
+				Result r = FacebookStandIn.Pays ? new Result(null, new Dictionary<string, object> { { "request_id", requestId } }) : new Result("payment not made");
 				if (callback != null) callback(r);
 			}
 		}
@@ -161,22 +139,9 @@ namespace Facebook.Unity
 	{
 		public class AppRequestSent
 		{
-			public string Message, Data, Title;
-			public List<string> To, ExcludeIds;
+			public string Message;
 			public List<object> Filters;
 			public int? MaxRecipients;
-		}
-
-		public class ShareLinkSent
-		{
-			public Uri ContentUrl, PhotoUrl;
-			public string Title, Description;
-		}
-
-		public class FeedShareSent
-		{
-			public string ToId, LinkName, LinkCaption, LinkDescription, MediaSource;
-			public Uri Link, Picture;
 		}
 
 		/// <summary>The Facebook user of this device (null: nobody); login signs this user in.</summary>
@@ -190,8 +155,9 @@ namespace Facebook.Unity
 		public static bool Pays;
 
 		public static readonly List<AppRequestSent> AppRequests = new List<AppRequestSent>();
-		public static readonly List<ShareLinkSent> ShareLinks = new List<ShareLinkSent>();
-		public static readonly List<FeedShareSent> FeedShares = new List<FeedShareSent>();
+		/// <summary>The titles of the links shared and the ids of the feeds posted to.</summary>
+		public static readonly List<string> ShareLinks = new List<string>();
+		public static readonly List<string> FeedShares = new List<string>();
 
 		/// <summary>Signs this user in (AccessToken.CurrentAccessToken follows) with that profile and friends.</summary>
 		public static void SignIn(string userId, string token, string profile, params string[] friends)

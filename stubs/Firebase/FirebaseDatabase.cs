@@ -132,7 +132,7 @@ namespace Firebase.Database
 		public DataSnapshot Child(string path)
 		{
 			string[] p = Store.Split(path);
-			return new DataSnapshot(p.Length == 0 ? Key : p[p.Length - 1], Store.Get(node, p));
+			return new DataSnapshot(p[p.Length - 1], Store.Get(node, p));
 		}
 
 		public bool HasChild(string path) { return Store.Get(node, Store.Split(path)) != null; }
@@ -267,19 +267,7 @@ namespace Firebase.Database
 				}
 				return d.Count == 0 ? null : d;
 			}
-			switch (Convert.GetTypeCode(v))
-			{
-				case TypeCode.Single:
-				case TypeCode.Double:
-				case TypeCode.Decimal:
-					return Convert.ToDouble(v);
-				case TypeCode.Char:
-				case TypeCode.Object:
-				case TypeCode.DateTime:
-					return v.ToString();
-				default:
-					return Convert.ToInt64(v);
-			}
+			return v is double ? v : Convert.ToInt64(v);
 		}
 
 		/// <summary>Parsed JSON as plain values, for Normalize.</summary>

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -104,7 +103,6 @@ namespace UnityEngine
 					objects.Remove(k);
 				}
 			}
-			else if (o is Transform) Debug.LogError("Destroying the transform component is not permitted.");
 			else if (o is Component c)
 			{
 				if (c is MonoBehaviour m)
@@ -184,7 +182,7 @@ namespace UnityEngine
 		internal static void Message(MonoBehaviour m, string name, object arg)
 		{
 			MethodInfo mi = Find(m.GetType(), name, 1);
-			if (mi != null && (arg == null || mi.GetParameters()[0].ParameterType.IsInstanceOfType(arg))) Invoke(m, mi, new object[] { arg });
+			if (mi != null) Invoke(m, mi, new object[] { arg });
 			else if ((mi = Find(m.GetType(), name, 0)) != null) Invoke(m, mi, null);
 		}
 
@@ -228,17 +226,13 @@ namespace UnityEngine
 		public static void print(object message) { Debug.Log(message); }
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator root;
@@ -280,7 +274,6 @@ namespace UnityEngine
 				until = y is WaitForSeconds w ? Time.time + w.seconds : 0;
 				wait = null;
 				if (y is Coroutine c) wait = () => c.done;
-				else if (y is WWW www) wait = () => www.isDone;
 				return;
 			}
 		}
@@ -320,7 +313,6 @@ namespace UnityEngine
 			lock (Logs)
 			{
 				Logs.Add(s);
-				if (Logs.Count > 10000) Logs.RemoveAt(0);
 			}
 		}
 		public static void Log(object message) { Write(message + ""); }
@@ -349,26 +341,16 @@ namespace UnityEngine
 	}
 
 	/// <summary>Reads file:// addresses only (no network here); done at once.</summary>
-	public class WWW : IDisposable
+	public class WWW
 	{
-		public readonly string url;
-		public readonly byte[] bytes;
-		public readonly string error;
-		public bool isDone { get; private set; }
+		readonly byte[] bytes;
 
 		public WWW(string url)
 		{
-			this.url = url;
-			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
-			{
-				try { bytes = File.ReadAllBytes(new Uri(url).LocalPath); }
-				catch (Exception e) { error = e.Message; }
-			}
-			else error = "Cannot resolve destination host";
-			isDone = true;
+			string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath : null;
+			if (File.Exists(path)) bytes = File.ReadAllBytes(path);
 		}
 
-		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 		public Texture2D texture
 		{
 			get
@@ -378,6 +360,5 @@ namespace UnityEngine
 				return t;
 			}
 		}
-		public void Dispose() { }
 	}
 }
