@@ -60,7 +60,7 @@ public static class Scene
 		Make<CharacterPrefabs>("Characters", go => Child(go, "Default"));
 		Make<SoaringText>("SoaringText");
 		Make<UIMainInterface>("MainInterface");
-		Make<DeskShipController>("Desk");
+		Make<DeskShipController>("Desk", go => JsonUtility.FromJsonOverwrite(DataManager.Raw["deskShip"].ToString(), go.GetComponent<DeskShipController>()));
 		Make<TouristSpawner>("Tourists", go => Set(go.GetComponent<TouristSpawner>(), "mobs", Enumerable.Repeat(DataManager.entities["tourist"], 3).ToArray()));
 		// The bundle's settings for Google Play and for Amazon.
 		Make<BundleManager>("Bundles", go => go.GetComponent<BundleManager>().bundleList.AddRange(new[] {
@@ -94,7 +94,7 @@ public static class Scene
 				stage.FBType = i;
 				Fill(stage, 1);
 			}
-			Set(go.GetComponentInChildren<UITouristsTimerWindow>(true), "speedUpPrice", new Mimenia.SDK.Items.Item(Mimenia.SDK.Items.PlayerItems.GemsId, 5));
+			JsonUtility.FromJsonOverwrite(DataManager.Raw["touristsTimer"].ToString(), go.GetComponentInChildren<UITouristsTimerWindow>(true));
 		});
 		Make<Mimenia.SDK.Player>("Player", go =>
 		{

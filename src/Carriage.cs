@@ -99,6 +99,7 @@ public class Carriage : MonoBehaviour, IEventSystemHandler, IClickable, IFriendH
 			return;
 		}
 		RefreshBubbleView();
+		PlayerItems.ItemsUpdatedEventGlobal += ItemUpdate;
 	}
 
 	public void Clear() {

@@ -42,6 +42,7 @@ public class PortTests
 		var port = RepairedPort();
 		Player p = Player.Current;
 		Assert.True(port.IsRepaired);
+		Assert.Equal(550, p.Items.Coins.Count); // 500 - 100 for the repair + 150 of the first reward
 		Assert.Equal(3, port.Requests.Length);
 		Assert.Equal(new[] { 10, 11 }, port.Requests.Take(2).Select(r => r.Item.id));
 		port.Job.Settings.TryUpgrade(ComponentJobQueue.UpgradeType.City, null);
@@ -108,26 +109,19 @@ public class PortTests
 		Assert.Equal("Level 9 needed", SoaringText.instance.GetComponentInChildren<Text>(true).text);
 	}
 
-	/// <summary>The starting city saved with the hydroplane unlocked, and loaded again.</summary>
-	static EntityPortPlane UnlockedPlane()
-	{
-		var plane = Load().Entities.GetEntity<EntityPortPlane>();
-		Assert.Null(plane.PushMessage());
-		plane.Unlocked = true;
-		Reload();
-		return Player.Current.Entities.GetEntity<EntityPortPlane>();
-	}
-
 	[Fact]
 	public void J09_Tourists()
 	{
-		var plane = UnlockedPlane();
-		Player p = Player.Current;
+		var plane = Load().Entities.GetEntity<EntityPortPlane>();
 		Assert.Equal(9, DateTime.Now.AddSeconds(plane.SecondsTillArrival + 30).Hour);
 		Clocks.Offset += plane.SecondsTillArrival + 1;
 		Scene.Frames(150, 0.3f);
 		Assert.True(plane.Airplane.available);
 		Assert.InRange(plane.SecondsTillDeparture, 590, 600);
+		Reload(); // landed: the plane makes its tourists again
+		Scene.Frames(150, 0.3f);
+		Player p = Player.Current;
+		plane = p.Entities.GetEntity<EntityPortPlane>();
 		var tourists = p.Entities.GetEntities<EntityTourist>().ToList();
 		Assert.Equal(2, tourists.Count);
 		var asking = tourists.Where(t => t.Quest != null).ToList();
@@ -155,8 +149,8 @@ public class PortTests
 	[Fact]
 	public void PlaneRules_TimerWindowSaveAndMessages()
 	{
-		var plane = UnlockedPlane();
-		Player p = Player.Current;
+		Player p = Load();
+		var plane = p.Entities.GetEntity<EntityPortPlane>();
 		var window = GUIManager.Instance.GetWindow<UITouristsTimerWindow>();
 		Assert.True(window.Open(plane));
 		Assert.Equal("Tourists arrive in", F<Text>(window, "arriveText").text);

@@ -152,7 +152,8 @@ public class ProductionTests
 		gui.OpenWindow<UISpeedUpPort>(port);
 		var parent = gui.GetWindow<UISpeedUpPort>();
 		var w = gui.GetWindow<UIUpgradeInterface>();
-		Assert.True(w.Open(port, parent));
+		Click(F<Button>(F<UIUpgradeButton>(parent, "upgradeButton"), "button"));
+		Assert.True(w.IsOpened);
 		UIUpgradeInterfaceButton[] rows = w.UpdateList.GetComponentsInChildren<UIUpgradeInterfaceButton>();
 		Assert.Equal(new[] { "-10%", "+25%" }, rows.Select(r => r.Text.text));
 		Assert.Equal("1", w.UpdateLevel.text);

@@ -55,6 +55,7 @@ public class RailwayTests
 		Assert.Equal(500, P.Items.Coins.Count);
 
 		P.Items.AddItem(11, 1, null, StatisticTag.QUEST, ProcessMethod.NoCheck, DisplayType.Normal);
+		Assert.Equal("5/5", F<Text>(wagons[1].GetComponentInChildren<BoatBubble>(), "countText").text); // the second storage change
 		Tap(wagons[1]); // friends were asked for it: the owner confirms
 		Click(GUIManager.Instance.GetWindow<UIConfirmAction>(), "okButton");
 		Assert.Equal(0, P.Items.ItemCount(11));

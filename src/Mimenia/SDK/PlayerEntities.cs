@@ -72,12 +72,13 @@ namespace Mimenia.SDK
 			_entity.ViewObjectDestroy();
 		}
 
-		/// <summary>Each entity as {"n": data name, "i": ID, "p": {x,y,z}, "d": its own data}.</summary>
+		/// <summary>Each entity but the tourists (the plane makes them) as {"n": data name, "i": ID, "p": {x,y,z}, "d": its own data}.</summary>
 		internal JsonArray Serialize(List<EntityBase> _list)
 		{
 			var r = new JsonArray(_list.Count);
 			foreach (var e in _list)
 			{
+				if (e is EntityTourist) continue;
 				var o = new JsonObject();
 				o["n"] = e.EntityData.name;
 				o["i"] = e.ID;

@@ -21,6 +21,8 @@ namespace Mimenia.SDK.GUI
 		private Text timeText;
 		[SerializeField]
 		private Text priceText;
+		[SerializeField]
+		private UIUpgradeButton upgradeButton;
 
 		private EntityPort port;
 
@@ -38,6 +40,7 @@ namespace Mimenia.SDK.GUI
 					Close();
 				}, null, port.ViewGameObject);
 			});
+			upgradeButton.Init(_entity, this);
 			StartCoroutine(UpdateTimer());
 			return true;
 		}
