@@ -70,6 +70,33 @@ public static class Scene
 		Make<IAPFBWrapper>("Store");
 		Make<SpecialOffers>("Offers", go => JsonUtility.FromJsonOverwrite(DataManager.Raw["offers"].ToString(), go.GetComponent<SpecialOffers>()));
 		Make<UIActiveQuest>("ActiveQuests");
+		// The default clicker, registered in the "clickers" pool; one group of it, spawned by an area over the
+		// unlocked areas.
+		Make<ClickerManager>("Clickers", go =>
+		{
+			var clickers = go.GetComponent<ClickerManager>();
+			clickers.DefaultObject.transform.SetParent(assets.transform, false);
+			PoolManager.Pools.Create("clickers").Add(clickers.DefaultObject.transform);
+			var group = new ClickerManager.PrefabGroup { Index = 1, Clickers = { new ClickerManager.ClickerObjectInfo() } };
+			clickers.Groups.Add(group);
+			var area = Child(go, "Area").AddComponent<ClickerArea>();
+			Set(area, "owner", clickers);
+			area.MaxCount = 4;
+			area.Groups.Add(new ClickerArea.ClickerGroup(area, group, null));
+		});
+		// Clears the ground by the road's end on a new version, keeping the road's last point and the path's end;
+		// a building moved to storage shows the arrows.
+		Make<VCFreeArea>("FreeArea", go =>
+		{
+			var area = go.GetComponent<VCFreeArea>();
+			go.transform.position = new Vector3(5.5f, 0, 0.5f);
+			area.Collider.size = new Vector3(7, 2, 11);
+			area.EntitiesToIgnore = new ushort[0];
+			area.RoadsToIgnore.Add(new Vector3(5, 0, -2));
+			area.PathToIgnore.Add(new Vector3(9, 0, 6));
+			area.LaunchOnTrigger = ScriptableObject.CreateInstance<Mimenia.SDK.Tutorial.Tutorial>();
+			area.LaunchOnTrigger.Steps.Add(new QuestActionsArrowsEnable());
+		});
 		Make<BannerButton>("Banner");
 		Make<GUIManager>("GUI", go =>
 		{

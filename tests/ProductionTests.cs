@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
@@ -210,30 +209,24 @@ public class ProductionTests
 	public void J43_ClickerArea()
 	{
 		Load();
-		GameObject prefab = Make("clicker");
-		prefab.SetActive(false);
-		PoolManager.Pools.Create("clickers").Add(prefab.transform);
-		var manager = Make("Clickers").AddComponent<ClickerManager>();
-		manager.DefaultObject = prefab.AddComponent<ClickerObject>();
-		var group = new ClickerManager.PrefabGroup { Index = 1 };
-		group.Clickers.Add(new ClickerManager.ClickerObjectInfo());
-		group.Clickers.Add(new ClickerManager.ClickerObjectInfo());
-		manager.Groups.Add(group);
-		var area = Make("area").AddComponent<ClickerArea>();
-		typeof(ClickerArea).GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(area, manager);
-		area.MaxCount = 3;
-		area.Groups.Add(new ClickerArea.ClickerGroup(area, group, new Bounds(Vector3.zero, new Vector3(20, 0, 20))));
+		var area = (ClickerArea)Object.FindObjectOfType(typeof(ClickerArea));
+		ClickerManager.PrefabGroup group = area.Groups[0].Group;
 		area.Activate();
 		Scene.Frames(100);
 		ClickerObject[] spawned = area.GetComponentsInChildren<ClickerObject>();
-		Assert.Equal(3, spawned.Length);
-		Assert.Equal(3, group.Usages);
+		Assert.Equal(area.MaxCount, spawned.Length);
+		Assert.Equal(area.MaxCount, group.Usages);
 		Assert.All(spawned, a => Assert.All(spawned, b => Assert.True(a == b || (a.transform.position - b.transform.position).sqrMagnitude > 1f)));
 		spawned[0].OnTap();
-		Assert.Equal(2, area.Count);
-		Assert.Equal(2, group.Usages);
+		Scene.Frame();
+		Assert.Equal(area.MaxCount - 1, area.Count);
+		Assert.Equal(area.MaxCount - 1, group.Usages);
 		area.Activate();
-		Assert.Equal(3, area.Count);
+		Assert.Equal(area.MaxCount, area.Count);
+		area.Clear();
+		area.Activate();
+		Scene.Frames(100);
+		Assert.Equal(area.MaxCount, area.Count);
 	}
 
 	[Fact]

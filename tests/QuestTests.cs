@@ -349,15 +349,7 @@ public class QuestTests
 		var save = JsonObject.FromJson(File.ReadAllText(Player.SavePath));
 		save["version"] = new JsonObject { { "v", 0 } };
 		File.WriteAllText(Player.SavePath, save.ToJson());
-		var area = new GameObject("FreeArea").AddComponent<VCFreeArea>();
-		area.transform.position = new Vector3(5.5f, 0, 0.5f);
-		area.Collider = area.gameObject.AddComponent<BoxCollider>();
-		area.Collider.size = new Vector3(7, 2, 11);
-		area.EntitiesToIgnore = new ushort[0];
-		area.RoadsToIgnore.Add(new Vector3(5, 0, -2));
-		area.PathToIgnore.Add(new Vector3(9, 0, 6));
-		area.LaunchOnTrigger = ScriptableObject.CreateInstance<Tutorial>();
-		area.LaunchOnTrigger.Steps.Add(new TutorialConditionFestivalStart());
+		var area = (VCFreeArea)Object.FindObjectOfType(typeof(VCFreeArea));
 
 		Player.Load();
 		Assert.Empty(P.Entities.GetEntities<EntityGarbage>());

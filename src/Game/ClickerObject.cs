@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// A tappable object on the map: a tap collects it (in a friend's city only when ClickableForOtherPlayer): it raises
-/// OnCollectThis, frees its place in its area and group, puffs and goes.
+/// OnCollectThis, frees its place in its area, puffs and goes. Its group's use is freed when it goes, tapped or
+/// cleared.
 /// </summary>
 public class ClickerObject : ClickerObjectBase, IClickable
 {
@@ -30,9 +31,13 @@ public class ClickerObject : ClickerObjectBase, IClickable
 			OnCollectThis();
 		if (area != null)
 			area.Deactivate(this);
-		if (group != null)
-			group.Usages--;
 		PlayPuff(transform.position, "Puff");
 		Destroy(gameObject);
+	}
+
+	void OnDestroy()
+	{
+		if (group != null)
+			group.Usages--;
 	}
 }
