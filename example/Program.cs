@@ -1,16 +1,18 @@
 using System;
+using System.IO;
 using System.Linq;
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 
 /// <summary>
-/// Starts the game headless: the scene, the player's city, some frames, then a short account.
+/// Starts the game headless: the scene, the player's city, some frames, then a short account. The city is saved in
+/// the folder given as the first argument, else in the user's local application data.
 /// </summary>
 public static class Program
 {
-	public static void Main()
+	public static void Main(string[] args)
 	{
-		Scene.Build();
+		Scene.Build(args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), CurrentBundle.identifier));
 		Player.Load();
 		Scene.Frames(50);
 		Player p = Player.Current;

@@ -31,19 +31,11 @@ public static class Scene
 	static GameObject assets;
 
 	/// <summary>
-	/// Clears the engine, the server and the game's statics, then builds the scene (active objects awake, as a
-	/// loaded scene would).
+	/// Builds the scene (active objects awake, as a loaded scene would), the saves kept in the given folder.
 	/// </summary>
-	public static void Build(string dataPath = null)
+	public static void Build(string dataPath)
 	{
-		Host.Clear();
-		Firebase.FirebaseApp.ResetForTests();
-		Facebook.Unity.FacebookStandIn.Reset();
-		Application.persistentDataPath = dataPath ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "city-" + Guid.NewGuid().ToString("N"));
-		Mimenia.SDK.Player.Current = Mimenia.SDK.Player.Active = null;
-		SocialManager.friends.Clear();
-		SocialManager.player = null;
-		foreach (string f in new[] { "reference", "token" }) typeof(FBAuth).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Application.persistentDataPath = dataPath;
 		DataManager.Load(true);
 		assets = new GameObject("Assets");
 		assets.SetActive(false);

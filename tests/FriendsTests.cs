@@ -33,7 +33,7 @@ public class FriendsTests
 	/// </summary>
 	static void Start(bool _signedIn = true, string _path = null, string _db = null)
 	{
-		Scene.Build(_path);
+		Build(_path);
 		Clocks.Offset -= (Clocks.time + 43200) % 86400; // noon: "the same day" holds for the whole test
 		if (_db != null) Db("").SetRawJsonValueAsync(_db);
 		if (_signedIn) FacebookStandIn.SignIn("u1", "token", Me, Friends);
