@@ -98,6 +98,7 @@ public static class Scene
 				w.SetActive(false);
 				Fill(w.AddComponent(t), 3);
 			}
+			((Sprite[])Get(go.GetComponentInChildren<UIBank>(true), "badges"))[0] = null; // a bundle without promo shows no badge
 			// The training animations (in the enum's order): sowing shows a score and a countdown, harvesting
 			// ends with an animation event; the Facebook quests window holds three stages.
 			var training = go.GetComponentInChildren<UITraningAnimation>(true);
@@ -159,6 +160,7 @@ public static class Scene
 					train.reversePath.nodes.Reverse(); // leaves from the station
 					go.GetComponentInChildren<Carriage>(true).gameObject.AddComponent<BoxCollider>(); // the wagon's tap area
 					break;
+				case "EntityCityBillboard": Child(go, "Name").AddComponent<UnityEngine.UI.Text>(); break;
 				case "EntityPort": Fill(Child(go, "Ship").AddComponent<Steamship>(), 2); break;
 				case "EntityPortPlane":
 					var plane = Child(go, "Plane").AddComponent<Airplane>();
@@ -203,7 +205,7 @@ public static class Scene
 
 	/// <summary>
 	/// Gives each serialized engine-object field that is still empty what the prefab would hold: a child object
-	/// with that component, a child object, sprites for a sprite list, a path with two points.
+	/// with that component, a child object, sprites for a sprite list with no sprite, a path with two points.
 	/// </summary>
 	public static void Fill(Component c, int depth)
 	{
@@ -213,7 +215,7 @@ public static class Scene
 				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
 				object value = f.GetValue(c);
 				Type ft = f.FieldType;
-				if (ft == typeof(Sprite[]) && (value == null || ((Sprite[])value).Length == 0))
+				if (ft == typeof(Sprite[]) && (value == null || ((Sprite[])value).All(x => x == null)))
 					f.SetValue(c, Enumerable.Range(0, 8).Select(i => DataManager.GetSprite(f.Name + i)).ToArray());
 				if (value is Component[] list && depth > 0)
 					for (int i = 0; i < list.Length; i++)

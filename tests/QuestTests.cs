@@ -64,7 +64,7 @@ public class QuestTests
 		Rename("Oakvale");
 
 		Assert.Equal("Oakvale", named);
-		Assert.False(billboard.IsDefaultName);
+		Assert.Equal("Oakvale", billboard.GetViewComponentInChildren<Text>().text);
 		Assert.False(W<BillboardInterface>().IsOpened);
 		Assert.Equal(before + 1, Statistics.Counts["city_renamed"]);
 		Assert.True(P.Quests.IsComplete(DataManager.quests.Find("NameCity") as QuestData));
@@ -333,7 +333,8 @@ public class QuestTests
 		take.onClick.Invoke();
 		Assert.Equal(700, P.Items.ItemCount(PlayerItems.CoinsId));
 		Assert.Equal(10, P.Items.ItemCount(PlayerItems.ExperienceId));
-		Assert.Same(F<Sprite[]>(rows[0], "medalsSprite")[0], F<Image[]>(rows[0], "medals")[0].sprite);
+		var medals = F<Image[]>(rows.Single(r => ((AchievementLine.Info)r.Data).Achievement.name == "ach_wagons"), "medals");
+		Assert.Equal("medalsSprite0 medalsSprite3", medals[0].sprite.name + " " + medals[1].sprite.name);
 		Assert.False(w.IsOpened);
 		Reload();
 		var wagons = AchievementManager.Instance.Achivements.Find(a => a.name == "ach_wagons");

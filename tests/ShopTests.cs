@@ -50,6 +50,7 @@ public class ShopTests
 		Scene.Frames(5);
 		Assert.True(Bank.IsOpened && Selected("gemTabButton") && !Selected("coinTabButton"));
 		Assert.Equal(new[] { "0.99 $ 100 ", "3.99 $ 500 BEST!" }, Rows());
+		Assert.False(Child<Image>(Bank.GetComponentInChildren<BankItem>(), "bedgeImage").enabled);
 		UIBank.ShowCoin(StatisticTag.BUY);
 		Scene.Frames(5);
 		Assert.True(Selected("coinTabButton") && !Selected("gemTabButton"));
