@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using System.Text.Json;
 using Mimenia.SDK;
 
 /// <summary>
@@ -136,87 +137,34 @@ public class JsonObject : Dictionary<string, object>
 	internal static object Parse(string json)
 	{
 		if (string.IsNullOrEmpty(json)) return null;
-		int i = 0;
-		return ParseValue(json, ref i);
+		using (JsonDocument doc = JsonDocument.Parse(json))
+		{
+			return Read(doc.RootElement);
+		}
 	}
 
-	static void Skip(string s, ref int i)
+	static object Read(JsonElement e)
 	{
-		while (i < s.Length && char.IsWhiteSpace(s[i])) i++;
-	}
-
-	static object ParseValue(string s, ref int i)
-	{
-		Skip(s, ref i);
-		if (i >= s.Length) return null;
-		char c = s[i];
-		if (c == '{')
+		switch (e.ValueKind)
 		{
-			var o = new JsonObject();
-			i++;
-			Skip(s, ref i);
-			if (s[i] == '}') { i++; return o; }
-			while (true)
-			{
-				Skip(s, ref i);
-				string key = ParseString(s, ref i);
-				Skip(s, ref i);
-				i++; // ':'
-				o[key] = ParseValue(s, ref i);
-				Skip(s, ref i);
-				if (s[i++] == '}') return o;
-			}
+			case JsonValueKind.Object:
+				var o = new JsonObject();
+				foreach (JsonProperty p in e.EnumerateObject())
+					o[p.Name] = Read(p.Value);
+				return o;
+			case JsonValueKind.Array:
+				var a = new JsonArray();
+				foreach (JsonElement v in e.EnumerateArray())
+					a.Add(Read(v));
+				return a;
+			case JsonValueKind.String: return e.GetString();
+			case JsonValueKind.True: return true;
+			case JsonValueKind.False: return false;
+			case JsonValueKind.Number:
+				long l;
+				return e.TryGetInt64(out l) ? (object)l : e.GetDouble();
+			default: return null;
 		}
-		if (c == '[')
-		{
-			var a = new JsonArray();
-			i++;
-			Skip(s, ref i);
-			if (s[i] == ']') { i++; return a; }
-			while (true)
-			{
-				a.Add(ParseValue(s, ref i));
-				Skip(s, ref i);
-				if (s[i++] == ']') return a;
-			}
-		}
-		if (c == '"') return ParseString(s, ref i);
-		if (string.CompareOrdinal(s, i, "true", 0, 4) == 0) { i += 4; return true; }
-		if (string.CompareOrdinal(s, i, "false", 0, 5) == 0) { i += 5; return false; }
-		if (string.CompareOrdinal(s, i, "null", 0, 4) == 0) { i += 4; return null; }
-		int start = i;
-		while (i < s.Length && "+-0123456789.eE".IndexOf(s[i]) >= 0) i++;
-		string num = s.Substring(start, i - start);
-		long l;
-		if (long.TryParse(num, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out l)) return l;
-		return double.Parse(num, NumberStyles.Float, CultureInfo.InvariantCulture);
-	}
-
-	static string ParseString(string s, ref int i)
-	{
-		var sb = new StringBuilder();
-		i++; // opening quote
-		while (s[i] != '"')
-		{
-			char c = s[i++];
-			if (c == '\\')
-			{
-				c = s[i++];
-				switch (c)
-				{
-					case 'n': sb.Append('\n'); break;
-					case 'r': sb.Append('\r'); break;
-					case 't': sb.Append('\t'); break;
-					case 'b': sb.Append('\b'); break;
-					case 'f': sb.Append('\f'); break;
-					case 'u': sb.Append((char)int.Parse(s.Substring(i, 4), NumberStyles.HexNumber)); i += 4; break;
-					default: sb.Append(c); break;
-				}
-			}
-			else sb.Append(c);
-		}
-		i++;
-		return sb.ToString();
 	}
 
 	#endregion
