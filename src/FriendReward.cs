@@ -240,7 +240,9 @@ public class FriendReward : PlayerStored
             PlayerProxy.Current.Items.AddItems(Packs.GetAvailablePacks().GetRandom().Rewards, null, StatisticTag.FRIEND_REWARD, ProcessMethod.NoCheck, DisplayType.Drop);
             FBAuth.ClearRequest(FBAuth.GetPostTag(requestResult.Sender));
             // The local record goes too (as a wagon's does), else the next gifts update spawns it again.
-            SocialManager.player?.RemoveGift(FBAuth.GetPostTag(requestResult.Sender));
+            if (SocialManager.player != null) {
+                SocialManager.player.RemoveGift(FBAuth.GetPostTag(requestResult.Sender));
+            }
             gifts.Remove(requestResult.Sender);
 
             OnGiftTaken.Execute(requestResult, gift.gameObject);

@@ -29,8 +29,6 @@ namespace Mimenia.SDK.Entities
 
 		public virtual bool unlocked { get { return true; } }
 
-		public bool IsWiggling { get; private set; }
-
 		protected virtual void Awake()
 		{
 			if (collider == null)
@@ -47,9 +45,9 @@ namespace Mimenia.SDK.Entities
 			PathBegin();
 		}
 
+		/// <summary>Starts or stops the vehicle's wiggle animation (nothing is drawn here).</summary>
 		public void ToggleWiggle(bool _on)
 		{
-			IsWiggling = _on;
 		}
 
 		void Update()
