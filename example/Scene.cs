@@ -31,19 +31,11 @@ public static class Scene
 	static GameObject assets;
 
 	/// <summary>
-	/// Clears the engine, the server and the game's statics, then builds the scene (active objects awake, as a
-	/// loaded scene would).
+	/// Builds the scene (active objects awake, as a loaded scene would), the saves kept in the given folder.
 	/// </summary>
-	public static void Build(string dataPath = null)
+	public static void Build(string dataPath)
 	{
-		Host.Clear();
-		Firebase.FirebaseApp.ResetForTests();
-		Facebook.Unity.FacebookStandIn.Reset();
-		Application.persistentDataPath = dataPath ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "city-" + Guid.NewGuid().ToString("N"));
-		Mimenia.SDK.Player.Current = Mimenia.SDK.Player.Active = null;
-		SocialManager.friends.Clear();
-		SocialManager.player = null;
-		foreach (string f in new[] { "reference", "token" }) typeof(FBAuth).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Application.persistentDataPath = dataPath;
 		DataManager.Load(true);
 		assets = new GameObject("Assets");
 		assets.SetActive(false);
@@ -70,6 +62,33 @@ public static class Scene
 		Make<IAPFBWrapper>("Store");
 		Make<SpecialOffers>("Offers", go => JsonUtility.FromJsonOverwrite(DataManager.Raw["offers"].ToString(), go.GetComponent<SpecialOffers>()));
 		Make<UIActiveQuest>("ActiveQuests");
+		// The default clicker, registered in the "clickers" pool; one group of it, spawned by an area over the
+		// unlocked areas.
+		Make<ClickerManager>("Clickers", go =>
+		{
+			var clickers = go.GetComponent<ClickerManager>();
+			clickers.DefaultObject.transform.SetParent(assets.transform, false);
+			PoolManager.Pools.Create("clickers").Add(clickers.DefaultObject.transform);
+			var group = new ClickerManager.PrefabGroup { Index = 1, Clickers = { new ClickerManager.ClickerObjectInfo() } };
+			clickers.Groups.Add(group);
+			var area = Child(go, "Area").AddComponent<ClickerArea>();
+			Set(area, "owner", clickers);
+			area.MaxCount = 4;
+			area.Groups.Add(new ClickerArea.ClickerGroup(area, group, null));
+		});
+		// Clears the ground by the road's end on a new version, keeping the road's last point and the path's end;
+		// a building moved to storage shows the arrows.
+		Make<VCFreeArea>("FreeArea", go =>
+		{
+			var area = go.GetComponent<VCFreeArea>();
+			go.transform.position = new Vector3(5.5f, 0, 0.5f);
+			area.Collider.size = new Vector3(7, 2, 11);
+			area.EntitiesToIgnore = new ushort[0];
+			area.RoadsToIgnore.Add(new Vector3(5, 0, -2));
+			area.PathToIgnore.Add(new Vector3(9, 0, 6));
+			area.LaunchOnTrigger = ScriptableObject.CreateInstance<Mimenia.SDK.Tutorial.Tutorial>();
+			area.LaunchOnTrigger.Steps.Add(new QuestActionsArrowsEnable());
+		});
 		Make<BannerButton>("Banner");
 		Make<GUIManager>("GUI", go =>
 		{
@@ -79,6 +98,7 @@ public static class Scene
 				w.SetActive(false);
 				Fill(w.AddComponent(t), 3);
 			}
+			((Sprite[])Get(go.GetComponentInChildren<UIBank>(true), "badges"))[0] = null; // a bundle without promo shows no badge
 			// The training animations (in the enum's order): sowing shows a score and a countdown, harvesting
 			// ends with an animation event; the Facebook quests window holds three stages.
 			var training = go.GetComponentInChildren<UITraningAnimation>(true);
@@ -140,6 +160,7 @@ public static class Scene
 					train.reversePath.nodes.Reverse(); // leaves from the station
 					go.GetComponentInChildren<Carriage>(true).gameObject.AddComponent<BoxCollider>(); // the wagon's tap area
 					break;
+				case "EntityCityBillboard": Child(go, "Name").AddComponent<UnityEngine.UI.Text>(); break;
 				case "EntityPort": Fill(Child(go, "Ship").AddComponent<Steamship>(), 2); break;
 				case "EntityPortPlane":
 					var plane = Child(go, "Plane").AddComponent<Airplane>();
@@ -184,7 +205,7 @@ public static class Scene
 
 	/// <summary>
 	/// Gives each serialized engine-object field that is still empty what the prefab would hold: a child object
-	/// with that component, a child object, sprites for a sprite list, a path with two points.
+	/// with that component, a child object, sprites for a sprite list with no sprite, a path with two points.
 	/// </summary>
 	public static void Fill(Component c, int depth)
 	{
@@ -194,7 +215,7 @@ public static class Scene
 				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
 				object value = f.GetValue(c);
 				Type ft = f.FieldType;
-				if (ft == typeof(Sprite[]) && (value == null || ((Sprite[])value).Length == 0))
+				if (ft == typeof(Sprite[]) && (value == null || ((Sprite[])value).All(x => x == null)))
 					f.SetValue(c, Enumerable.Range(0, 8).Select(i => DataManager.GetSprite(f.Name + i)).ToArray());
 				if (value is Component[] list && depth > 0)
 					for (int i = 0; i < list.Length; i++)

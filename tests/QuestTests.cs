@@ -64,7 +64,7 @@ public class QuestTests
 		Rename("Oakvale");
 
 		Assert.Equal("Oakvale", named);
-		Assert.False(billboard.IsDefaultName);
+		Assert.Equal("Oakvale", billboard.GetViewComponentInChildren<Text>().text);
 		Assert.False(W<BillboardInterface>().IsOpened);
 		Assert.Equal(before + 1, Statistics.Counts["city_renamed"]);
 		Assert.True(P.Quests.IsComplete(DataManager.quests.Find("NameCity") as QuestData));
@@ -333,7 +333,8 @@ public class QuestTests
 		take.onClick.Invoke();
 		Assert.Equal(700, P.Items.ItemCount(PlayerItems.CoinsId));
 		Assert.Equal(10, P.Items.ItemCount(PlayerItems.ExperienceId));
-		Assert.Same(F<Sprite[]>(rows[0], "medalsSprite")[0], F<Image[]>(rows[0], "medals")[0].sprite);
+		var medals = F<Image[]>(rows.Single(r => ((AchievementLine.Info)r.Data).Achievement.name == "ach_wagons"), "medals");
+		Assert.Equal("medalsSprite0 medalsSprite3", medals[0].sprite.name + " " + medals[1].sprite.name);
 		Assert.False(w.IsOpened);
 		Reload();
 		var wagons = AchievementManager.Instance.Achivements.Find(a => a.name == "ach_wagons");
@@ -349,15 +350,7 @@ public class QuestTests
 		var save = JsonObject.FromJson(File.ReadAllText(Player.SavePath));
 		save["version"] = new JsonObject { { "v", 0 } };
 		File.WriteAllText(Player.SavePath, save.ToJson());
-		var area = new GameObject("FreeArea").AddComponent<VCFreeArea>();
-		area.transform.position = new Vector3(5.5f, 0, 0.5f);
-		area.Collider = area.gameObject.AddComponent<BoxCollider>();
-		area.Collider.size = new Vector3(7, 2, 11);
-		area.EntitiesToIgnore = new ushort[0];
-		area.RoadsToIgnore.Add(new Vector3(5, 0, -2));
-		area.PathToIgnore.Add(new Vector3(9, 0, 6));
-		area.LaunchOnTrigger = ScriptableObject.CreateInstance<Tutorial>();
-		area.LaunchOnTrigger.Steps.Add(new TutorialConditionFestivalStart());
+		var area = (VCFreeArea)Object.FindObjectOfType(typeof(VCFreeArea));
 
 		Player.Load();
 		Assert.Empty(P.Entities.GetEntities<EntityGarbage>());
