@@ -38,6 +38,7 @@ public static class Scene
 	{
 		Host.Clear();
 		Firebase.FirebaseApp.ResetForTests();
+		GameServer.Cities.Clear();
 		Facebook.Unity.FacebookStandIn.Reset();
 		Application.persistentDataPath = dataPath ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "city-" + Guid.NewGuid().ToString("N"));
 		Mimenia.SDK.Player.Current = Mimenia.SDK.Player.Active = null;
@@ -79,6 +80,7 @@ public static class Scene
 				w.SetActive(false);
 				Fill(w.AddComponent(t), 3);
 			}
+			Set(go.GetComponentInChildren<UIFriendsInterface>(true), "jamesTexture", new Texture2D(64, 64)); // James's picture: blank art
 			// The training animations (in the enum's order): sowing shows a score and a countdown, harvesting
 			// ends with an animation event; the Facebook quests window holds three stages.
 			var training = go.GetComponentInChildren<UITraningAnimation>(true);

@@ -104,6 +104,14 @@ public class FriendsTests
 
 	static void Tap(Component _c) { ((IClickable)_c).OnTap(); }
 
+	/// <summary>The own city put on the server as _id's, by the game's save while signed in as _id.</summary>
+	static void SaveAs(string _id)
+	{
+		FacebookStandIn.SignIn(_id, "token", Me, Friends);
+		Player.Current.Save();
+		FacebookStandIn.SignIn("u1", "token", Me, Friends);
+	}
+
 	[Fact]
 	public void J21_FacebookLoginAndFriends()
 	{
@@ -204,7 +212,7 @@ public class FriendsTests
 		Assert.Equal(1, bob.reqCount);
 		Assert.Equal("f2", bob.FindGift("2_1").Sender);
 		Assert.Equal(RequestState.Sent, bob.FindGift("2_1").State);
-		Db("users/f1/gifts").RemoveValueAsync();
+		Db("users/f1/gifts/2_0").RemoveValueAsync();
 		Assert.Null(bob.FindGift("2_0"));
 		Assert.Equal(0, bob.reqCount);
 	}
@@ -233,7 +241,7 @@ public class FriendsTests
 		Carriage own = train.Train.Carriages[0];
 		string id = own.GetID();
 		int item = own.TargetRequest.Item.id;
-		Players.Cities["f1"] = Player.Current.Serialize().ToJson();
+		SaveAs("f1");
 		Player.Current.Items.Get(item).Count = 0;
 		Tap(own);
 		Assert.Equal(1L, Value("users/u1/gifts/" + id + "/state"));
@@ -248,6 +256,9 @@ public class FriendsTests
 		Assert.Equal(coins + 50, Count(1));
 		Wait(() => 2L.Equals(Value("users/f1/gifts/" + id + "/state")));
 		Assert.Equal("u1", Value("users/f1/gifts/" + id + "/sender"));
+		Tap(Visit("James").Entities.GetEntity<EntityTrain>().Train.Carriages[0]);
+		Assert.Equal(1, Count(10));
+		Assert.Equal(coins + 100, Count(1));
 
 		Home();
 		Gift("u1", id, "f1", 2);
@@ -288,9 +299,15 @@ public class FriendsTests
 		Assert.Null(VisitReward());
 		Home();
 		Clocks.Offset += 86400;
-		Start(true, path, db);
+		Start(false, path);
 		Visit("f1");
-		Assert.NotNull(VisitReward());
+		Tap(VisitReward());
+		Scene.Frames(25);
+		Home();
+		Player.Current.Save();
+		Start(false, path);
+		Visit("f1");
+		Assert.Null(VisitReward());
 	}
 
 	[Fact]
@@ -302,7 +319,7 @@ public class FriendsTests
 		Gift("u1", "post_James", "James", 1);
 		Scene.Frames(8);
 		Assert.Equal(new[] { "James", "f1" }, Gifts().Keys.OrderBy(k => k, StringComparer.Ordinal));
-		Assert.Same(UIFriendsInterface.JamesTexture, Gifts()["James"].GetComponentInChildren<RawImage>(true).texture);
+		Assert.Same(Assert.IsType<Texture2D>(UIFriendsInterface.JamesTexture), Gifts()["James"].GetComponentInChildren<RawImage>(true).texture);
 		Assert.Same(Friend("f1").photoLoaded, Gifts()["f1"].GetComponentInChildren<RawImage>(true).texture);
 		int coins = Count(1);
 		Tap(Gifts()["f1"]);
@@ -328,9 +345,14 @@ public class FriendsTests
 		string path = Application.persistentDataPath;
 		Start(false, path);
 		Assert.Equal(2, Count(4));
+		Assert.Equal(1, Player.Current.Entities.GetEntity<EntityPost>().BubbleNode.childCount);
 		Clocks.Offset += 86400;
 		Start(false, path);
 		Assert.Equal(3, Count(4));
+		Player.Current.Items.Get(4).Count = 2;
+		Player.Current.Save();
+		Start(false, path);
+		Assert.Equal(2, Count(4));
 	}
 
 	[Fact]
@@ -359,7 +381,7 @@ public class FriendsTests
 	public void VisitorCannotPayWithoutRequestOrGoods()
 	{
 		Start();
-		Players.Cities["f2"] = Player.Current.Serialize().ToJson();
+		SaveAs("f2");
 		List<Carriage> wagons = Player.Current.Entities.GetEntity<EntityTrain>().Train.Carriages;
 		string id = wagons[0].GetID();
 		Mimenia.SDK.Items.Item asked = wagons[1].TargetRequest.Item;

@@ -42,7 +42,7 @@ namespace Mimenia.SDK
 		public bool IsDateChanged { get; private set; }
 
 		/// <summary>
-		/// The calendar day of the game clock now differs from the day of the last save.
+		/// The calendar day of the game clock now differs from the day of the last save or load.
 		/// </summary>
 		public bool IsDateChangedNow
 		{
@@ -91,7 +91,7 @@ namespace Mimenia.SDK
 			string json = Serialize().ToJson();
 			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllText(SavePath, json);
-			if (!string.IsNullOrEmpty(UserId)) Players.Cities[UserId] = json;
+			if (!string.IsNullOrEmpty(UserId)) GameServer.Cities[UserId] = json;
 			lastSaveTime = Clocks.time;
 			IsDateChanged = false;
 		}
@@ -148,20 +148,21 @@ namespace Mimenia.SDK
 				Items.Capacity = d.Get("capacity", 0);
 				Items.Deserialize(d.Get<JsonObject>("items", null));
 				Population.Value = d.Get("population", 0);
-				Entities.Deserialize(d.Get<JsonArray>("entities", null), false);
-				Entities.Deserialize(d.Get<JsonArray>("storage", null), true);
-				JsonObject q;
-				if ((q = d.Get<JsonObject>("quests", null)) != null) Quests.Deserialize(q);
-				if ((q = d.Get<JsonObject>("citizenQuests", null)) != null) CitizenQuests.Deserialize(q);
-				if ((q = d.Get<JsonObject>("shipQuests", null)) != null) ShipQuests.Deserialize(q);
 				foreach (var s in GetComponentsInChildren<PlayerStored>(true))
 				{
 					if (!IsCurrent() && Attribute.IsDefined(s.GetType(), typeof(PlayerStoredMainOnlyAttribute))) continue;
 					JsonObject j = d.Get<JsonObject>(s.GetType().Name, null);
 					if (j != null) s.Deserialize(j);
 				}
+				Entities.Deserialize(d.Get<JsonArray>("entities", null), false);
+				Entities.Deserialize(d.Get<JsonArray>("storage", null), true);
+				JsonObject q;
+				if ((q = d.Get<JsonObject>("quests", null)) != null) Quests.Deserialize(q);
+				if ((q = d.Get<JsonObject>("citizenQuests", null)) != null) CitizenQuests.Deserialize(q);
+				if ((q = d.Get<JsonObject>("shipQuests", null)) != null) ShipQuests.Deserialize(q);
 				foreach (var sub in PlayerData.subscriptions)
 					sub.Value.Value(this, d.Get<JsonObject>(sub.Key, null));
+				lastSaveTime = Clocks.time;
 				Loaded = true;
 			}
 			finally

@@ -1,17 +1,14 @@
-using System.Collections.Generic;
 using Mimenia.SDK.Entities;
 using UnityEngine;
 
 namespace Mimenia.SDK
 {
 	/// <summary>
-	/// Visiting friends' cities. Cities stands in for the game server: the city JSON of each user id
-	/// (the own city is put there on Save); ids not there come from the data key "cities", else the
-	/// starting city.
+	/// Visiting friends' cities: each from the game server (GameServer.Cities, where the own city is put on
+	/// Save), else from the data key "cities" (the bot James), else an empty city.
 	/// </summary>
 	public static class Players
 	{
-		public static readonly Dictionary<string, string> Cities = new Dictionary<string, string>();
 		internal static Player loading;
 
 		/// <summary>The city being loaded, else the active one.</summary>
@@ -28,12 +25,7 @@ namespace Mimenia.SDK
 			GoHome();
 			Player own = Player.Current;
 			string json;
-			JsonObject city = Cities.TryGetValue(_userId, out json) ? JsonObject.FromJson(json) : null;
-			if (city == null)
-			{
-				JsonObject shipped = DataManager.Raw.Get<JsonObject>("cities", null);
-				city = (shipped == null ? null : shipped.Get<JsonObject>(_userId, null)) ?? DataManager.Raw.Get("city", new JsonObject());
-			}
+			JsonObject city = GameServer.Cities.TryGetValue(_userId, out json) ? JsonObject.FromJson(json) : ((JsonObject)DataManager.Raw["cities"]).Get(_userId, new JsonObject());
 			foreach (var s in own.GetComponentsInChildren<PlayerStored>(true)) s.OnDeactivated();
 			own.SetViewsActive(false);
 			Player friend = new GameObject("Player " + _userId).AddComponent<Player>();

@@ -293,6 +293,7 @@ namespace Mimenia.SDK.SocialPlatforms
 							OnUpdate(pSnapshot.Key, pChangeState);
 							break;
 						case "gifts":
+							if (pChangeState == ChangeState.Change) gifts.RemoveAll(g => !pSnapshot.HasChild(g.Id));
 							foreach (DataSnapshot vSnapshot1 in pSnapshot.Children)
 							{
 								// Gift entries are created on add, change or load, but only looked
