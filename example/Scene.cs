@@ -99,6 +99,7 @@ public static class Scene
 				Fill(w.AddComponent(t), 3);
 			}
 			((Sprite[])Get(go.GetComponentInChildren<UIBank>(true), "badges"))[0] = null; // a bundle without promo shows no badge
+			Set(go.GetComponentInChildren<UIFriendsInterface>(true), "jamesTexture", new Texture2D(64, 64)); // James's picture: blank art
 			// The training animations (in the enum's order): sowing shows a score and a countdown, harvesting
 			// ends with an animation event; the Facebook quests window holds three stages.
 			var training = go.GetComponentInChildren<UITraningAnimation>(true);
