@@ -319,6 +319,7 @@ public class FriendsTests
 		Start(false);
 		EntityPost post = Player.Current.Entities.GetEntity<EntityPost>();
 		Assert.Equal(3, Count(4));
+		Player.Current.Items.RemoveItems(new[] { new Mimenia.SDK.Items.Item(4, 1) }, null, StatisticTag.QUEST);
 		Assert.Equal(1, post.BubbleNode.childCount);
 		FireBaseSettings.Instance.BotHasGift = true;
 		Player.Current.Items.RemoveItems(new[] { new Mimenia.SDK.Items.Item(4, 1) }, null, StatisticTag.QUEST);
@@ -327,7 +328,7 @@ public class FriendsTests
 
 		string path = Application.persistentDataPath;
 		Start(false, path);
-		Assert.Equal(2, Count(4));
+		Assert.Equal(1, Count(4));
 		Clocks.Offset += 86400;
 		Start(false, path);
 		Assert.Equal(3, Count(4));

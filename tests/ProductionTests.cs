@@ -18,12 +18,13 @@ public class ProductionTests
 		b.OnPointerClick(new PointerEventData());
 	}
 
-	// Drags the item over the objects and lets it go there.
+	// Drags the item over the objects (moving twice) and lets it go there.
 	static void Drag(DragItemPrefab item, params GameObject[] over)
 	{
 		var e = new PointerEventData();
 		e.hovered.AddRange(over);
 		item.OnBeginDrag(e);
+		item.OnDrag(e);
 		item.OnDrag(e);
 		item.OnEndDrag(e);
 	}
@@ -76,18 +77,16 @@ public class ProductionTests
 		Drag(OpenFarm(farm)[0], farm.ViewGameObject);
 		Assert.False(farm.jobs.GotJob());
 		p.Items.Get(10).Count = 3;
-		SowItemPrefab wheat = OpenFarm(farm)[0];
-		var e = new PointerEventData();
-		e.hovered.Add(farm.ViewGameObject);
-		wheat.OnBeginDrag(e);
+		var w = GUIManager.Instance.GetWindow<SowOrHarwestInterface>();
 		for (int i = 0; i < 3; i++)
-			wheat.OnDrag(e);
-		wheat.OnEndDrag(e);
+		{
+			w.Open(farm);
+			Drag(w.GetComponentsInChildren<SowItemPrefab>()[0], farm.ViewGameObject);
+		}
 		Assert.Equal(2, farm.jobs.GetJobs().Count);
 		Assert.Equal(1, p.Items.ItemCount(10));
 		Clocks.Offset += 120;
 		p.Items.Capacity = p.Items.GoodsCount + 3;
-		var w = GUIManager.Instance.GetWindow<SowOrHarwestInterface>();
 		w.Open(farm);
 		Drag(w.GetComponentsInChildren<SowItemPrefab>()[2], farm.ViewGameObject);
 		Assert.True(GUIManager.Instance.GetWindow<UIExtendStorageInterface>().IsOpened);
@@ -399,6 +398,7 @@ public class ProductionTests
 		var signPic = Make("pic", sign.transform).AddComponent<SpriteRenderer>();
 		JsonUtility.FromJsonOverwrite("{\"Variants\":[{\"Sprite\":\"sign\",\"RandomizeSide\":false,\"SizeMin\":2,\"SizeMax\":2}]}", sign);
 		Assert.Equal(2f, sign.Init(Side.Right));
+		Assert.True(signPic.transform.localPosition.magnitude < 0.3f); // x and z jittered by up to 0.2, y 0
 		Assert.Equal("sign", signPic.sprite.name);
 		var plane = Make("plane").AddComponent<ZoneBorderPlaneScaled>();
 		plane.SetSize(new Vector3(1, 0, 2), new Vector3(5, 0, 8));

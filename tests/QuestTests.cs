@@ -308,6 +308,11 @@ public class QuestTests
 		buttons[2].button.onClick.Invoke();
 		Assert.Equal(3, UISuperFriendly.QuestStage);
 		Assert.All(buttons, b => Assert.True(b.doneFlag.gameObject.activeSelf));
+		// Kept with the own city across a restart (statics lost).
+		Player.Current.Save();
+		UISuperFriendly.QuestStage = 0;
+		Load(Application.persistentDataPath);
+		Assert.Equal(3, UISuperFriendly.QuestStage);
 	}
 
 	[Fact]

@@ -107,6 +107,12 @@ public class ShopTests
 		Assert.False(w.IsOpened || button.activeSelf);
 		Assert.Equal(320, p.Items.Gems.Count);
 		Assert.InRange(SpecialOffers.timeout - Clocks.time, 43195, 43200);
+		// After a restart (statics lost) and the cooldown the paying players' offer starts.
+		p.Save();
+		BankBundles.BuySum = 0;
+		Clocks.Offset += 43201;
+		Start(Application.persistentDataPath);
+		Assert.InRange(SpecialOffers.offertime - Clocks.time, 7195, 7200);
 	}
 
 	[Fact]

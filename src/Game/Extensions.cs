@@ -53,11 +53,11 @@ public static class Extensions
 	}
 
 	/// <summary>
-	/// The vector with x and z each moved by a random amount between min and max.
+	/// The vector's x and z each scaled by a random factor between min and max; y is 0.
 	/// </summary>
 	public static Vector3 RandomXZ(this Vector3 v, float min, float max)
 	{
-		return new Vector3(v.x + UnityEngine.Random.Range(min, max), v.y, v.z + UnityEngine.Random.Range(min, max));
+		return new Vector3(v.x * UnityEngine.Random.Range(min, max), 0, v.z * UnityEngine.Random.Range(min, max));
 	}
 
 	public static bool IsInside(this Vector3 point, Bounds bounds)

@@ -2,7 +2,7 @@ using Mimenia.SDK.GUI;
 
 /// <summary>
 /// The Facebook quests window: its buttons (children) are the stages; QuestStage is the last
-/// stage done, and a click on a stage not yet reached marks it done.
+/// stage done (kept in the own city's save), and a click on a stage not yet reached marks it done.
 /// </summary>
 public class UISuperFriendly : WindowBase
 {

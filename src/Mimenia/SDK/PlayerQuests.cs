@@ -48,25 +48,15 @@ namespace Mimenia.SDK
 				new Expression.Arg("P", item.Price), new Expression.Arg("E", item.Experience),
 				new Expression.Arg("S", 1), new Expression.Arg("SF", 1), new Expression.Arg("PF", 0)
 			};
-			int count = 1 + level / 3;
-			if (settings != null)
-			{
-				// One position worth the whole order: PF is the order's price.
-				args[7] = new Expression.Arg("PF", settings.TaskPrice.Evaluate(args));
-				count = Mathf.Max(1, settings.TaskItemCount.EvaluateToInt(args));
-			}
+			// One position worth the whole order: PF is the order's price.
+			args[7] = new Expression.Arg("PF", settings.TaskPrice.Evaluate(args));
+			int count = Mathf.Max(1, settings.TaskItemCount.EvaluateToInt(args));
 
 			QuestInfo quest = new QuestInfo();
 			quest.tasks.Add(new QuestTask(item.id, count));
 			List<Expression.Arg> rewardArgs = new List<Expression.Arg>(args) { new Expression.Arg("C", count) };
-			foreach (ItemData reward in _data.RewardList.GetItems())
-			{
-				TaskDatabase.CurrencyReward formula = settings == null ? null : settings.CurrencyRewards.Find(c => c.Type == reward);
-				// Without a formula the goods' worth is paid in that reward (experience as their experience).
-				int amount = formula != null ? formula.PriceFormula.EvaluateToInt(rewardArgs.ToArray())
-					: reward.id == PlayerItems.ExperienceId ? count * item.Experience : Mathf.Max(1, count * item.Price / Mathf.Max(1, reward.Price));
-				quest.rewards.Add(new Item(reward.id, amount));
-			}
+			foreach (TaskDatabase.CurrencyReward reward in settings.CurrencyRewards)
+				quest.rewards.Add(new Item(reward.Type.id, reward.PriceFormula.EvaluateToInt(rewardArgs.ToArray())));
 			return quest;
 		}
 

@@ -134,16 +134,10 @@ namespace Mimenia.SDK.Entities
 	}
 
 	/// <summary>
-	/// A pen: its Units are the animals standing on it. A new pen places animalCount animals of kind animal.
+	/// A pen: its Units are the animals standing on it.
 	/// </summary>
 	public class EntityAviary : EntityBase
 	{
-		[SerializeField]
-		string animal = "animal";
-		[SerializeField]
-		int animalCount;
-		bool loaded;
-
 		public List<EntityAnimal> Units
 		{
 			get
@@ -155,33 +149,6 @@ namespace Mimenia.SDK.Entities
 					return Mathf.Abs(d.x) <= s.x && Mathf.Abs(d.z) <= s.z;
 				});
 			}
-		}
-
-		protected override void Init()
-		{
-			base.Init();
-			if (Player.Loaded) PlaceAnimals();
-			else Player.OnAfterLoaded += OnLoaded;
-		}
-
-		void OnLoaded(Mimenia.SDK.Player _player, bool _isFirst)
-		{
-			if (_player != Player) return;
-			Player.OnAfterLoaded -= OnLoaded;
-			if (!loaded && this) PlaceAnimals();
-		}
-
-		void PlaceAnimals()
-		{
-			EntityData data = DataManager.entities[animal];
-			for (int i = 0; data != null && i < animalCount; i++)
-				Create(data, ViewObjectPosition + new Vector3((i - (animalCount - 1) * 0.5f) * 0.5f, 0, 0), Player.Entities);
-		}
-
-		public override void Deserialize(JsonObject _data)
-		{
-			base.Deserialize(_data);
-			loaded = true;
 		}
 	}
 

@@ -6,8 +6,8 @@ using Mimenia.SDK.Entities;
 namespace Mimenia.SDK.GUI
 {
 	/// <summary>
-	/// An item of a feed window that is dragged onto the map: each object under the pointer during
-	/// the drag is offered to the window; at the end the drop target under the pointer is found.
+	/// An item of a feed window that is dragged onto the map: the objects under the pointer during
+	/// the drag are offered to the window; at the end the drop target under the pointer is found.
 	/// </summary>
 	public class DragItemPrefab : GUIItem, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerUpHandler
 	{
@@ -61,13 +61,8 @@ namespace Mimenia.SDK.GUI
 				return;
 			image.transform.position = eventData.position;
 			UIFeedBase feed = GetComponentInParent<UIFeedBase>();
-			if (feed == null)
-				return;
-			foreach (GameObject go in eventData.hovered)
-			{
-				if (feed.ItemDrag(go, myId))
-					break;
-			}
+			if (feed != null)
+				feed.ItemDrag(eventData.hovered, myId);
 		}
 
 		public virtual void OnEndDrag(PointerEventData eventData)

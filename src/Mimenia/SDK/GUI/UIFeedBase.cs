@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Mimenia.SDK.Entities;
 
@@ -23,6 +24,7 @@ namespace Mimenia.SDK.GUI
 		protected EntityBase target;
 		protected bool IsDragging;
 		protected float lastZoom = -1;
+		private List<GameObject> hovered = new List<GameObject>();
 
 		/// <summary>
 		/// Lists the entity's recipes and shows the basket.
@@ -70,11 +72,20 @@ namespace Mimenia.SDK.GUI
 		internal void ItemDragBegin()
 		{
 			IsDragging = true;
+			hovered.Clear();
 		}
 
-		internal bool ItemDrag(GameObject _object, int _reciepeId)
+		/// <summary>
+		/// Hands on each object the pointer enters (not under it at the drag's last move) until one takes it.
+		/// </summary>
+		internal void ItemDrag(List<GameObject> _hovered, int _reciepeId)
 		{
-			return DragHandle(_object, _reciepeId);
+			foreach (GameObject go in _hovered)
+			{
+				if (!hovered.Contains(go) && DragHandle(go, _reciepeId))
+					break;
+			}
+			hovered = new List<GameObject>(_hovered);
 		}
 
 		internal void ItemDragEnd()

@@ -13,7 +13,8 @@ namespace Mimenia.SDK.IAP
 	}
 
 	/// <summary>
-	/// The bundles sold for real money (data key "bank"), and how much the player has paid so far.
+	/// The bundles sold for real money (data key "bank"), and how much the player has paid so far (kept in
+	/// the own city's save with the special offers).
 	/// </summary>
 	public static class BankBundles
 	{

@@ -500,6 +500,7 @@ namespace Mimenia.SDK.SocialPlatforms
 			}
 			vResult.Add("friends", vArray);
 			if (player != null) vResult["pl"] = player.Serialize();
+			vResult["fbQuest"] = UISuperFriendly.QuestStage;
 			return vResult;
 		}
 
@@ -532,6 +533,7 @@ namespace Mimenia.SDK.SocialPlatforms
 				player = new SocialData();
 				player.Parse(vDataPlayer);
 			}
+			UISuperFriendly.QuestStage = JSONHelper.Get(_data, "fbQuest", 0);
 		}
 
 		private static void OnFBInitComplete()
