@@ -46,7 +46,7 @@ public class PortTests
 		Assert.Equal(new[] { 10, 11 }, port.Requests.Take(2).Select(r => r.Item.id));
 		port.Job.Settings.TryUpgrade(ComponentJobQueue.UpgradeType.City, null);
 		port.Job.Settings.TryUpgrade(ComponentJobQueue.UpgradeType.Reward, null);
-		p.Items.AddItem(new Item(10, 30), null, StatisticTag.QUEST, ProcessMethod.NoCheck); // the third box asks up to 30 wheat
+		p.Items.AddItem(port.Requests[2].Item, null, StatisticTag.QUEST, ProcessMethod.NoCheck); // the made box's goods
 		int goods = p.Items.GoodsCount;
 		FillBoxes(port);
 		Assert.All(port.Requests, r => Assert.True(r.IsComplete));
@@ -82,8 +82,9 @@ public class PortTests
 		p.Items.RemoveItems(new[] { new Item(10, 6), new Item(11, 4) }, null, StatisticTag.QUEST);
 		FillBoxes(port);
 		Assert.All(port.Requests, r => Assert.False(r.IsComplete));
-		p.Items.AddItem(new Item(10, 33), null, StatisticTag.QUEST, ProcessMethod.NoCheck);
+		p.Items.AddItem(new Item(10, 9), null, StatisticTag.QUEST, ProcessMethod.NoCheck);
 		p.Items.AddItem(new Item(11, 4), null, StatisticTag.QUEST, ProcessMethod.NoCheck);
+		p.Items.AddItem(port.Requests[2].Item, null, StatisticTag.QUEST, ProcessMethod.NoCheck);
 		FillBoxes(port);
 		Assert.Equal(port.NextArriveTime, port.PushMessage().Single().Time);
 
