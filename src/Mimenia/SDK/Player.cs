@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Mimenia.SDK.Entities;
+using Mimenia.SDK.IAP;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.SocialPlatforms;
 using Mimenia.SDK.Tools;
@@ -9,7 +10,8 @@ using UnityEngine;
 namespace Mimenia.SDK
 {
 	/// <summary>
-	/// A city: its level, storage, entities, quests and the PlayerStored components beside it.
+	/// A city: its level, storage, entities, quests and the PlayerStored components beside it (the own city also
+	/// keeps the sum paid and the Facebook quest stage).
 	/// Current is the own city (saved to persistentDataPath/player.json), Active the city shown (own or a
 	/// friend's, see Players).
 	/// </summary>
@@ -109,6 +111,8 @@ namespace Mimenia.SDK
 			d["quests"] = Quests.Serialize();
 			d["citizenQuests"] = CitizenQuests.Serialize();
 			d["shipQuests"] = ShipQuests.Serialize();
+			d["pays"] = BankBundles.BuySum;
+			d["fbQuest"] = UISuperFriendly.QuestStage;
 			foreach (var s in GetComponentsInChildren<PlayerStored>(true))
 			{
 				if (!s.CanSave()) continue;
@@ -160,6 +164,11 @@ namespace Mimenia.SDK
 				if ((q = d.Get<JsonObject>("quests", null)) != null) Quests.Deserialize(q);
 				if ((q = d.Get<JsonObject>("citizenQuests", null)) != null) CitizenQuests.Deserialize(q);
 				if ((q = d.Get<JsonObject>("shipQuests", null)) != null) ShipQuests.Deserialize(q);
+				if (IsCurrent())
+				{
+					BankBundles.BuySum = d.Get("pays", 0);
+					UISuperFriendly.QuestStage = d.Get("fbQuest", 0);
+				}
 				foreach (var sub in PlayerData.subscriptions)
 					sub.Value.Value(this, d.Get<JsonObject>(sub.Key, null));
 				lastSaveTime = Clocks.time;

@@ -14,7 +14,7 @@ namespace Mimenia.SDK.IAP
 
 	/// <summary>
 	/// The bundles sold for real money (data key "bank"), and how much the player has paid so far (kept in
-	/// the own city's save with the special offers).
+	/// the own city's save).
 	/// </summary>
 	public static class BankBundles
 	{

@@ -283,7 +283,6 @@ namespace Mimenia.SDK.IAP
 					_data.Add("to", timeout);
 				if (offertime > 0)
 					_data.Add("ot", offertime);
-				_data.Add("pays", BankBundles.BuySum);
 			}
 			return _data;
 		}
@@ -292,7 +291,6 @@ namespace Mimenia.SDK.IAP
 		{
 			if (pPlayer.IsCurrent())
 			{
-				BankBundles.BuySum = _data != null ? _data.Get("pays", 0) : 0;
 				if (_data == null)
 				{
 					offertime = -1;

@@ -501,7 +501,6 @@ namespace Mimenia.SDK.SocialPlatforms
 			}
 			vResult.Add("friends", vArray);
 			if (player != null) vResult["pl"] = player.Serialize();
-			vResult["fbQuest"] = UISuperFriendly.QuestStage;
 			return vResult;
 		}
 
@@ -534,7 +533,6 @@ namespace Mimenia.SDK.SocialPlatforms
 				player = new SocialData();
 				player.Parse(vDataPlayer);
 			}
-			UISuperFriendly.QuestStage = JSONHelper.Get(_data, "fbQuest", 0);
 		}
 
 		private static void OnFBInitComplete()
