@@ -13,6 +13,7 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		Scene.Build(args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), CurrentBundle.identifier));
+		Console.WriteLine("city: " + (File.Exists(Player.SavePath) ? "loaded from " : "new, saved to ") + Player.SavePath);
 		Player.Load();
 		Scene.Frames(50);
 		Player p = Player.Current;
