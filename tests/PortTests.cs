@@ -141,6 +141,7 @@ public class PortTests
 		Assert.Empty(p.Entities.GetEntities<EntityTourist>());
 		Assert.False(plane.Airplane.available);
 		Assert.True(plane.SecondsTillArrival > 0);
+		((ClickerArea)UnityEngine.Object.FindObjectOfType(typeof(ClickerArea))).gameObject.SetActive(false); // its clickers aside
 		var reward = (ClickerObject)UnityEngine.Object.FindObjectOfType(typeof(ClickerObject));
 		int coins = p.Items.ItemCount(1);
 		reward.OnTap();

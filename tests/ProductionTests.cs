@@ -211,7 +211,6 @@ public class ProductionTests
 		Load();
 		var area = (ClickerArea)Object.FindObjectOfType(typeof(ClickerArea));
 		ClickerManager.PrefabGroup group = area.Groups[0].Group;
-		area.Activate();
 		Scene.Frames(100);
 		ClickerObject[] spawned = area.GetComponentsInChildren<ClickerObject>();
 		Assert.Equal(area.MaxCount, spawned.Length);

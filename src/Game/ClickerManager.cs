@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The clicker groups the clicker areas spawn from, and the ids of the areas.
+/// The clicker groups the clicker areas spawn from, and the ids of the areas. It sets going the areas it owns
+/// whenever the own city has loaded.
 /// </summary>
 public class ClickerManager : MonoBehaviour
 {
@@ -35,6 +36,23 @@ public class ClickerManager : MonoBehaviour
 	public List<PrefabGroup> Groups = new List<PrefabGroup>();
 	[SerializeField]
 	int nextId;
+
+	void Awake()
+	{
+		Mimenia.SDK.Player.OnAfterLoaded += OnAfterLoaded;
+	}
+
+	void OnDestroy()
+	{
+		Mimenia.SDK.Player.OnAfterLoaded -= OnAfterLoaded;
+	}
+
+	void OnAfterLoaded(Mimenia.SDK.Player _player, bool _isFirst)
+	{
+		if (!_player.IsCurrent()) return;
+		foreach (ClickerArea area in GetComponentsInChildren<ClickerArea>())
+			if (area.Owner == this) area.Activate();
+	}
 
 	public int GetNextId()
 	{
