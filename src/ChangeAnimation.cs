@@ -11,14 +11,14 @@ public class ChangeAnimation : MonoBehaviour
 	/// </summary>
 	private void ChangeAnimalAnimationsWithDelay(string animationName)
 	{
-		StopCoroutine(Change(animationName));
+		StopAllCoroutines();
 		StartCoroutine(Change(animationName));
 	}
 
 	private void ChangeAnimalAnimations(string animationName)
 	{
-		// StopCoroutine gets a new enumerator here, which is not the running one.
-		StopCoroutine(Change(animationName));
+		// A delayed change still running stops here.
+		StopAllCoroutines();
 		foreach (var animator in GetComponentsInChildren<Animator>())
 		{
 			animator.Play(animationName);

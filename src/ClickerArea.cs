@@ -143,7 +143,8 @@ public class ClickerArea : MonoBehaviour, ISerializationCallbackReceiver
         }
 
         int curActiveCount = objects.Count;
-        if (curActiveCount >= MaxCount) return;
+        // Groups whose clicker lists are all empty leave nothing to spawn.
+        if (curActiveCount >= MaxCount || info.Count == 0) return;
 
         // One missing slot, or an explicit request, spawns a single random candidate right away
         // with no delay.

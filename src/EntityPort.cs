@@ -309,7 +309,7 @@ public class EntityPort : EntityRepairable, ISender
         NextArriveTime = Clocks.time + Cooldown;
         Ship.ReturnTime = NextArriveTime;
         Ship.Send();
-        OnShipSend.Invoke();
+        OnShipSend.Execute();
         StartWaitTimer();
         animator.SwitchToState("off");
         return true;

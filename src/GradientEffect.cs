@@ -37,14 +37,14 @@ public class Gradient : BaseMeshEffect
             }
         }
 
-        // A flat element gives height 0, so the lerp factor divides by zero.
+        // A flat element gives height 0 and takes bottomColor.
         float uiElementHeight = topY - bottomY;
 		UIVertex vertex = new UIVertex();
 		for (int i=0;i<helper.currentVertCount;i++){
 		    helper.PopulateUIVertex(ref vertex, i);
 		    // Bottom gets bottomColor, top gets topColor; e.g. a vertex halfway up gets an even
 		    // mix.
-		    vertex.color = Color32.Lerp(bottomColor, topColor, (vertex.position.y - bottomY) / uiElementHeight);
+		    vertex.color = Color32.Lerp(bottomColor, topColor, uiElementHeight > 0 ? (vertex.position.y - bottomY) / uiElementHeight : 0);
 		    helper.SetUIVertex(vertex, i);	
 		}
     }
@@ -91,9 +91,9 @@ public class Gradient2 : BaseMeshEffect
 				      y1 = y;
 				    }
 				}
-				// Reciprocal of the span, so a span of 200 gives 0.005 per unit; a zero span makes
-				// it infinite.
-				float num3 = 1f / (y2 - y1);
+				// Reciprocal of the span, so a span of 200 gives 0.005 per unit; a zero span gives
+				// 0.
+				float num3 = y2 > y1 ? 1f / (y2 - y1) : 0f;
 				UIVertex vertex = new UIVertex();
 				for (int i=0;i<helper.currentVertCount;i++){
 				    helper.PopulateUIVertex(ref vertex, i);
@@ -119,7 +119,7 @@ public class Gradient2 : BaseMeshEffect
 				      x1 = x;
 				    }
 				}
-				float num3x = 1f / (x2 - x1);
+				float num3x = x2 > x1 ? 1f / (x2 - x1) : 0f;
 				UIVertex vertexx = new UIVertex();
 				for (int i=0;i<helper.currentVertCount;i++){
 				    helper.PopulateUIVertex(ref vertexx, i);

@@ -295,7 +295,7 @@ public class QuestsInterface : WindowBase
         iCustomer.transform.localPosition = Vector3.zero;
         // Scaled up by 100 to fit the UI space under mobParent.
         iCustomer.transform.localScale = iCustomer.transform.localScale * 100;
-        iCustomer.transform.rotation = new Quaternion(0, 0, 0, 0);
+        iCustomer.transform.rotation = Quaternion.identity;
 
         iCustomer.SetActive(true);
         StartClickerAnim(iCustomer);

@@ -25,9 +25,8 @@ public abstract class ScreenTransition : MonoBehaviour
     {
         if (!gameObject.activeSelf)
             gameObject.SetActive(true);
-        // A new enumerator is not the running one, so this stop call does not halt an earlier
-        // transition.
-        StopCoroutine(TransitionRoutine(onSwap));
+        // An earlier transition still running is stopped before its swap.
+        StopAllCoroutines();
         StartCoroutine(TransitionRoutine(onSwap));
     }
 

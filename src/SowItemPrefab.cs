@@ -42,6 +42,7 @@ public class SowItemPrefab : DragItemPrefab
     protected void HideHint()
     {
         GUIManager.Instance.GetWindow<UIReceipeHint>().Close(false);
+        GUIManager.Instance.GetWindow<UIItemHInt>().Close(false);
     }
 
     private void OnDisable()
@@ -70,9 +71,9 @@ public class SowItemPrefab : DragItemPrefab
 
         // Recipes above the player's level are locked: the count is hidden and "lv" plus the
         // required level is shown instead.
-        if (itemData.Recipe.Level > PlayerProxy.Current.level) {
+        if (receipe.Level > PlayerProxy.Current.level) {
             this.Active = false;
-            this.needLevelText.text = "lv" + itemData.Recipe.Level;
+            this.needLevelText.text = "lv" + receipe.Level;
             this.needLevelText.gameObject.SetActive(true);
             this.itemCountTransform.gameObject.SetActive(false);
 

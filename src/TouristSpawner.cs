@@ -66,7 +66,17 @@ public class TouristSpawner : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        Mimenia.SDK.Player.OnBeforeLoad += (_player, _b) => { CleanupMobs(); };
+        Mimenia.SDK.Player.OnBeforeLoad += OnBeforeLoad;
+    }
+
+    private void OnDestroy()
+    {
+        Mimenia.SDK.Player.OnBeforeLoad -= OnBeforeLoad;
+    }
+
+    private void OnBeforeLoad(Mimenia.SDK.Player _player, bool _b)
+    {
+        CleanupMobs();
     }
 
     private void CleanupMobs()

@@ -27,6 +27,16 @@ public class UIActiveQuest : MonoBehaviour
         CBQuestManager.OnQuestBegin += OnQuestBegin;
     }
 
+    void OnDestroy()
+    {
+        Player.OnBeforeLoad -= Cleanup;
+        Player.OnAfterLoaded -= OnPlayerLoaded;
+        Player.OnActiveChanged -= OnPlayerChanged;
+        GUIManager.OnWindowOpened -= GUIManager_OnWindowOpened;
+        GUIManager.OnWindowClosed -= GUIManager_OnWindowClosed;
+        CBQuestManager.OnQuestBegin -= OnQuestBegin;
+    }
+
     /// <summary>
     /// Shows the list again only when no other window remains open and the closed one is neither
     /// secondary nor exempt from hiding quests.

@@ -189,9 +189,10 @@ public class UIProgressInterface : WindowBase, ITargetedWindow
         }
         Subscribe(_jobData);
         // Also proceeds when the window was already open, so it retargets to the new entity
-        // instead of failing.
+        // instead of failing, and an earlier countdown stops.
         if (Open() || IsOpened)
         {
+            StopAllCoroutines();
             this.onSpeedUp = () => { SpeedUp(_jobData); };
             titleText.enabled = true;
             // Farms are titled by the produced item, other entities by their own name.
@@ -290,6 +291,7 @@ public class UIProgressInterface : WindowBase, ITargetedWindow
     public override void OnClose()
     {
         onSpeedUp = null;
+        titleText.gameObject.SetActive(true);
         GamePricing.PriceCalculationModified -= RefreshTimer;
         Unsubscribe();
         StopAllCoroutines();

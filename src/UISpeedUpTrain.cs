@@ -84,6 +84,7 @@ public class UISpeedUpTrain : WindowWithMob
 		descriptionText.text = Language.Get(description_locale);
 
 		List<Item> rewards = new List<Item>();
+		fartherTrain = null;
 
 		foreach (var _train in entityRailway.Trains)
 		{
@@ -91,7 +92,7 @@ public class UISpeedUpTrain : WindowWithMob
 			if (_train.Train.available || _train.NextArriveTime == 0)
 				continue;
 
-			// Keeps the latest arrival; fartherTrain is not reset between opens.
+			// Keeps the latest arrival of this open's railway.
 			if ((fartherTrain == null || fartherTrain.NextArriveTime < _train.NextArriveTime))
 				fartherTrain = _train;
 

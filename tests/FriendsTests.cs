@@ -124,7 +124,7 @@ public class FriendsTests
 		Assert.Empty(FacebookStandIn.AppRequests);
 		Assert.Equal(new[] { "James" }, Social.friends.Select(f => f.FaceBookID));
 
-		FacebookStandIn.SignIn("u1", "token", Me, Friends);
+		FacebookStandIn.SignIn("u1", "token", Me, Friends.Append("{\"uid\":\"f3\",\"name\":\"Dee\"}").ToArray());
 		FB.LogOut();
 		List<Social.SocialData> loaded = null;
 		Action<List<Social.SocialData>> friends = l => loaded = l;
@@ -133,8 +133,9 @@ public class FriendsTests
 		Social.OnLogin -= logged;
 		Social.OnFriendsLoaded -= friends;
 		Assert.True(login);
-		Assert.Equal(new[] { "James", "f1", "f2" }, loaded.Select(f => f.FaceBookID));
+		Assert.Equal(new[] { "James", "f1", "f2", "f3" }, loaded.Select(f => f.FaceBookID));
 		Assert.Equal("Cid", Friend("f2").name);
+		Assert.Equal("Dee", Friend("f3").name);
 		Assert.Equal("Ann", Social.player.name);
 		Assert.Equal("female", BannerRouter.Events[RouterEvent.SEX]);
 		Assert.Equal("01/02/1990", Firebase.Analytics.FirebaseAnalytics.UserProperties["bdate"]);
@@ -146,10 +147,16 @@ public class FriendsTests
 		Assert.Equal(5, FacebookStandIn.AppRequests[1].MaxRecipients);
 		Social.FacebookPostLevelUp(4);
 		Assert.Equal("I reached level 4!", FacebookStandIn.ShareLinks.Single());
+		FacebookStandIn.ShareRefusals = 2; // refused, and refused again after the permission login: given up
+		Social.FacebookPostLevelUp(5);
+		Assert.Single(FacebookStandIn.ShareLinks);
+		FacebookStandIn.ShareRefusals = 1;
+		Social.FacebookPostLevelUp(5);
+		Assert.Equal(2, FacebookStandIn.ShareLinks.Count);
 
 		Player.Current.Save();
 		Start(false, Application.persistentDataPath);
-		Assert.Equal(new[] { "James", "f1", "f2" }, Social.friends.Select(f => f.FaceBookID));
+		Assert.Equal(new[] { "James", "f1", "f2", "f3" }, Social.friends.Select(f => f.FaceBookID));
 		Assert.Equal("Ann", Social.player.name);
 	}
 
@@ -169,6 +176,11 @@ public class FriendsTests
 		Color[] pixels = photo.GetPixels();
 		Assert.Equal(0f, pixels[0].a);
 		Assert.Equal(1f, pixels[25 * 50 + 25].a);
+
+		Photo("u1"); // the own photo cached too: each friend keeps its own
+		FB.LogOut();
+		Social.AppRequest();
+		Assert.All(new[] { "f1", "f2" }, id => Assert.Equal(id + ".png", Path.GetFileName(Friend(id).photo)));
 	}
 
 	[Fact]

@@ -73,6 +73,12 @@ public class PortTests
 		Scene.Frames(25);
 		Assert.Equal(3, port.Requests.Count(r => !r.IsComplete));
 		Assert.DoesNotContain(Debug.Logs, l => l.StartsWith("Error"));
+
+		UnityEngine.Object.Destroy(DeskShipController.Instance.gameObject); // nothing follows the send now
+		Scene.Frame();
+		foreach (var r in port.Requests) r.IsComplete = true;
+		Assert.True(port.TrySendShip());
+		Assert.False(port.Ship.available);
 	}
 
 	[Fact]

@@ -65,6 +65,10 @@ public class ProductionTests
 		Drag(basket, farm.ViewGameObject);
 		Assert.Equal(7, p.Items.ItemCount(10));
 		Assert.False(farm.jobs.GotDrop());
+
+		wheat.Init(ItemDatabase.instance[12].Recipe, EntityCategory.Animal); // milk (level 3) from wheat (level 1)
+		Assert.Equal("lv3", F<Text>(wheat, "needLevelText").text);
+		Assert.False(wheat.Active);
 	}
 
 	[Fact]
@@ -138,6 +142,16 @@ public class ProductionTests
 		Scene.Frames(11);
 		Assert.False(w.IsOpened);
 		Assert.False(sped);
+
+		EntityProducer farm = Player.Current.Entities.GetEntity<EntityProducer>();
+		farm.jobs.AddJob(ItemDatabase.instance[10]);
+		Assert.True(w.Open(Clocks.time + 20, 60, "Boat"));
+		Assert.True(w.Open(farm)); // the farm's queue in the open window: the boat's countdown stops
+		Clocks.Offset += 25;
+		Scene.Frames(11);
+		Assert.True(w.IsOpened);
+		Assert.Equal("Wheat", F<Text>(w, "titleText").text);
+		Assert.Contains(F<Text>(w, "timeText").text, new[] { "00:35", "00:34" });
 	}
 
 	[Fact]
@@ -226,6 +240,12 @@ public class ProductionTests
 		area.Activate();
 		Scene.Frames(100);
 		Assert.Equal(area.MaxCount, area.Count);
+
+		var empty = Object.Instantiate(area.gameObject).GetComponent<ClickerArea>();
+		group.Clickers.Clear(); // a group with no clickers: nothing to spawn, and the game goes on
+		empty.Activate();
+		Assert.True(System.Threading.Tasks.Task.Run(() => Scene.Frames(50)).Wait(10000));
+		Assert.Equal(0, empty.Count);
 	}
 
 	[Fact]
@@ -276,6 +296,14 @@ public class ProductionTests
 		Assert.True(BlackoutScreenTransition.instance.done);
 		Scene.Frames(20);
 		Assert.Equal(0f, alpha.alpha);
+		Assert.False(go.activeSelf);
+
+		int swaps = 0;
+		BlackoutScreenTransition.instance.StartTransition(() => swaps++);
+		Scene.Frames(10);
+		BlackoutScreenTransition.instance.StartTransition(() => swaps += 10); // the first stops before its swap
+		Scene.Frames(60);
+		Assert.Equal(10, swaps);
 		Assert.False(go.activeSelf);
 	}
 

@@ -163,6 +163,10 @@ public class QuestTests
 		Reload();
 		Scene.Frames(5);
 		Assert.False(F<GameObject>(QuestButtons().Single(), "newMark").activeSelf);
+
+		Object.DestroyImmediate(UIActiveQuest.instance); // the list's owner gone: nothing hides the list
+		WindowBase.Open<ShopWindow>();
+		Assert.True(list.activeSelf);
 	}
 
 	[Fact]

@@ -121,6 +121,19 @@ public class RailwayTests
 		Assert.False(w.IsOpened);
 		Scene.Frames(450); // gems bring them back at speedUpSpeed
 		Assert.True(T(0).Train.available && T(1).Train.available);
+
+		SendAll();
+		w.Open(P.Entities.GetEntity<EntityRailway>());
+		w.Close();
+		P.Save();
+		Player.Load(); // the city's railway and trains made anew; the later train back first
+		Scene.Frames(5);
+		T(1).SpeedUp();
+		Scene.Frames(450);
+		w.Open(P.Entities.GetEntity<EntityRailway>());
+		Scene.Frame();
+		Assert.True(w.IsOpened);
+		Assert.Equal(Clocks.SecToTime(T(0).SecondsTillArrival), Child<Text>(w, "timeText").text);
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 // Stand-in of the Facebook SDK for Unity (Facebook.Unity), not Facebook itself: nothing leaves the machine.
 // FacebookStandIn (host side) says who is signed in, with profile and friends; FB answers from that, keeps the app
-// requests, shares and feed posts it is asked for, and FB.Canvas.Pay answers unpaid unless FacebookStandIn.Pays is set.
+// requests, shares and feed posts it is asked for (refusing as many link shares as FacebookStandIn.ShareRefusals says),
+// and FB.Canvas.Pay answers unpaid unless FacebookStandIn.Pays is set.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -111,8 +112,10 @@ namespace Facebook.Unity
 
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
-			if (IsLoggedIn) FacebookStandIn.ShareLinks.Add(contentTitle);
-			if (callback != null) callback(new Result(IsLoggedIn ? null : NotLoggedIn));
+			string error = !IsLoggedIn ? NotLoggedIn : FacebookStandIn.ShareRefusals > 0 ? "share refused" : null;
+			if (error == null) FacebookStandIn.ShareLinks.Add(contentTitle);
+			else if (IsLoggedIn) FacebookStandIn.ShareRefusals--;
+			if (callback != null) callback(new Result(error));
 		}
 
 		public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "", Uri picture = null,
@@ -153,6 +156,8 @@ namespace Facebook.Unity
 		public static readonly List<string> Friends = new List<string>();
 		/// <summary>Set by a test's own call: FB.Canvas.Pay then pays.</summary>
 		public static bool Pays;
+		/// <summary>Set by a test's own call: that many link shares that follow are refused.</summary>
+		public static int ShareRefusals;
 
 		public static readonly List<AppRequestSent> AppRequests = new List<AppRequestSent>();
 		/// <summary>The titles of the links shared and the ids of the feeds posted to.</summary>
@@ -179,6 +184,7 @@ namespace Facebook.Unity
 			ShareLinks.Clear();
 			FeedShares.Clear();
 			Pays = false;
+			ShareRefusals = 0;
 			AccessToken.CurrentAccessToken = null;
 		}
 	}

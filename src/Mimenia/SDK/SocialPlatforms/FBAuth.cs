@@ -80,8 +80,13 @@ namespace Mimenia.SDK.SocialPlatforms {
 
 		void OnDestroy(){
             SocialManager.OnFriendsLoaded -= OnFriendsLoaded;
-            // auth stays null when dependencies never resolve, so this line throws in that case.
-            auth.StateChanged -= AuthStateChanged;
+            FirebaseMessaging.TokenReceived -= OnTokenReceived;
+            FirebaseMessaging.MessageReceived -= OnMessageReceived;
+            FirebaseInvites.InviteReceived -= OnInviteReceived;
+            FirebaseInvites.InviteNotReceived -= OnInviteNotReceived;
+            FirebaseInvites.ErrorReceived -= OnErrorReceived;
+            // auth stays null when dependencies never resolve.
+            if (auth != null) auth.StateChanged -= AuthStateChanged;
             auth = null;
 		}
         #endregion
@@ -213,9 +218,9 @@ namespace Mimenia.SDK.SocialPlatforms {
 
         public void OnMessageReceived(object sender, MessageReceivedEventArgs e) {
 
-            // Message text is shown only when a SoaringText instance exists; the notification must
-            // carry a body.
-            if(SoaringText.instance != null) {
+            // Message text is shown only when a SoaringText instance exists and the message has a
+            // notification part.
+            if(SoaringText.instance != null && e.Message.Notification != null) {
                 SoaringText.instance.Init(e.Message.Notification.Body);
 			}
         }

@@ -163,6 +163,10 @@ namespace Mimenia.SDK.SocialPlatforms
 				{
 					FaceBookID = data["\"id"].ToString();
 				}
+				else if (data.ContainsKey("uid"))
+				{
+					FaceBookID = data["uid"].ToString();
+				}
 				if (data.ContainsKey("name") || data.ContainsKey("first_name"))
 				{
 					if (data.ContainsKey("name"))
@@ -202,9 +206,8 @@ namespace Mimenia.SDK.SocialPlatforms
 				{
 					FireBaseID = data["bid"].ToString();
 				}
-				// Looks up a cached photo under the static id property, which is the signed-in
-				// account's id, not this record's FaceBookID.
-				var text = string.Format("{0}/{1}.png", basePath, id);
+				// A cached photo of this record's FaceBookID.
+				var text = string.Format("{0}/{1}.png", basePath, FaceBookID);
 				if (File.Exists(text)) photo = text;
 			}
 
@@ -672,12 +675,15 @@ namespace Mimenia.SDK.SocialPlatforms
 			FB.ShareLink(new Uri(BundleManager.ForumLink), string.Format(Language.Get("lvl_up_post_title"), level), Language.Get("lvl_up_post"), new Uri(BundleManager.PostImage), ShareResultCall);
 		}
 
+		static bool shareRetried;
+
 		static void ShareResultCall(IResult results)
 		{
-			if (!string.IsNullOrEmpty(results.Error))
+			if (!string.IsNullOrEmpty(results.Error) && !shareRetried)
 			{
 				// A failed share asks for publish permissions and retries once with the player's
-				// current level; a retry that fails again repeats this.
+				// current level; a retry that fails again is not repeated.
+				shareRetried = true;
 				FB.LogInWithPublishPermissions(null, result =>
 				{
 					if (!string.IsNullOrEmpty(result.RawResult))
@@ -686,6 +692,7 @@ namespace Mimenia.SDK.SocialPlatforms
 					}
 				});
 			}
+			else shareRetried = false;
 		}
 
 
@@ -813,8 +820,8 @@ namespace Mimenia.SDK.SocialPlatforms
 				//Пик загружен
 			}
 
-			// If the download failed and no file exists, the routine ends without clearing
-			// photoLoadingRoutine, so later LoadIcon calls for this friend do nothing.
+			// If the download failed and no file exists, the routine ends and a later LoadIcon
+			// tries again.
 			if (File.Exists(socialData.photo))
 			{
 				Texture2D texture = new Texture2D(50, 50, TextureFormat.RGBA32, false, true);
@@ -841,6 +848,7 @@ namespace Mimenia.SDK.SocialPlatforms
 				if (onLoaded != null) onLoaded(texture);
 				yield break;
 			}
+			socialData.photoLoadingRoutine = null;
 		}
 
 		static Vector2 Abs(Vector2 _vector)
