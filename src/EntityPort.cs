@@ -45,7 +45,7 @@ public class EntityPort : EntityRepairable, ISender
         Player.OnAfterLoaded += Player_OnAfterLoaded;
     }
 
-    private void Player_OnAfterLoaded(Mimenia.SDK.Player arg1, bool arg2)
+    private void Player_OnAfterLoaded(Mimenia.SDK.Player player, bool isFirst)
     {
         Player.OnAfterLoaded -= Player_OnAfterLoaded;
         var mapObjectData = GetData<ComponentMapObjectData>();

@@ -48,37 +48,37 @@ public class EntityPost : EntityBase
     {
         Item item = Player.Items.Letters;
         // The bubble shows only when letters are available and the first non-null friend whose
-        // branch runs has no gift sent. When Facebook is logged out a real friend leaves loop
+        // branch runs has no gift sent. When Facebook is logged out a real friend leaves canSendGift
         // unchanged.
-        bool isShowBubble = (int)item.Count > 0;
+        bool isShowBubble = item.Count > 0;
         if (isShowBubble)
         {
-            bool loop = false;
+            bool canSendGift = false;
             foreach (var friend in SocialManager.friends)
             {
                 if (friend != null)
                 {
                     if (friend.isBot)
                     {
-                        // loop is overwritten per friend, so only the friend that ends the loop
+                        // canSendGift is overwritten per friend, so only the friend that ends the loop
                         // counts.
-                        loop = !FireBaseSettings.Instance.BotHasGift;
+                        canSendGift = !FireBaseSettings.Instance.BotHasGift;
                     }
                     else
                     {
                         if (SocialManager.facebookLoggedIn)
                         {
                             var gift = friend.FindGift(FBAuth.GetPostTag(SocialManager.player.FaceBookID));
-                            loop = gift == null;
+                            canSendGift = gift == null;
                         }
                     }
                 }
-                if (loop)
+                if (canSendGift)
                 {
                     break;
                 }
             }
-            isShowBubble = loop;
+            isShowBubble = canSendGift;
         }
         if (!isShowBubble)
         {
@@ -109,14 +109,14 @@ public class EntityPost : EntityBase
 
     public override JsonObject Serialize()
     {
-        var a = base.Serialize();
+        var result = base.Serialize();
         // A day change clears the flag before saving, so the top-up can run again.
         if (Player.Current.IsDateChangedNow)
         {
             isAdded = false;
         }
-        a["cl"] = isAdded;
-        return a;
+        result["cl"] = isAdded;
+        return result;
     }
 
     public override void Deserialize(JsonObject _data)

@@ -64,7 +64,7 @@ public class EntityTourist : EntityCitizen
         EntityBase.OnEntityVisibility += OnVisibilityChanged;
 
         // Entries point at entities of the save being replaced, so they are dropped before a load.
-        Player.OnBeforeLoad += (_player, _b) => { targets.Clear(); };
+        Player.OnBeforeLoad += (_player, _isFirst) => { targets.Clear(); };
     }
 
     #endregion
@@ -256,11 +256,11 @@ public class EntityTourist : EntityCitizen
     private void PlayAnimalEat()
     {
         // Relies on the aviary claim that StartMoving set when the tourist headed out.
-        var get = targets.Find(x => x.EntityTourist == this);
+        var claim = targets.Find(x => x.EntityTourist == this);
 
-        if (get != null)
+        if (claim != null)
         {
-            var entityAviary = get.Target as EntityAviary;
+            var entityAviary = claim.Target as EntityAviary;
             if (entityAviary != null)
             {
                 EntityAnimal randomAnimal = entityAviary.Units.GetRandom();

@@ -276,7 +276,7 @@ public class FriendReward : PlayerStored
         Debug.Log(_result.RawResult);
     }
 
-    private void OnLoad(PlayerProxy _player, bool _b)
+    private void OnLoad(PlayerProxy _player, bool _isFirst)
     {
         if (!Player.IsCurrent()) {
             PlayerProxy.OnAfterLoaded -= this.OnLoad;

@@ -93,13 +93,13 @@ public class Gradient2 : BaseMeshEffect
 				}
 				// Reciprocal of the span, so a span of 200 gives 0.005 per unit; a zero span gives
 				// 0.
-				float num3 = y2 > y1 ? 1f / (y2 - y1) : 0f;
+				float invHeight = y2 > y1 ? 1f / (y2 - y1) : 0f;
 				UIVertex vertex = new UIVertex();
 				for (int i=0;i<helper.currentVertCount;i++){
 				    helper.PopulateUIVertex(ref vertex, i);
 				    // Offset shifts the blend: with Offset 0.5 the lower half stays fully
 				    // EndColor, since Color32.Lerp clamps the factor to 0..1.
-				    vertex.color = Color32.Lerp(EndColor, StartColor, (vertex.position.y - y1) * num3 - Offset);
+				    vertex.color = Color32.Lerp(EndColor, StartColor, (vertex.position.y - y1) * invHeight - Offset);
 				    helper.SetUIVertex(vertex, i);	
 				}
                 break;
@@ -119,13 +119,13 @@ public class Gradient2 : BaseMeshEffect
 				      x1 = x;
 				    }
 				}
-				float num3x = x2 > x1 ? 1f / (x2 - x1) : 0f;
+				float invWidth = x2 > x1 ? 1f / (x2 - x1) : 0f;
 				UIVertex vertexx = new UIVertex();
 				for (int i=0;i<helper.currentVertCount;i++){
 				    helper.PopulateUIVertex(ref vertexx, i);
 				    // Left edge maps to EndColor and right edge to StartColor, with the same
 				    // Offset shift as the vertical case.
-				    vertexx.color = Color32.Lerp(EndColor, StartColor, (vertexx.position.x - x1) * num3x - Offset);
+				    vertexx.color = Color32.Lerp(EndColor, StartColor, (vertexx.position.x - x1) * invWidth - Offset);
 				    helper.SetUIVertex(vertexx, i);	
 				}
                 break;

@@ -165,10 +165,10 @@ public class ItemBubble : TextBubble
 public class ReceiptBubble : ItemBubble
 {
     public Image ItemIcon;
-    internal void Set(int bonus, Sprite coinSprite, Sprite iconSprite)
+    internal void Set(int count, Sprite coinSprite, Sprite iconSprite)
     {
         ItemIcon.sprite = iconSprite;
-        SetReciept(bonus, coinSprite);
+        SetReciept(count, coinSprite);
     }
 }
 

@@ -211,9 +211,9 @@ public class QuestsInterface : WindowBase
 
         this.StopCoroutine(ref animRoutine);
 
-        foreach (GameObject desc in allMobs)
+        foreach (GameObject mob in allMobs)
         {
-            desc.SetActive(false);
+            mob.SetActive(false);
         }
     }
 
@@ -224,13 +224,13 @@ public class QuestsInterface : WindowBase
     private void ShowMobsPrefab(GameObject prefab)
     {
         HideMobsPrefabs();
-        foreach (GameObject desc in allMobs)
+        foreach (GameObject mob in allMobs)
         {
-            if (prefab.name == desc.name)
+            if (prefab.name == mob.name)
             {
 
-                desc.gameObject.SetActive(true);
-                StartClickerAnim(desc);
+                mob.gameObject.SetActive(true);
+                StartClickerAnim(mob);
                 return;
             }
         }

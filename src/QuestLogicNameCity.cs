@@ -50,7 +50,7 @@ public class QuestLogicNameCity : QuestLogic
     /// </summary>
     private bool IsConditionsComplete() { return billboard != null && !billboard.IsDefaultName; }
 
-    private void CheckNameChanged(string _s)
+    private void CheckNameChanged(string _name)
     {
         onProgressUpdate.Execute();
 

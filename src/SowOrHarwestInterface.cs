@@ -54,16 +54,16 @@ public class SowOrHarwestInterface : UIFeedBase
     {
         // Recipe IDs are 0 or more; a negative ID is the basket, which harvests instead of sowing.
         if (id >= 0) {
-            ComponentJobQueueData target = entity.GetData<ComponentJobQueueData>();
-            System.Collections.Generic.Queue<EntityJob> jobs = target.GetJobs();
+            ComponentJobQueueData jobData = entity.GetData<ComponentJobQueueData>();
+            System.Collections.Generic.Queue<EntityJob> jobs = jobData.GetJobs();
             if (entity.EntityData == this.target.EntityData) {
                 // Sowing is allowed while the queue holds at most its slot count (one slot above
                 // the queue size), and only when there is no pending drop to collect.
-                if (jobs == null || jobs.Count < target.GetQueueSlots() + 1) {
-                    if (!target.GotDrop()) {
+                if (jobs == null || jobs.Count < jobData.GetQueueSlots() + 1) {
+                    if (!jobData.GotDrop()) {
                         // The job is added only in the payment success callback, so a failed
                         // payment never queues work.
-                        Payment.Pay(target.Settings.GetRecipe(id).Components, StatisticTag.SOW_CRAFT, () =>
+                        Payment.Pay(jobData.Settings.GetRecipe(id).Components, StatisticTag.SOW_CRAFT, () =>
                         {
                             this.AddJob(id, entity);
                         }, null, entity.ViewGameObject);
@@ -78,14 +78,14 @@ public class SowOrHarwestInterface : UIFeedBase
 
     void OnBasketEnter(EntityBase entity)
     {
-        ComponentJobQueueData target = entity.GetData<ComponentJobQueueData>();
-        if (!target.GotDrop()) {
+        ComponentJobQueueData jobData = entity.GetData<ComponentJobQueueData>();
+        if (!jobData.GotDrop()) {
             return;
         }
 
         // When not all drops can be claimed, storage is assumed full and the extend-storage window
         // opens.
-        if (!target.ClaimDropAll()) {
+        if (!jobData.ClaimDropAll()) {
             UIExtendStorageInterface.Show();
         }
     }

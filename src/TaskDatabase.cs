@@ -27,17 +27,17 @@ public class TaskDatabase : Database
     public List<TaskData> GetProducers(ItemData _item)
     {
 
-        List<TaskData> rDatabaseEntries = new List<TaskData>();
+        List<TaskData> producers = new List<TaskData>();
 
         foreach (TaskData te in entries)
         {
             if (te.RewardList.GetItems().Contains(_item))
             {
-                rDatabaseEntries.Add(te);
+                producers.Add(te);
             }
         }
 
-        return rDatabaseEntries;
+        return producers;
     }
 
     public static TaskDatabase instance

@@ -74,7 +74,7 @@ public class TouristSpawner : MonoBehaviour
         Mimenia.SDK.Player.OnBeforeLoad -= OnBeforeLoad;
     }
 
-    private void OnBeforeLoad(Mimenia.SDK.Player _player, bool _b)
+    private void OnBeforeLoad(Mimenia.SDK.Player _player, bool _isFirst)
     {
         CleanupMobs();
     }

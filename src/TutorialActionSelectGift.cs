@@ -12,11 +12,11 @@ public class TutorialActionSelectGift : TutorialAction
     {
         // Targets are cleared first so only the gift found or created now is highlighted.
         Owner.UITargets.Clear();
-        UnityEngine.GameObject obj = FriendReward.Instance.GetGift(Sender);
+        UnityEngine.GameObject gift = FriendReward.Instance.GetGift(Sender);
 
-        if (obj != null)
+        if (gift != null)
         {
-            Owner.UITargets.Add(obj);
+            Owner.UITargets.Add(gift);
             Complete();
         }
         else

@@ -76,11 +76,11 @@ public class TutorialConditionFriendEvent : TutorialCondition
 
     private bool IfSent(FriendGift _friendGift) { return _friendGift.State == RequestState.Sent; }
 
-    private void CheckComplete(SocialManager.SocialData _socialData, string _s, ChangeState _state)
+    private void CheckComplete(SocialManager.SocialData _socialData, string _key, ChangeState _state)
     {
         // Ignores updates other than "gifts" and data whose CurrentPlayer differs from
         // DidByPlayer; null data passes.
-        if (_s != "gifts" || (_socialData != null && _socialData.CurrentPlayer != DidByPlayer)) return;
+        if (_key != "gifts" || (_socialData != null && _socialData.CurrentPlayer != DidByPlayer)) return;
 
         switch (Event)
         {

@@ -25,7 +25,7 @@ public class TutorialConditionOnFriendLoaded : TutorialCondition
         Player.OnAfterLoaded -= WaitForLoad;
     }
 
-    private void WaitForLoad(Player _player, bool _b)
+    private void WaitForLoad(Player _player, bool _isFirst)
     {
         if (CheckProfile(_player))
         {

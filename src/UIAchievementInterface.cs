@@ -55,8 +55,8 @@ public class AchievementLine : GUIItem, IPooledScrollPanelItem {
             achievementDescription.text = Language.Get(achieve.name + "_info");
         }
         
-        int nowmissionValue = achieve.progress;
-        int total_mission_value = achieve.maxProgress;
+        int progress = achieve.progress;
+        int maxProgress = achieve.maxProgress;
 
         tick.SetActive(false);
         // A finished achievement shows only the tick; its reward items, progress and button are
@@ -77,7 +77,7 @@ public class AchievementLine : GUIItem, IPooledScrollPanelItem {
 
             rewardGemItem.Init(itemGem.id, itemGem.Count.ToString());
             rewardExpItem.Init(itemExp.id, itemExp.Count.ToString());
-            if (nowmissionValue >= total_mission_value) {
+            if (progress >= maxProgress) {
                 // The collect button is offered only on the current player's own city; other
                 // cities see a full progress bar.
                 if (Player.Active.IsCurrent()) {
@@ -85,13 +85,13 @@ public class AchievementLine : GUIItem, IPooledScrollPanelItem {
                     takeRewardButton.gameObject.SetActive(true);
                 } else {
                     takeRewardButton.gameObject.SetActive(false);
-                    scoreCount.text = total_mission_value + "/" + total_mission_value;
-                    progressSlider.SetWithoutAnimation(total_mission_value, total_mission_value);
+                    scoreCount.text = maxProgress + "/" + maxProgress;
+                    progressSlider.SetWithoutAnimation(maxProgress, maxProgress);
                     progressSlider.gameObject.SetActive(true);
                 }
             } else {
-                scoreCount.text = nowmissionValue + "/" + total_mission_value;
-                progressSlider.SetWithoutAnimation(nowmissionValue, total_mission_value);
+                scoreCount.text = progress + "/" + maxProgress;
+                progressSlider.SetWithoutAnimation(progress, maxProgress);
 
                 progressSlider.gameObject.SetActive(true);
                 takeRewardButton.gameObject.SetActive(false);

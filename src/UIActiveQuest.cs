@@ -41,7 +41,7 @@ public class UIActiveQuest : MonoBehaviour
     /// Shows the list again only when no other window remains open and the closed one is neither
     /// secondary nor exempt from hiding quests.
     /// </summary>
-    private void GUIManager_OnWindowClosed(WindowBase obj = null)
+    private void GUIManager_OnWindowClosed(WindowBase _window = null)
     {
         if (questGuiList.gameObject.activeSelf)
         {
@@ -51,9 +51,9 @@ public class UIActiveQuest : MonoBehaviour
         {
             return;
         }
-        if (obj != null)
+        if (_window != null)
         {
-            if (_WindowssHelper.IsSecondary(obj.Settings) || !_WindowssHelper.HideQuests(obj.Settings))
+            if (_WindowssHelper.IsSecondary(_window.Settings) || !_WindowssHelper.HideQuests(_window.Settings))
             {
                 return;
             }
@@ -64,7 +64,7 @@ public class UIActiveQuest : MonoBehaviour
         }
     }
 
-    private void GUIManager_OnWindowOpened(WindowBase obj = null)
+    private void GUIManager_OnWindowOpened(WindowBase _window = null)
     {
         if (!questGuiList.gameObject.activeSelf)
         {
@@ -74,9 +74,9 @@ public class UIActiveQuest : MonoBehaviour
         {
             return;
         }
-        if (obj != null)
+        if (_window != null)
         {
-            if (_WindowssHelper.IsSecondary(obj.Settings) || !_WindowssHelper.HideQuests(obj.Settings))
+            if (_WindowssHelper.IsSecondary(_window.Settings) || !_WindowssHelper.HideQuests(_window.Settings))
             {
                 return;
             }
@@ -98,7 +98,7 @@ public class UIActiveQuest : MonoBehaviour
             GUIManager_OnWindowOpened();
         }
     }
-    private void Cleanup(Player _player, bool _b)
+    private void Cleanup(Player _player, bool _isFirst)
     {
         for (int i = questGuiList.count - 1; i >= 0; i--)
         {

@@ -118,9 +118,9 @@ public class UISpeedUpTrain : WindowWithMob
 
 		couseNowButton.onClick.AddListener(() =>
 							{
-								// Charge is for the farthest train only, while CouseBoatNow speeds
+								// Charge is for the farthest train only, while CouseTrainsNow speeds
 								// up every pending train.
-								Payment.Pay(new Item(Player.Current.Items.Gems.id, GamePricing.SpeedUpPrice(fartherTrain.NextArriveTime)), StatisticTag.SPEED_UP, CouseBoatNow, null, fartherTrain.ViewGameObject);
+								Payment.Pay(new Item(Player.Current.Items.Gems.id, GamePricing.SpeedUpPrice(fartherTrain.NextArriveTime)), StatisticTag.SPEED_UP, CouseTrainsNow, null, fartherTrain.ViewGameObject);
 							});
 
 		upgradeButton.Init(_entity, this);
@@ -138,7 +138,7 @@ public class UISpeedUpTrain : WindowWithMob
 		closeButton.onClick.RemoveAllListeners();
 	}
 
-	private void CouseBoatNow()
+	private void CouseTrainsNow()
 	{
 		foreach (var _train in entityRailway.Trains)
 		{

@@ -86,10 +86,10 @@ public class VCFreeArea : VCReactor
     private bool IsInside(RoadPoint _point, List<Vector3> _ignoreList)
     {
         Vector3 point = _point.PointToWorld3D;
-        foreach (Vector3 vector3 in _ignoreList)
+        foreach (Vector3 ignorePosition in _ignoreList)
         {
             // 0.2 is a squared distance, about 0.45 units.
-            if ((point - vector3).sqrMagnitude <= 0.2f)
+            if ((point - ignorePosition).sqrMagnitude <= 0.2f)
             {
                 return false;
             }

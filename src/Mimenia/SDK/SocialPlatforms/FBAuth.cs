@@ -448,9 +448,9 @@ namespace Mimenia.SDK.SocialPlatforms {
             }
             if(!string.IsNullOrEmpty(token)) {
                 try {
-                    reference.Child("users/" + SocialManager.player.FaceBookID).GetValueAsync().ContinueWith(Task => {
+                    reference.Child("users/" + SocialManager.player.FaceBookID).GetValueAsync().ContinueWith(task => {
 
-                        Firebase.Database.DataSnapshot snapshot = Task.Result;
+                        Firebase.Database.DataSnapshot snapshot = task.Result;
                         // A record without an id child is treated as missing: the Firebase id is
                         // cleared so CreateCurrentUser rebuilds it.
                         if(!snapshot.Child("id").Exists) {
@@ -578,13 +578,13 @@ namespace Mimenia.SDK.SocialPlatforms {
         /// Loads users/{FaceBookID} once; the callback fires after FriendLoaded on the continuation
         /// thread.
         /// </summary>
-        public static void ReloadData(SocialManager.SocialData pData, System.Action<SocialManager.SocialData> isLoaded = null) {
+        public static void ReloadData(SocialManager.SocialData pData, System.Action<SocialManager.SocialData> onLoaded = null) {
             try {
 
-                reference.Child("users/" + pData.FaceBookID).GetValueAsync().ContinueWith(Task => {
-                    pData.FriendLoaded(Task.Result);
-                    if(isLoaded != null) {
-                        isLoaded.Execute<SocialManager.SocialData>(pData);
+                reference.Child("users/" + pData.FaceBookID).GetValueAsync().ContinueWith(task => {
+                    pData.FriendLoaded(task.Result);
+                    if(onLoaded != null) {
+                        onLoaded.Execute<SocialManager.SocialData>(pData);
                     }
                 });
             } catch ( Exception pError) {
@@ -624,9 +624,9 @@ namespace Mimenia.SDK.SocialPlatforms {
             try {
 
                 // Reads the active player's likes and reports whether the tag for sourceId exists.
-                reference.Child("users/" + Player.Active.UserId + "/likes").GetValueAsync().ContinueWith(Task =>
+                reference.Child("users/" + Player.Active.UserId + "/likes").GetValueAsync().ContinueWith(task =>
                 {
-                    var snapshot = Task.Result;
+                    var snapshot = task.Result;
                     onLoaded.Execute(snapshot.HasChild(GetLikeTag(sourceId)));
                 });
 
@@ -697,10 +697,10 @@ namespace Mimenia.SDK.SocialPlatforms {
                 lAttribute.Set("state", (int)RequestState.Request);
                 // The whole gift node is replaced, so any items stored there are dropped.
                 reference.Child("users/" + pFriendID + "/gifts/" + pEntityID).SetRawJsonValueAsync(lAttribute.ToJson()).ContinueWith(
-                    Task =>
+                    task =>
                  {
                      reference.Child("users/" + pFriendID + "/gifts/" + pEntityID + "/state").SetValueAsync((int)RequestState.Sent).ContinueWith(
-                    Task2 =>
+                    task2 =>
                     {
                         if(onApplied != null) {
                             onApplied.Execute();

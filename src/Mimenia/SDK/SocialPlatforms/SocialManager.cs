@@ -33,9 +33,9 @@ namespace Mimenia.SDK.SocialPlatforms
 			{
 				// Falls back to the saved player's id when no access token is available, and to an
 				// empty string when there is no saved player.
-				if (Facebook.Unity.AccessToken.CurrentAccessToken != null && Facebook.Unity.AccessToken.CurrentAccessToken.UserId != null)
+				if (AccessToken.CurrentAccessToken != null && AccessToken.CurrentAccessToken.UserId != null)
 				{
-					return Facebook.Unity.AccessToken.CurrentAccessToken.UserId;
+					return AccessToken.CurrentAccessToken.UserId;
 				}
 				WebGLGateway.SendMsg("Empty AT", "MimeniaEvt");
 				if (player == null) return string.Empty;
@@ -207,8 +207,8 @@ namespace Mimenia.SDK.SocialPlatforms
 					FireBaseID = data["bid"].ToString();
 				}
 				// A cached photo of this record's FaceBookID.
-				var text = string.Format("{0}/{1}.png", basePath, FaceBookID);
-				if (File.Exists(text)) photo = text;
+				var photoPath = string.Format("{0}/{1}.png", basePath, FaceBookID);
+				if (File.Exists(photoPath)) photo = photoPath;
 			}
 
 			public JsonObject Serialize()
@@ -301,7 +301,7 @@ namespace Mimenia.SDK.SocialPlatforms
 							{
 								// Gift entries are created on add, change or load, but only looked
 								// up on remove, so a removal never creates a gift.
-								FriendGift vGift = FindGift(vSnapshot1.Key, (pChangeState == ChangeState.Remove) ? false : true);
+								FriendGift vGift = FindGift(vSnapshot1.Key, pChangeState != ChangeState.Remove);
 								if (vGift != null)
 								{
 									if (pChangeState == ChangeState.Remove)
@@ -530,7 +530,7 @@ namespace Mimenia.SDK.SocialPlatforms
 			{
 				Load(vDataFriends, true);
 			}
-			var vDataPlayer = JSONHelper.Get(_data, "pl", null as JsonObject);
+			var vDataPlayer = JSONHelper.Get<JsonObject>(_data, "pl", null);
 			if (vDataPlayer != null)
 			{
 				player = new SocialData();
@@ -595,12 +595,12 @@ namespace Mimenia.SDK.SocialPlatforms
 				if (!string.IsNullOrEmpty(player.gender))
 				{
 					BannerRouter.BannerRouter.SetEvent(RouterEvent.SEX, player.gender);
-					Mimenia.SDK.Plugins.Statistics.SetGender(player.gender);
+					Statistics.SetGender(player.gender);
 				}
 				if (!string.IsNullOrEmpty(player.bdate))
 				{
 					BannerRouter.BannerRouter.SetEvent(RouterEvent.BDATE, player.bdate);
-					Mimenia.SDK.Plugins.Statistics.SetBDate(player.bdate);
+					Statistics.SetBDate(player.bdate);
 				}
 				GetFriends();
 			});
