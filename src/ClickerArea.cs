@@ -77,7 +77,7 @@ public class ClickerArea : MonoBehaviour, ISerializationCallbackReceiver
         public Bounds GetCollider()
         {
             // Throws if no area is unlocked while Collider is null.
-            return Collider ?? Extensions.GetRandom(AreaManager.instance.AreasUnlocked).ZoneBorder;
+            return Collider ?? AreaManager.instance.AreasUnlocked.GetRandom().ZoneBorder;
         }
     }
 
@@ -292,8 +292,7 @@ public class ClickerArea : MonoBehaviour, ISerializationCallbackReceiver
 
             GroupIndex = _group.GroupIndex;
 
-            Bounds? clB = _group.Collider;
-            if (clB != null)
+            if (_group.Collider != null)
             {
                 Collider = _group.Collider.Value;
                 GotCollider = true;

@@ -162,7 +162,7 @@ public class EntityPort : EntityRepairable, ISender
         Player.Items.AddItems(totalReward, Ship.RewardBox.gameObject, StatisticTag.RECIPE, ProcessMethod.NoCheck, DisplayType.Drop);
 
         // With 40 experience and a reward factor of 1.5 the player gets 60.
-        experience.Count = Mathf.RoundToInt((int)experience.Count * Job.Settings.GetUpgradeKoef(ComponentJobQueue.UpgradeType.Reward));
+        experience.Count = Mathf.RoundToInt(experience.Count * Job.Settings.GetUpgradeKoef(ComponentJobQueue.UpgradeType.Reward));
         Player.Items.AddItem(experience, Ship.RewardBox.gameObject, StatisticTag.QUEST, ProcessMethod.InstantSpend);
 
         IsCollected = true;
@@ -276,7 +276,7 @@ public class EntityPort : EntityRepairable, ISender
         // GenerateQuestMulti is expected to return at least BoxCount quests.
         Requests = new EntityRailway.Request[BoxCount];
 
-        var quests = (Player as Player).ShipQuests.GenerateQuestMulti(TaskDatabase.instance[requestGenerator], BoxCount);
+        var quests = Player.ShipQuests.GenerateQuestMulti(TaskDatabase.instance[requestGenerator], BoxCount);
 
         for (int i = 0; i < Requests.Length; i++)
         {
@@ -499,13 +499,13 @@ public class EntityPort : EntityRepairable, ISender
 
     #region Sheduler
 
-    public Mimenia.SDK.Plugins.PushNotifications.Message[] PushMessage()
+    public Message[] PushMessage()
     {
         // A reminder is scheduled only while a voyage is in progress.
         long time = NextArriveTime;
         if (SecondsTillArrival > 0)
         {
-            return new Mimenia.SDK.Plugins.PushNotifications.Message[] { new Mimenia.SDK.Plugins.PushNotifications.Message("port", time, "NOTIF_PORT") };
+            return new Message[] { new Message("port", time, "NOTIF_PORT") };
         }
         return null;
     }

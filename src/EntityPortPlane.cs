@@ -206,7 +206,7 @@ public class EntityPortPlane : EntityBase, ISender
             });
             // Tourists need loaded player data, so spawning waits for OnAfterLoaded when loading
             // is not finished yet.
-            if ((Player as Mimenia.SDK.Player).Loaded)
+            if (Player.Loaded)
                 TouristSpawner.Instance.SpawnTourists();
             else
                 Mimenia.SDK.Player.OnAfterLoaded += SpawnTourists;

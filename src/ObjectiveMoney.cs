@@ -26,7 +26,7 @@ public class ObjectiveMoney : Objective
         {
             ItemCraftData recipe = producer.jobs.Settings.GetRecipe(_currencyType);
             if (recipe == null) continue;
-            total += (int)recipe.Item.Count;
+            total += recipe.Item.Count;
             count++;
         }
         

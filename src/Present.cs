@@ -59,8 +59,8 @@ public class Present : AnimJumping {
 		// Squash to 75% height over 0.4 s, then a short 0.1 s rebound before the lid flies off.
 		var twn = TweenScaleMulti.Begin(TransformTarget.gameObject, 0.4f, bottomScale, new Vector3(1f, 1f, 1f), new Vector3(1.1f, 0.75f, 1.1f));
 		while (twn.enabled) yield return null;
-		var twn2 = TweenScaleMulti.Begin(TransformTarget.gameObject, 0.1f, bottomScale, new Vector3(1.1f, 0.85f, 1.1f) ,new Vector3(0.95f, 1.1f, 0.95f), new Vector3(1f, 1f, 1f));
-		GameObject topCopy = Instantiate(Top.gameObject) as GameObject;
+		TweenScaleMulti.Begin(TransformTarget.gameObject, 0.1f, bottomScale, new Vector3(1.1f, 0.85f, 1.1f) ,new Vector3(0.95f, 1.1f, 0.95f), new Vector3(1f, 1f, 1f));
+		GameObject topCopy = Instantiate(Top.gameObject);
 		Transform topTransform = topCopy.transform;
 		// Parenting with zeroed local values puts the copy exactly on the lid; detaching keeps
 		// that world pose.

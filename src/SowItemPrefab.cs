@@ -64,7 +64,6 @@ public class SowItemPrefab : DragItemPrefab
         // Animal and yard slots show and count the consumed component (for example the feed);
         // other categories use the produced item.
         int pId = (category == EntityCategory.Animal || category == EntityCategory.Yard) ? resId : myId;
-        ItemData itemData = ItemDatabase.instance[pId];
 
         this.image.sprite = ItemDatabase.instance[pId].icon;
         this.SetStartPosition();

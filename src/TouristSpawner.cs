@@ -66,15 +66,15 @@ public class TouristSpawner : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        Mimenia.SDK.Player.OnBeforeLoad += OnBeforeLoad;
+        Player.OnBeforeLoad += OnBeforeLoad;
     }
 
     private void OnDestroy()
     {
-        Mimenia.SDK.Player.OnBeforeLoad -= OnBeforeLoad;
+        Player.OnBeforeLoad -= OnBeforeLoad;
     }
 
-    private void OnBeforeLoad(Mimenia.SDK.Player _player, bool _isFirst)
+    private void OnBeforeLoad(Player _player, bool _isFirst)
     {
         CleanupMobs();
     }
@@ -98,7 +98,7 @@ public class TouristSpawner : MonoBehaviour
         }
     }
 
-    private EntityBase CreateMob(EntityData entityData, Mimenia.SDK.Player _player, Vector3 point)
+    private EntityBase CreateMob(EntityData entityData, Player _player, Vector3 point)
     {
         if (entityData == null)
         {
@@ -143,13 +143,13 @@ public class TouristSpawner : MonoBehaviour
 
     public void SpawnTourists()
     {
-        DoSpawn(Mimenia.SDK.Player.Active);
+        DoSpawn(Player.Active);
     }
 
     /// <summary>
     /// A new spawn run replaces one still in progress.
     /// </summary>
-    private void DoSpawn(Mimenia.SDK.Player _player)
+    private void DoSpawn(Player _player)
     {
         if (loading != null)
         {
@@ -159,14 +159,14 @@ public class TouristSpawner : MonoBehaviour
         loading = StartCoroutine(MobSpawnRoutine(_player));
     }
 
-    private IEnumerator MobSpawnRoutine(Mimenia.SDK.Player _player)
+    private IEnumerator MobSpawnRoutine(Player _player)
     {
         yield return new WaitForSeconds(1);
         for (int i = 0; i < mobCount.EvaluateToInt(new Expression.Arg("c", Player.Current.Entities.GetEntities<EntityAviary>().Count)); i++)
         {
             var entityPortPlane = Player.Current.Entities.GetEntity<EntityPortPlane>();
             Vector3 portPoint = (entityPortPlane.ViewObjectPosition + entityPortPlane.GetData<ComponentMapObjectData>().Settings.EntrancePosition);
-            var mob = CreateMob(mobs[i], _player, portPoint);
+            CreateMob(mobs[i], _player, portPoint);
 
             // Staggers arrivals by 1 to 4 seconds.
             yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 4f));

@@ -173,7 +173,6 @@ public class Train : Vehicle, IEventSystemHandler, IEntityView, IClickable
 		smokeAnim.Stop();
 		speed = speedUp ? speedUpSpeed : defaultSpeed;
 		transform.position = speedUp ? pathSpeedUp[0] : path2[0];
-		speed = speedUp ? speedUpSpeed : defaultSpeed;
 		Set(speedUp ? pathSpeedUp.nodes : path2.nodes);
 	}
 

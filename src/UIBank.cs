@@ -95,8 +95,7 @@ public class UIBank : WindowBase {
             // Sprite and badge arrays are indexed per bundle, so they need at least as many
             // entries as there are bundles.
             Sprite itemSprite = sprites[i];
-            int index = i;
-            bi.Init(i, bundles[index], typeSprite[page], itemSprite, badges[(int)bundles[i].showBanner], (bundles[i].showBanner == bankPromoIcons.None ? null : bundles[i].showBanner + "!"), bundles[i].price, bundles[i].amount);
+            bi.Init(i, bundles[i], typeSprite[page], itemSprite, badges[(int)bundles[i].showBanner], (bundles[i].showBanner == bankPromoIcons.None ? null : bundles[i].showBanner + "!"), bundles[i].price, bundles[i].amount);
             
 			// Spreads the item reveals over the window's animation time; with 4 bundles each waits
 			// a quarter of it.

@@ -115,9 +115,6 @@ namespace Mimenia.SDK.SocialPlatforms {
                         return;
                     }
 
-                    // The signed-in user is read from auth.CurrentUser later rather than from this
-                    // result.
-                    Firebase.Auth.FirebaseUser user = task.Result;
                     Prepare();                       
                 });
             }
