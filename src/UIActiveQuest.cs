@@ -53,7 +53,7 @@ public class UIActiveQuest : MonoBehaviour
         }
         if (_window != null)
         {
-            if (_WindowssHelper.IsSecondary(_window.Settings) || !_WindowssHelper.HideQuests(_window.Settings))
+            if (WindowSettingsHelper.IsSecondary(_window.Settings) || !WindowSettingsHelper.HideQuests(_window.Settings))
             {
                 return;
             }
@@ -76,7 +76,7 @@ public class UIActiveQuest : MonoBehaviour
         }
         if (_window != null)
         {
-            if (_WindowssHelper.IsSecondary(_window.Settings) || !_WindowssHelper.HideQuests(_window.Settings))
+            if (WindowSettingsHelper.IsSecondary(_window.Settings) || !WindowSettingsHelper.HideQuests(_window.Settings))
             {
                 return;
             }

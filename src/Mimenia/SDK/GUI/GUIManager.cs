@@ -78,9 +78,9 @@ namespace Mimenia.SDK.GUI
 		{
 			foreach (WindowBase w in opened)
 			{
-				if (_skipSecondary && _WindowssHelper.IsSecondary(w.Settings))
+				if (_skipSecondary && WindowSettingsHelper.IsSecondary(w.Settings))
 					continue;
-				if (_onlyHidingQuests && !_WindowssHelper.HideQuests(w.Settings))
+				if (_onlyHidingQuests && !WindowSettingsHelper.HideQuests(w.Settings))
 					continue;
 				return true;
 			}
@@ -99,7 +99,7 @@ namespace Mimenia.SDK.GUI
 		internal void Opening(WindowBase _window)
 		{
 			opened.Add(_window);
-			if (_WindowssHelper.IsSecondary(_window.Settings))
+			if (WindowSettingsHelper.IsSecondary(_window.Settings))
 				return;
 			foreach (WindowBase w in opened.ToArray())
 			{

@@ -16,7 +16,7 @@ namespace Mimenia.SDK.GUI
 		HideQuests = 2
 	}
 
-	public static class _WindowssHelper
+	public static class WindowSettingsHelper
 	{
 		public static bool IsSecondary(WindowSettings _settings)
 		{
